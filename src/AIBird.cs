@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Start and Update are empty, so this component adds no behaviour.
+/// </summary>
+public class AIBird : MonoBehaviour 
+{
+	void Start () 
+	{
+	
+	}
+	
+	
+	void Update () 
+	{
+	
+	}
+}

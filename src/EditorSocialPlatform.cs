@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Inherits SocialPlatform unchanged; reporting and login only log or do nothing.
+/// </summary>
+public class EditorSocialPlatform : SocialPlatform 
+{
+}

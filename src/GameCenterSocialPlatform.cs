@@ -1,0 +1,6 @@
+/// <summary>
+/// Inherits SocialPlatform unchanged; reporting and login only log or do nothing.
+/// </summary>
+public class GameCenterSocialPlatform : SocialPlatform
+{
+}
