@@ -14,7 +14,8 @@ public class AIMovement : MonoBehaviour
     public enum PlayerType
     {
         Default,
-        Runner
+        Runner,
+        COACH
     }
 
     public enum State

@@ -18,7 +18,7 @@ public class AIPlayer : AIMovement
         base.Awake();
 
         // The prefab needs at least one child named "ball1". Index 0 is read without a check.
-        Transform[] ball = SolriMex.FindAllChilds(cachedTransform, "ball1");
+        Transform[] ball = SolriMex.FindAllChilds(cachedTransform, "ball1").ToArray();
         ball[0].gameObject.SetActive(false);
 
         animationComponent.AddClip(walkingClip.clip, walkingClip.clip.name);

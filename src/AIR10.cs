@@ -128,7 +128,7 @@ public class AIR10 : AIMovement
 
         base.FixedUpdate();
 
-        if (state == PlayerState.Walking) 
+        if (state == State.Walking) 
         {
             // Playback speed follows the motor speed so the feet match the ground motion; for
             // example, a speed of 2 with a factor of 1.5 plays the clip at 3.

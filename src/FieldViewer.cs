@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using GameData;
 
 /// <summary>
 /// Field viewer.
@@ -93,8 +94,8 @@ public class FieldViewer : MonoBehaviour
         MatchEventResult comparisonTop = GetTalentComparison(matchEvent.OptionA);
         MatchEventResult comparisonBottom = GetTalentComparison(matchEvent.OptionB);
 
-        // Rival4 and PlayerMid use backGroup, and every other area uses midFrontGroup.
-        GroupSet grSet = (area == MatchEventArea.Rival4 || area == MatchEventArea.PlayerMid)?backGroup:midFrontGroup;
+        // RivalMid and PlayerMid use backGroup, and every other area uses midFrontGroup.
+        GroupSet grSet = (area == MatchEventArea.RivalMid || area == MatchEventArea.PlayerMid)?backGroup:midFrontGroup;
 
         SetGroup(top, grSet, comparisonTop);
         SetGroup(bottom, grSet, comparisonBottom);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using GameData;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -119,7 +120,7 @@ public class FieldViewer3DInGame : FieldViewer3D
                 {
                     // Assumes the stadium holds at least one "stadium_ads" child; only the first
                     // one found gets the texture.
-                    Transform[] adsTransform = SolriMex.FindAllChilds(stadiums[j].obj.transform, "stadium_ads");
+                    Transform[] adsTransform = SolriMex.FindAllChilds(stadiums[j].obj.transform, "stadium_ads").ToArray();
                     adsTransform[0].renderer.material.mainTexture = seltanixAds;
                 }
             }
@@ -199,9 +200,9 @@ public class FieldViewer3DInGame : FieldViewer3D
                 // plays.
                 if (signatureMove != null && matchConfig.signatureMoveAnimations.Exists(s => s.name.Equals(signatureMove.Name)))
                 {
-                    SignatureMoveAnimation signatureMoveAnimation = matchConfig.signatureMoveAnimations.Find(s => s.name.Equals(signatureMove.Name));
-                    SignatureMoveAnimation.Reactions goalReaction = sideSelected == Side.Left ? signatureMoveAnimation.leftTalentReactions.Find(r => r.result == finalResult) : signatureMoveAnimation.rightTalentReactions.Find(r => r.result == finalResult);
-                    GameObject prefab = win ? signatureMoveAnimation.winAnimation : signatureMoveAnimation.loseAnimation;
+                    SignatureMoveAnimation signatureMoveAnimation1 = matchConfig.signatureMoveAnimations.Find(s => s.name.Equals(signatureMove.Name));
+                    SignatureMoveAnimation.Reactions goalReaction = sideSelected == Side.Left ? signatureMoveAnimation1.leftTalentReactions.Find(r => r.result == finalResult) : signatureMoveAnimation1.rightTalentReactions.Find(r => r.result == finalResult);
+                    GameObject prefab = win ? signatureMoveAnimation1.winAnimation : signatureMoveAnimation1.loseAnimation;
 
                     NewSignatureMoveAnimation(prefab, boosterUsed);
 
@@ -214,7 +215,7 @@ public class FieldViewer3DInGame : FieldViewer3D
                 }
                 else
                 {
-                    if (fieldPosition == FieldPosition.Defensive)
+                    if (fieldPosition == FieldPosition.Defense)
                     {
                         NewDefensiveActionAnimation(sideSelected == Side.Left ? defense.talentLeftAnimation : defense.talentRightAnimation);
                     }
@@ -233,7 +234,7 @@ public class FieldViewer3DInGame : FieldViewer3D
 
             #region ACTION
             case FieldViewer3D.State.Action:
-                if (fieldPosition == FieldPosition.Defensive)
+                if (fieldPosition == FieldPosition.Defense)
                 {
                     // Both sides must list a ResultConfig for every possible finalResult; a
                     // missing entry gives null and the next line fails.
@@ -280,7 +281,7 @@ public class FieldViewer3DInGame : FieldViewer3D
 
             #region REACTION
             case FieldViewer3D.State.Reaction:
-                if (fieldPosition == FieldPosition.Defensive)
+                if (fieldPosition == FieldPosition.Defense)
                 {
                     List<Defense.ResultConfig> talentConfigs = sideSelected == Side.Left ? defense.talentLeftConfigs : defense.talentRightConfig;
                     Defense.ResultConfig talentConfig = talentConfigs.Find(r => r.result == finalResult);
@@ -482,7 +483,7 @@ public class FieldViewer3DInGame : FieldViewer3D
 
         RaltazoLog.Log(RaltazoLog.Category.MatchInfo, "NEW EVENT - Count: " + MatchData.EventCount + " - ID: " + currentMatchEvent.ID + " - OptionA: " + currentMatchEvent.OptionA.Talent + " - OptionB: " + currentMatchEvent.OptionB.Talent + " - Area: " + currentMatchEvent.EventArea + " - PlayerGoalTalentA: " + currentMatchEvent.PlayerGoalTalentA + " - PlayerGoalTalentB: " + currentMatchEvent.PlayerGoalTalentB + " - IgnoreSignatureMove: " + currentMatchEvent.IgnoreSignatureMove);
 
-        fieldPosition = currentMatchEvent.Offensive ? FieldPosition.Offensive : FieldPosition.Defensive;
+        fieldPosition = currentMatchEvent.Offensive ? FieldPosition.Attack : FieldPosition.Defense;
         // These SuperWin values are always overwritten two lines below.
         completeResultA = MatchEventResult.SuperWin;
         completeResultB = MatchEventResult.SuperWin;

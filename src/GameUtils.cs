@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using GameData;
 
 public static class GameUtils {
 	

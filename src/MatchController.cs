@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using GameData;
 
 /// <summary>
 /// Abstract base for one match: holds score, event progress, rewards and the rival, and maps scene

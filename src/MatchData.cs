@@ -1,4 +1,5 @@
 using UnityEngine;
+using GameData;
 using System.Collections;
 using System.Collections.Generic;
 using P31UnityExtensions.DesignPatterns;

@@ -614,8 +614,8 @@ public class Server : MonoBehaviour {
             Application.LoadLevel("Login");
         });
         
-        if (Popup.IsOpen) {            
-            Popup.HideLoading();
+        if (UIWaitingServerPopup.IsOpen) {            
+            WaitingServerPopupProxy.Instance.WaitingServerPopup.HideLoading();
             UIClubManager.BlockUICamera(false);
             UIMatchManager.BlockUICamera(false);
         }
@@ -643,9 +643,9 @@ public class Server : MonoBehaviour {
         });
 
         Debug.Log("Popup.IsOpen test");
-        if (Popup.IsOpen) {
+        if (UIWaitingServerPopup.IsOpen) {
             Debug.Log("Popup Hiding !!!");
-            Popup.HideLoading();
+            WaitingServerPopupProxy.Instance.WaitingServerPopup.HideLoading();
             UIClubManager.BlockUICamera(false);
             UIMatchManager.BlockUICamera(false);
         }
@@ -676,8 +676,8 @@ public class Server : MonoBehaviour {
         AnalyticsManager.CrashLog(analyticsData);
 
 
-        if (Popup.IsOpen) {            
-            Popup.HideLoading();
+        if (UIWaitingServerPopup.IsOpen) {            
+            WaitingServerPopupProxy.Instance.WaitingServerPopup.HideLoading();
             UIClubManager.BlockUICamera(false);
             UIMatchManager.BlockUICamera(false);
         }
@@ -690,10 +690,10 @@ public class Server : MonoBehaviour {
     }
 
     private void HandleSilentFail(RequestPost requestPost, RequestResponse response) {
-        Debug.Log("Popup.IsOpen: " + Popup.IsOpen);
-        if (Popup.IsOpen) {
+        Debug.Log("Popup.IsOpen: " + UIWaitingServerPopup.IsOpen);
+        if (UIWaitingServerPopup.IsOpen) {
             Debug.Log("Popup.IsOpen");
-            Popup.HideLoading();
+            WaitingServerPopupProxy.Instance.WaitingServerPopup.HideLoading();
             UIClubManager.BlockUICamera(false);
             UIMatchManager.BlockUICamera(false);
         }
@@ -728,8 +728,8 @@ public class Server : MonoBehaviour {
         UIPopupProxy.Instance.Popup.ShowMessage(message, false, () => {
             Application.LoadLevel("Login");
         });
-        if (Popup.IsOpen) {
-            Popup.HideLoading();
+        if (UIWaitingServerPopup.IsOpen) {
+            WaitingServerPopupProxy.Instance.WaitingServerPopup.HideLoading();
             UIClubManager.BlockUICamera(false);
             UIMatchManager.BlockUICamera(false);
         }

@@ -231,7 +231,7 @@ public static class SolriMex
     /// Expects at least six hex digits with no "#". Any characters after the sixth are ignored, and
     /// alpha is always 1.
     /// </summary>
-    public static Color HexToColor(string hex)
+    public static Color HexToColor(this string hex)
     {
         Color c = new Color();
         c.r = int.Parse(hex.Substring(0, 2), System.Globalization.NumberStyles.HexNumber) / 255f;

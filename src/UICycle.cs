@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GameData;
-using GameData.Structure;
 using UnityEngine;
 
 /// <summary>
@@ -44,13 +43,13 @@ public class UICycle : MonoBehaviour {
     public UILabel[] upgradeTimeLabel;
 
     public UIStructurePopUp popup;
-    private TrainingCycle cycle;
+    private Structure.TrainingCycle cycle;
     private List<ActionPendency> pending;
 
     private State state;
     enum State { Enabled, Disabled, Upgrade }
 
-    public void SetEnabled(TrainingCycle cycle, List<ActionPendency> pending) {
+    public void SetEnabled(Structure.TrainingCycle cycle, List<ActionPendency> pending) {
         state = State.Enabled;
         this.cycle = cycle;
         this.pending = pending;
@@ -147,7 +146,7 @@ public class UICycle : MonoBehaviour {
         bg.spriteName = "harvest_inactive_slot";
     }
 
-    public void SetUpgrade(Level level, List<ActionPendency> pending) {
+    public void SetUpgrade(Structure.Level level, List<ActionPendency> pending) {
         this.state = State.Upgrade;
         this.pending = pending;
 

@@ -236,7 +236,7 @@ namespace GameData {
         /// <summary>
         /// Example: a count of 3 against a target of 4 gives progress 0.75.
         /// </summary>
-        protected void SetCount(int count, bool firstTime) {
+        protected void SetCount(int count, bool firstTime = false) {
             currentStep = count;
             SetProgress(count / target, firstTime);
         }

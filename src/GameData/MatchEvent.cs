@@ -132,12 +132,12 @@ namespace GameData
         /// </summary>
         public MatchEvent(int ID, string description, MatchEventArea area,
                           Talent talentA, Talent talentB, string talentADescription, string talentBDescription,
-                          bool playerGoalTalentA, bool playerGoalTalentB, string animationName,
-                          string talentAAnimationName, string talentBAnimationName, 
-                          string talentASuperWinAnimationName, string talentAWinAnimationName,
-                          string talentALoseAnimationName, string talentASuperLoseAnimationName, 
-                          string talentBSuperWinAnimationName, string talentBWinAnimationName, 
-                          string talentBLoseAnimationName, string talentBSuperLoseAnimationName)
+                          bool playerGoalTalentA = false, bool playerGoalTalentB = false, string animationName = "",
+                          string talentAAnimationName = "", string talentBAnimationName = "", 
+                          string talentASuperWinAnimationName = "", string talentAWinAnimationName = "",
+                          string talentALoseAnimationName = "", string talentASuperLoseAnimationName = "", 
+                          string talentBSuperWinAnimationName = "", string talentBWinAnimationName = "", 
+                          string talentBLoseAnimationName = "", string talentBSuperLoseAnimationName = "")
         {
             this.ID = ID;
             Description = description;

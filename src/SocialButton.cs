@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks the scene's SocialButton so tutorials can find it through Instance.
+/// </summary>
+public class SocialButton : MonoBehaviour
+{
+	public static SocialButton Instance { get; private set; }
+
+	void Awake()
+	{
+		Instance = this;
+	}
+}

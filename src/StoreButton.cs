@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks the scene's StoreButton so tutorials can find it through Instance.
+/// </summary>
+public class StoreButton : MonoBehaviour
+{
+	public static StoreButton Instance { get; private set; }
+
+	void Awake()
+	{
+		Instance = this;
+	}
+}

@@ -1,0 +1,48 @@
+using UnityEngine;
+
+/// <summary>
+/// Reward popup shown when the tutorial guild match ends; collecting it moves the dream team
+/// tutorial on.
+/// </summary>
+public class UIGuildRewardPopUp : UIPopUp
+{
+	private static UIGuildRewardPopUp instance;
+
+	public static UIGuildRewardPopUp Instance
+	{
+		get
+		{
+			// A destroyed popup reads as false, so the scene is searched again.
+			if (!instance)
+				instance = (UIGuildRewardPopUp)FindObjectOfType(typeof(UIGuildRewardPopUp));
+			return instance;
+		}
+	}
+
+	protected override void Awake()
+	{
+		instance = this;
+		base.Awake();
+	}
+
+	void OnDestroy()
+	{
+		instance = null;
+	}
+
+	/// <summary>
+	/// Collect button (CollectRewardButton): closes the popup and, during the dream team tutorial,
+	/// moves it on a step.
+	/// </summary>
+	void CollectButton()
+	{
+		Close();
+
+		if (!UIGameData.DreamTeamTutorialCompleted() && TutorialManager.Instance.GetTutorial() != null)
+		{
+			DreamTeamTutorial tutorial = TutorialManager.Instance.GetTutorial().GetComponentInChildren<DreamTeamTutorial>();
+			if (tutorial != null)
+				tutorial.NextStep();
+		}
+	}
+}

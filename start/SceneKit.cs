@@ -1,0 +1,122 @@
+// Scene building helpers: objects are made inactive, get their field values, then wake in the order given.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+static class SceneKit
+{
+	static readonly Assembly game = typeof(Server).Assembly;
+
+	/// <summary>Finds a class of the game by name (null when it is not written yet).</summary>
+	public static Type GameType(string name)
+	{
+		return game.GetType(name);
+	}
+
+	/// <summary>A new inactive object holding a component of type T.</summary>
+	public static T Make<T>(string name, Transform parent = null) where T : Component
+	{
+		return (T)Make(typeof(T), name, parent);
+	}
+
+	public static Component Make(Type type, string name, Transform parent = null)
+	{
+		GameObject g = Child(parent, name);
+		if (parent == null) g.SetActive(false);
+		return type == typeof(Transform) ? g.transform : g.AddComponent(type);
+	}
+
+	/// <summary>A new object under parent (a root when parent is null).</summary>
+	public static GameObject Child(Transform parent, string name)
+	{
+		GameObject g = new GameObject(name);
+		if (parent == null)
+			return g;
+		g.SetActive(false);
+		g.transform.parent = parent;
+		g.transform.localPosition = Vector3.zero;
+		g.transform.localScale = Vector3.one;
+		g.SetActive(true);
+		return g;
+	}
+
+	/// <summary>The object at a slash path under parent, made where missing.</summary>
+	public static GameObject Path(Transform parent, string path)
+	{
+		foreach (string part in path.Split('/'))
+		{
+			Transform t = parent.Find(part);
+			parent = t != null ? t : Child(parent, part).transform;
+		}
+		return parent.gameObject;
+	}
+
+	/// <summary>
+	/// Fills the game components of each object (and its children) as a saved scene would, then wakes
+	/// the objects in the order given. keep: DontDestroyOnLoad.
+	/// </summary>
+	public static void Wake(bool keep, params Component[] comps)
+	{
+		foreach (Component c in comps)
+			foreach (Component k in c.GetComponentsInChildren<Component>(true))
+				if (k.GetType().Assembly == game)
+					Fill(k, k.transform, 2);
+		foreach (Component c in comps)
+		{
+			GameObject root = c.transform.root.gameObject;
+			if (keep)
+				UnityEngine.Object.DontDestroyOnLoad(root);
+			root.SetActive(true);
+		}
+	}
+
+	/// <summary>
+	/// For each serialized field left null: a widget or GameObject field gets a fresh child named after
+	/// the field, a string "", an array or list an empty one, a serializable class a filled instance.
+	/// </summary>
+	public static void Fill(object target, Transform owner, int depth)
+	{
+		for (Type t = target.GetType(); t != null && t.Assembly == game; t = t.BaseType)
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)))
+					continue;
+				if (f.GetValue(target) != null)
+					continue;
+				object v = Value(f.FieldType, f.Name, owner, depth);
+				if (v != null)
+					f.SetValue(target, v);
+			}
+	}
+
+	static object Value(Type ft, string name, Transform owner, int depth)
+	{
+		if (ft == typeof(string))
+			return "";
+		if (ft == typeof(GameObject))
+			return Child(owner, name);
+		if (typeof(Component).IsAssignableFrom(ft))
+		{
+			if (ft.IsAbstract || ft == typeof(MonoBehaviour) || ft == typeof(Behaviour) || ft == typeof(Component))
+				return null;
+			GameObject g = Child(owner, name);
+			Component c = ft == typeof(Transform) ? g.transform : g.AddComponent(ft);
+			if (ft.Assembly == game && depth > 0)
+				Fill(c, g.transform, depth - 1);
+			return c;
+		}
+		if (ft.IsArray)
+			return Array.CreateInstance(ft.GetElementType(), 0);
+		if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+			return Activator.CreateInstance(ft);
+		if (ft.IsClass && ft.Assembly == game && depth > 0 && ft.IsDefined(typeof(SerializableAttribute), false)
+			&& !typeof(UnityEngine.Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+		{
+			object o = Activator.CreateInstance(ft);
+			Fill(o, owner, depth - 1);
+			return o;
+		}
+		return null;
+	}
+}
