@@ -483,10 +483,10 @@ public class Server : MonoBehaviour {
 
             responseData = receivedData.ToArray();
 
+            status = ((HttpWebResponse)response).StatusCode;
+
             responseStream.Close();
             response.Close();
-
-            status = ((HttpWebResponse)response).StatusCode;
         }
         catch (Exception e) {
             Debug.Log("Do Request Error: " + e.Message);

@@ -13,14 +13,14 @@ public class UIClubManager : MonoBehaviour
 	/// </summary>
 	public UICamera uiCamera;
 
-	void Awake()
+	protected void Awake()
 	{
 		instance = this;
 		if (uiCamera == null)
 			uiCamera = GetComponentInChildren<UICamera>();
 	}
 
-	void OnDestroy()
+	protected void OnDestroy()
 	{
 		if (instance == this)
 			instance = null;

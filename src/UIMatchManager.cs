@@ -1,34 +1,6 @@
-using UnityEngine;
-
 /// <summary>
-/// UI manager of the match scene: BlockUICamera stops and restarts the input of its UI camera (while
-/// a server request is pending).
+/// UI manager of the match scene: the same camera block as the club scene's (one scene is loaded at a time).
 /// </summary>
-public class UIMatchManager : MonoBehaviour
+public class UIMatchManager : UIClubManager
 {
-	static UIMatchManager instance;
-
-	/// <summary>
-	/// The UI camera's input; found under this object when not set.
-	/// </summary>
-	public UICamera uiCamera;
-
-	void Awake()
-	{
-		instance = this;
-		if (uiCamera == null)
-			uiCamera = GetComponentInChildren<UICamera>();
-	}
-
-	void OnDestroy()
-	{
-		if (instance == this)
-			instance = null;
-	}
-
-	public static void BlockUICamera(bool block)
-	{
-		if (instance != null && instance.uiCamera != null)
-			instance.uiCamera.enabled = !block;
-	}
 }

@@ -68,16 +68,15 @@ public static class GameStart
 		logo.SetActive(false);
 		splash.splashScreens = new[] { logo };
 
-		Wake(true, Make<Loom>("Loom"), constants, Make<Server>("Server"), session, Make<DataManager>("DataManager"), assets,
-			Make<GameTime>("GameTime"), Make<PlayerData>("PlayerData"), Make<ClubData>("ClubData"), parameters,
-			Make<MatchData>("MatchData"), Make<OfflineData>("OfflineData"), Make<GuildData>("GuildData"),
-			Make<SocialData>("SocialData"), Make<GameData.LeaderboardData>("LeaderboardData"), Make<ShopData>("ShopData"),
-			Make<InAppPurchase>("InAppPurchase"), Make<Store>("Store"), Make<SpecialOfferData>("SpecialOfferData"),
-			Make<AchievementsData>("AchievementsData"), Make<ContractsManager>("ContractsManager"),
-			Make<OptionsData>("OptionsData"), Make<GameNotification>("GameNotification"),
-			Make<FacebookController>("FacebookController"), Make<LeaderboardNotifier>("LeaderboardNotifier"),
-			sfx, Make<SoundMusicManager>("SoundMusicManager"), references, Make<PersistentObject>("PersistentObject"),
-			popups, waiting, Make<UILoadingPopup>("UILoadingPopup"), splash);
+		Wake(true, Make<Loom>("Loom"), constants, popups, waiting, references, sfx, Make<SoundMusicManager>("SoundMusicManager"),
+			Make<PersistentObject>("PersistentObject"), Make<UILoadingPopup>("UILoadingPopup"), Make<Server>("Server"), session,
+			Make<DataManager>("DataManager"), assets, Make<GameTime>("GameTime"), Make<PlayerData>("PlayerData"),
+			Make<ClubData>("ClubData"), parameters, Make<MatchData>("MatchData"), Make<OfflineData>("OfflineData"),
+			Make<GuildData>("GuildData"), Make<SocialData>("SocialData"), Make<GameData.LeaderboardData>("LeaderboardData"),
+			Make<ShopData>("ShopData"), Make<InAppPurchase>("InAppPurchase"), Make<Store>("Store"),
+			Make<SpecialOfferData>("SpecialOfferData"), Make<AchievementsData>("AchievementsData"),
+			Make<ContractsManager>("ContractsManager"), Make<OptionsData>("OptionsData"), Make<GameNotification>("GameNotification"),
+			Make<FacebookController>("FacebookController"), Make<LeaderboardNotifier>("LeaderboardNotifier"), splash);
 	}
 
 	static void Login()

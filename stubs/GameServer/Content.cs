@@ -42,7 +42,7 @@ namespace GameServer
 		public int[] PL(string name) { return Ints(Text(name)); }
 		public StructDef Structure(int id) { return Structures.FirstOrDefault(s => s.Id == id); }
 
-		public static int N(string[] r, int i) { return i < r.Length && int.TryParse(r[i], out var v) ? v : 0; }
+		public static int N(string[] r, int i) { return r != null && i < r.Length && int.TryParse(r[i], out var v) ? v : 0; }
 		public static int[] Ints(string s) { return s.Length == 0 ? new int[0] : s.Split(',').Select(x => int.Parse(x)).ToArray(); }
 	}
 

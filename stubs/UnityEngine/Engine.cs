@@ -113,9 +113,11 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void ChangeActivation(GameObject root, Action change)
+		internal static void ChangeActivation(GameObject root, Action change) { ChangeActivation(new GameObject[] { root }, change); }
+		internal static void ChangeActivation(GameObject[] roots, Action change)
 		{
-			List<GameObject> l = Subtree(root);
+			List<GameObject> l = new List<GameObject>();
+			foreach (GameObject r in roots) AddSubtree(r, l);
 			bool[] before = l.ConvertAll(g => g.Live).ToArray();
 			change();
 			for (int i = 0; i < l.Count; i++)

@@ -48,6 +48,12 @@ namespace UnityEngine
 		/// <summary>Holds a key (or mouse button: KeyCode.Mouse0..) down until released; GetKeyDown/Up see the change in the next frame.</summary>
 		public static void SetKey(KeyCode key, bool down) { Input.Set(key, down); }
 
+		/// <summary>Activates several objects as one scene load does: all are active before the first Awake runs.</summary>
+		public static void Activate(params GameObject[] roots)
+		{
+			Engine.ChangeActivation(roots, delegate { foreach (GameObject g in roots) g.activeField = true; });
+		}
+
 		public static void SendApplicationPause(bool paused) { SendAll("OnApplicationPause", paused, true); }
 		public static void SendApplicationQuit() { SendAll("OnApplicationQuit", null, false); }
 
