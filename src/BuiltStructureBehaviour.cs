@@ -540,7 +540,7 @@ public class BuiltStructureBehaviour : IBehaviour
         HideIcon();
         trainingCompletedTween.Reset();
         // Starts the four-second fallback that collects whatever the player does not click.
-        StartCoroutine(CollectRewardAfterWait());
+        StartCoroutine("CollectRewardAfterWait");
     }
 
     private void HideIcon()
@@ -559,8 +559,6 @@ public class BuiltStructureBehaviour : IBehaviour
         // auto-collect keeps running.
         if (tweeningBooster || tBooster >= 1)
         {
-            // StopCoroutine by name only stops coroutines started with the string overload; the
-            // shown StartCoroutine call passes the enumerator.
             StopCoroutine("CollectRewardAfterWait");
             droppedReward = false;
         }

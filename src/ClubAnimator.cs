@@ -260,7 +260,7 @@ public class ClubAnimator : MonoBehaviour
     {
         if (Instance != null) 
         {
-            if (playerType == AIMovement.PlayerType.COACH) 
+            if (playerType != AIMovement.PlayerType.Runner) 
             {
                 if (Instance.groundNodes.Count == 0) 
                 {

@@ -149,13 +149,13 @@ public class ClubController : MonoBehaviour
     }
 
     /// <summary>
-    /// The default of -1 means no slot; only values above zero count as used.
+    /// The default of -1 means no slot; slot 0 is a real slot.
     /// </summary>
     public static bool IsPlayerAvatarUsed
     {
         get
         {
-            return ClubController.Instance.playerAvatarUsedInSlot > 0;
+            return ClubController.Instance.playerAvatarUsedInSlot >= 0;
         }
     }
 

@@ -107,13 +107,16 @@ public class FacebookController : MonoBehaviour
     }
 	
 	/// <summary>
-	/// Each call adds the handlers again, so call it once per instance.
+	/// Each call removes the handlers before adding them, so repeated calls do not pile them up.
 	/// </summary>
 	public void Initialize()
 	{
+		OnUpdateFacebookFriendsSuccess -= FacebookFriendsUpdated;
 		OnUpdateFacebookFriendsSuccess += FacebookFriendsUpdated;
 
+		FacebookManager.sessionOpenedEvent -= LoginSuccessful;
 		FacebookManager.sessionOpenedEvent += LoginSuccessful;
+		FacebookManager.loginFailedEvent -= LoginFailed;
 		FacebookManager.loginFailedEvent += LoginFailed;
 
 		FacebookAndroid.init(true);

@@ -241,7 +241,7 @@ public class FieldViewer3DInGame : FieldViewer3D
                     List<Defense.ResultConfig> talentConfigs = sideSelected == Side.Left ? defense.talentLeftConfigs : defense.talentRightConfig;
                     Defense.ResultConfig talentConfig = talentConfigs.Find(r => r.result == finalResult);
 
-                    NewDefensiveReactionAnimation(talentConfig.animation, sideSelected, talentConfig.secAnimationHideKeeper);
+                    NewDefensiveReactionAnimation(talentConfig.animation, sideSelected, talentConfig.animationHideKeeper);
 
                     // The last-scene timing is reported only on the final animation of the chain;
                     // a goal defers it to the celebration.

@@ -295,7 +295,7 @@ public class GameNotification : MonoBehaviour
 			if(ClubData.BuiltStructures[i].State == StructureState.Upgrading)
 			{
 				DateTime serverTime = ClubData.BuiltStructures[i].ProcessStartTime.Subtract(GameTime.ServerDateDiff);
-				DateTime endProcessTime = serverTime.AddSeconds(ClubData.BuiltStructures[i].TimeToFinishProcess);
+				DateTime endProcessTime = serverTime.AddSeconds(ClubData.BuiltStructures[i].Structure.Levels[ClubData.BuiltStructures[i].Level + 1].WaitTime);
 					
 				TimeSpan timeRemaining = endProcessTime.Subtract(System.DateTime.Now);
 				if(timeRemaining.TotalSeconds > greatestTimeRemaining)		

@@ -507,7 +507,7 @@ public class GuildData : MonoBehaviour
             GuildMatch.Member member = guildMembers.Find ((GuildMatch.Member m) => {return m.Name == SessionManager.PlayerName;});
             // Return the past used booster to the non game boosters.
             if (member.Boosters[slot] != null)
-                member.Boosters[slot].Increase (1, true);
+                member.Boosters[slot].Increase (1, false);
 
             member.Boosters[slot] = booster;
             booster.Decrease (1, false);

@@ -75,8 +75,8 @@ public static class GameStart
 			Make<GuildData>("GuildData"), Make<SocialData>("SocialData"), Make<GameData.LeaderboardData>("LeaderboardData"),
 			Make<ShopData>("ShopData"), Make<InAppPurchase>("InAppPurchase"), Make<Store>("Store"),
 			Make<SpecialOfferData>("SpecialOfferData"), Make<AchievementsData>("AchievementsData"),
-			Make<ContractsManager>("ContractsManager"), Make<OptionsData>("OptionsData"), Make<GameNotification>("GameNotification"),
-			Make<FacebookController>("FacebookController"), Make<LeaderboardNotifier>("LeaderboardNotifier"), splash);
+			Make<ContractsManager>("ContractsManager"), Make<GameNotification>("GameNotification"), Make<FacebookController>("FacebookController"),
+			Make<LeaderboardNotifier>("LeaderboardNotifier"), Make<OptionsData>("OptionsData"), splash);
 	}
 
 	static void Login()
@@ -92,12 +92,156 @@ public static class GameStart
 		Wake(false, loginPopup, progress, Make<AutomaticLoginProcess>("AutomaticLoginProcess"), config);
 	}
 
+	/// <summary>Club popups ClubGUICreator instantiates: prefab path under Prefabs/_GUI/Club/, then its class.</summary>
+	static readonly string[] clubPopups =
+	{
+		"Club", "UIClubScreen", "BuildStructPopUp", "UIBuildPopUp", "GuildPopUp", "UIGuildPopUp2",
+		"MarketingCenterPopUp", "UIMarketingCenterPopUp", "NoGuildPopUp", "UIInitialGuildPopUp", "StructPopUp", "UIStructurePopUp",
+		"Store", "UIStoreScreen", "TournamentResultsPopUp", "UIGuildTournamentResultPopUp", "UIUpSellPopUp", "UIUpSellPopUp",
+		"UIUnlockSlotPopup", "UIUnlockSlotPopUp", "TournamentCancel", "UITournamentCancel", "ClubManager", "UIClubManager",
+		"BoosterPopUp", "UIBoosterPopUp", "SocialPopUp", "UISocialPopUp", "OptionsPopUp", "UIOptionsPopUp",
+		"GuildRewardPopUp", "UIGuildRewardPopUp", "SpecialOfferPopUp", "UISpecialOfferPopUp", "MatchPopUp", "UILoadingScreen"
+	};
+
+	/// <summary>Slot layout of every club level: slot id and slot type.</summary>
+	static readonly int[,] slots = { { 1, 0 }, { 2, 0 }, { 3, 1 }, { 4, 1 }, { 5, 0 }, { 6, 1 }, { 7, 0 }, { 8, 1 } };
+
+	static void ClubResources()
+	{
+		for (int level = 1; level <= 3; level++)
+		{
+			Prefab("Slots_" + level, null, delegate(Component root)
+			{
+				for (int i = 0; i < slots.GetLength(0); i++)
+				{
+					var slot = Make<StructureSlot>("Slot" + slots[i, 0], root.transform);
+					slot.gameObject.AddComponent<MeshRenderer>();
+					slot.transform.localPosition = new Vector3(10f * i, 0f, 0f);
+					Set(slot, "id", slots[i, 0]);
+					slot.SlotType = (StructureSlotType)slots[i, 1];
+					slot.signPrefab = Prefab("Prefabs/Club/SlotSign", null);
+					slot.feedbackPrefab = Prefab("Prefabs/Club/SlotFeedback", "StructureFeedback");
+					slot.signFeedbackPrefab = Prefab("Prefabs/Club/SlotSignFeedback", null);
+					slot.fameRequiredLabel = new[] { Make<UILabel>("FameLabel", slot.transform) };
+				}
+			});
+			Prefab("ClubLevel_" + level, "ClubCenterController");
+		}
+	}
+
 	static void Club()
 	{
+		ClubResources();
+		var rig = Make<CameraControl>("CameraRig");
+		rig.cameraPositions = new[] { new Vector3(0f, 30f, -30f) };
+		rig.gameObject.AddComponent<DragRecognizer>();
+		rig.gameObject.AddComponent<PinchRecognizer>();
+		var cam = Make<Camera>("Main Camera", rig.transform);
+		cam.tag = "MainCamera";
+		var tutorials = Make<TutorialManager>("TutorialManager");
+		tutorials.harvestTutorial = Tutorial<HarvestTutorial, HarvestTutorialStep>("HarvestTutorial", 20, "harvestTutorial");
+		var uiRoot = Child(null, "UI Root");
+		uiRoot.SetActive(false);
+		var uiCam = Make<Camera>("Camera", uiRoot.transform);
+		uiCam.gameObject.AddComponent<UICamera>();
+		var gui = Make<ClubGUICreator>("ClubGUICreator", uiRoot.transform);
+		var prefabs = new List<GameObject>();
+		for (int i = 0; i < clubPopups.Length; i += 2)
+		{
+			string type = clubPopups[i + 1];
+			prefabs.Add(Prefab("Prefabs/_GUI/Club/" + clubPopups[i], type, delegate(Component c)
+			{
+				var hud = c as UIClubScreen;
+				if (hud != null)
+					hud.uiCam = uiCam;
+				var loading = c as UILoadingScreen;
+				if (loading != null)
+					loading.gameSceneName = "Match";
+			}));
+		}
+		gui.gameObjectPrefabsToInstantiate = prefabs.ToArray();
+		var market = Make<MarketingCenterBehaviour>("MarketingCenter");
+		market.gameObject.AddComponent<BoxCollider>();
+		var club = Make<ClubController>("ClubController");
+		club.mainCam = cam;
+		Set(club, "canInteract", true);
+		Wake(false, rig, tutorials, gui, market, Make<Spawner>("Spawner"), club);
+	}
+
+	/// <summary>
+	/// A tutorial object (inactive until TutorialManager starts it) with its steps.
+	/// </summary>
+	static GameObject Tutorial<T, TStep>(string name, int steps, string backField) where T : Component where TStep : Component
+	{
+		var tutorial = Make<T>(name);
+		Steps<TStep>(tutorial, steps, backField);
+		Fill(tutorial, tutorial.transform, 2);
+		return tutorial.gameObject;
+	}
+
+	/// <summary>Steps under the tutorial: each knows its tutorial, its targets stay unset as in the scene.</summary>
+	static void Steps<TStep>(Component tutorial, int steps, string backField) where TStep : Component
+	{
+		var list = new TStep[steps];
+		for (int i = 0; i < steps; i++)
+		{
+			list[i] = Make<TStep>("Step" + i, tutorial.transform);
+			list[i].GetType().GetField(backField).SetValue(list[i], tutorial);
+		}
+		tutorial.GetType().GetField("tutorialSteps").SetValue(tutorial, list);
 	}
 
 	static void Match()
 	{
+		var manager = Make<UIMatchManager>("UIMatchManager");
+		var kickOff = Make<UIKickOffScreen>("KickOffScreen");
+		var screen = Make<UIMatchScreen>("MatchScreen");
+		Path(screen.transform, "Panel/Common/Top/Player/UIShieldBuilder").AddComponent<UIShieldBuilder>();
+		Path(screen.transform, "Panel/Common/Top/Opponent/UIShieldBuilder").AddComponent<UIShieldBuilder>();
+		screen.clockSlider = Make<UISprite>("ClockSlider", Path(screen.transform, "Panel/Common/Clock").transform);
+		var result = Make<UIResultScreen>("ResultScreen");
+		result.storeGameObjectPrefab = Prefab("Prefabs/_GUI/Club/Store", "UIStoreScreen");
+		Path(result.transform, "Panel/Center/Player/TweenScorePlayer/UIShieldBuilder").AddComponent<UIShieldBuilder>();
+		Path(result.transform, "Panel/Center/Opponent/TweenScoreOpp/UIShieldBuilder").AddComponent<UIShieldBuilder>();
+
+		var field = Make<FieldViewer3DInGame>("FieldViewer3D");
+		var material = new Material(Shader.Find("Diffuse"));
+		field.rivalUniforms = field.rivalGoalKeeperUniforms = field.rivalGoalKeeperSkins = new[] { material };
+		field.matchConfig = ScriptableObject.CreateInstance<MatchConfig>();
+		field.matchConfig.playerGoalCommemorations = new List<GameObject> { Prefab("Prefabs/Match/PlayerGoal", null) };
+		field.matchConfig.rivalGoalCommemorations = new List<GameObject> { Prefab("Prefabs/Match/RivalGoal", null) };
+		field.preMatch = Prefab("Prefabs/Match/PreMatch", null);
+		field.posMatch = Prefab("Prefabs/Match/PosMatch", null);
+		GameObject stadium = Child(field.transform, "Stadium");
+		Child(stadium.transform, "gol_animated").AddComponent<Animation>();
+		field.stadiums = new List<FieldViewer3DInGame.StadiumConfig> { new FieldViewer3DInGame.StadiumConfig { minFame = 0, obj = stadium } };
+
+		var tutorials = Make<TutorialManager>("TutorialManager");
+		var tutorial = Child(null, "MatchTutorial");
+		tutorial.SetActive(false);
+		var story = Make<StorySequence>("StorySequence", tutorial.transform);
+		var matchTutorial = Make<MatchTutorial>("Tutorial", tutorial.transform);
+		matchTutorial.gameObject.SetActive(false);
+		matchTutorial.storySequence = story;
+		Steps<MatchTutorialStep>(matchTutorial, 12, "matchTutorial");
+		story.matchTutorial = matchTutorial;
+		story.gameObject.AddComponent<Animation>().clip = new AnimationClip { name = "Story0" };
+		story.clipNames = new string[13];
+		story.storyTexts = new GameObject[13];
+		for (int i = 0; i < 13; i++)
+		{
+			story.clipNames[i] = "Story" + i;
+			story.storyTexts[i] = Make<StoryText>("Text" + i, story.transform).gameObject;
+		}
+		story.scenes = new GameObject[10];
+		for (int i = 0; i < story.scenes.Length; i++)
+			story.scenes[i] = Child(story.transform, "Scene" + i);
+		story.tutorialTalk = Make<Animation>("TutorialTalk", story.transform).gameObject;
+		story.uiStatsPrefab = Prefab("Prefabs/_GUI/Club/PlayerStatsPopUp", "UIStatsPopUp");
+		Fill(story, story.transform, 2);
+		Fill(matchTutorial, matchTutorial.transform, 2);
+		tutorials.matchTutorial = tutorial;
+		Wake(false, manager, tutorials, kickOff, screen, result, field);
 	}
 
 	static void OfflineCup()

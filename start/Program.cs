@@ -36,6 +36,7 @@ public static class Program
 				Console.WriteLine("[start] scene " + scene + " reached at " + Time.time.ToString("0.0") + " s");
 				if ((scene == "Club" || scene == "Match") && reached < 0f)
 					reached = Time.time;
+				if (scene == "Match" && Environment.GetEnvironmentVariable("TMP_TUT") != null) ParametersData.GenerateTutorial1Data();
 			}
 			UIMessagePopup p = UIPopupProxy.Instance != null ? UIPopupProxy.Instance.Popup : null;
 			if (p != null && p.IsOpen != popup)
@@ -44,12 +45,14 @@ public static class Program
 				if (popup)
 					Console.WriteLine("[start] popup: " + p.descLabel.text);
 			}
+			if (scene == "Match" && Environment.GetEnvironmentVariable("TMP_SKIP") != null && Time.time - reached > 3f && UIGameData.CurrentTutorial == -1) { Console.WriteLine("TMP skip story"); UIGameData.CurrentTutorial++; UILoadingPopup.LoadClub(); reached = -1f; }
 			if (Host.QuitRequested)
 				return true;
 			return seconds > 0f ? Time.time >= seconds : reached >= 0f && Time.time - reached >= 10f;
 		}, 100000, 5);
 
 		Console.WriteLine("[start] " + GameStart.DataSummary());
+		if (Environment.GetEnvironmentVariable("TMP_TUT") != null) Console.WriteLine("TMP controller " + MatchData.GetController() + " tutorial " + (TutorialManager.Instance ? "" + TutorialManager.Instance.GetTutorial() : "none") + " story " + UnityEngine.Object.FindObjectOfType(typeof(StorySequence)));
 		Console.WriteLine("[start] stopped in scene " + Application.loadedLevelName + " at " + Time.time.ToString("0.0") + " s");
 		Environment.Exit(0);
 		return 0;

@@ -53,6 +53,26 @@ static class SceneKit
 	}
 
 	/// <summary>
+	/// A prefab that Resources.Load(path) returns: an object holding the given component (by class name;
+	/// a plain object when the class is not there), set up by setup and filled, kept out of the scene.
+	/// </summary>
+	public static GameObject Prefab(string path, string type, Action<Component> setup = null)
+	{
+		Type t = type == null ? null : GameType(type);
+		GameObject g = Child(null, path.Substring(path.LastIndexOf('/') + 1));
+		g.SetActive(false);
+		Component c = t != null ? g.AddComponent(t) : g.transform;
+		if (setup != null)
+			setup(c);
+		foreach (Component k in g.GetComponentsInChildren<Component>(true))
+			if (k.GetType().Assembly == game)
+				Fill(k, k.transform, 2);
+		Host.RegisterResource(path, g);
+		g.SetActive(true);
+		return g;
+	}
+
+	/// <summary>
 	/// Fills the game components of each object (and its children) as a saved scene would, then wakes
 	/// the objects in the order given. keep: DontDestroyOnLoad.
 	/// </summary>
@@ -102,6 +122,9 @@ static class SceneKit
 				return null;
 			GameObject g = Child(owner, name);
 			Component c = ft == typeof(Transform) ? g.transform : g.AddComponent(ft);
+			Animation a = c as Animation;
+			if (a != null)
+				a.clip = new AnimationClip { name = name };
 			if (ft.Assembly == game && depth > 0)
 				Fill(c, g.transform, depth - 1);
 			return c;

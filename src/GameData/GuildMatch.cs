@@ -272,7 +272,7 @@ namespace GameData
 				string signatureMoveUserGuildB = (string)eventD[subIndex++];
 				uint goal = (uint)eventD[subIndex++];
 				uint guildGoal = (uint)eventD[subIndex++];
-				string goalMaker = (string)eventD[subIndex++];
+				string goalMaker = (string)GameUtils.RemoveWhiteSpaces(eventD[subIndex++]);
 				uint eventTime = (uint)eventD[subIndex++];
 
 				Event e = new Event();
