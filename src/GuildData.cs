@@ -1105,7 +1105,7 @@ public class GuildData : MonoBehaviour
         }
 
 
-        if (Tournaments == null || Tournaments.FindAll((GuildTournament t) => {return t == null;}) != null)
+        if (Tournaments == null || Tournaments.FindAll((GuildTournament t) => {return t == null;}).Count > 0)
         {
             RefreshTournaments (GameTime.Date.AddYears (-1));
             return;
@@ -1115,7 +1115,7 @@ public class GuildData : MonoBehaviour
             tournaments.Add (Tournaments.Find ((GameData.GuildTournament t) => {return t.ID == applied.TournamentID;}));
         });
 
-        tournaments.Sort ((t1, t2) => {return GameTime.Date.Hour - GameTime.Date.Hour;});
+        tournaments.Sort ((t1, t2) => {return (int)(t2.StartDate - t1.StartDate).TotalSeconds;});
 
         if (tournaments.Count <= 0 || tournaments [0] == null)
         {
@@ -1186,7 +1186,7 @@ public class GuildData : MonoBehaviour
             GuildMatch match = Matches.Find ((GuildMatch m) => {return m.ID == result.MatchID;});
 
             if (match == null)
-                return;
+                continue;
 
             // Only matches dated after the all-data-loaded time count toward stats, so a restart
             // does not count old matches again.
@@ -1662,7 +1662,7 @@ public class GuildData : MonoBehaviour
         object[] packedData = CustomPacker.Unpack ("<A I 256s 256s 2I", response.bytes, ref start);
 
         List<GameData.GuildCupMatch> tournamentMatches = new List<global::GameData.GuildCupMatch> ();
-        uint tournamentMatchesCount = (uint)response.data[index++];
+        uint tournamentMatchesCount = (uint)packedData[index++];
         for (int i = 0; i < tournamentMatchesCount; i ++)
         {
             object[] tournamentMatchData = (object[])packedData [index++];
@@ -1672,7 +1672,7 @@ public class GuildData : MonoBehaviour
         index = 0;
         packedData = CustomPacker.Unpack ("<A 256s 256s 6s 6s I", response.bytes, ref start);
         List<GameData.GuildInfo> infos = new List<global::GameData.GuildInfo> ();
-        uint guildCount = (uint)response.data[index++];
+        uint guildCount = (uint)packedData[index++];
         for (int i = 0; i < guildCount; i ++)
         {
             object[] guildData = (object[])packedData [index++];

@@ -49,12 +49,9 @@ public abstract class MatchController
 		protected set { currencyGained = value; }
 	}
 
-	/// <summary>
-	/// This shares its backing field with CurrencyGained, so setting one also changes the other.
-	/// </summary>
 	public int HardCurrencyGained {
-		get { return currencyGained; }
-		protected set { currencyGained = value; }
+		get { return hardCurrencyGained; }
+		protected set { hardCurrencyGained = value; }
 	}
 
 	public GameData.MatchEvent.Option LastOptionChoosed { get; protected set; }
@@ -92,7 +89,7 @@ public abstract class MatchController
 	private List<int> availableRivalAvatars;
 	private List<GameData.SignatureMove> signatureMoves;
 	private List<int> signatureMovesIDs;
-	private int xpGained, currencyGained, eventCount;
+	private int xpGained, currencyGained, hardCurrencyGained, eventCount;
 
 	public MatchController ()
 	{

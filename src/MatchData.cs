@@ -339,7 +339,7 @@ public class MatchData:MonoBehaviour
 
 		if(result == MatchResult.Win)
 			UIGameData.Victories++;
-		else if(result == MatchResult.Defeat)
+		else if(result == MatchResult.Lose)
 			UIGameData.Defeats++;
 	}
 	
@@ -467,17 +467,24 @@ public class MatchData:MonoBehaviour
 		{
 			get
 			{
-				object[] data = new object[9];
+				object[] data = new object[18];
 				uint count = 0;
 				data[count++] = rivalName;
 				data[count++] = rivalTalentPoints.Data;
+				data[count++] = (uint)rivalAvatar.hair;
+				data[count++] = rivalAvatar.beard ? 1u : 0u;
+				data[count++] = (uint)rivalAvatar.uniform;
+				data[count++] = rivalAvatar.hairColor1.ToHex();
+				data[count++] = rivalAvatar.hairColor2.ToHex();
+				data[count++] = rivalAvatar.uniformColor1.ToHex();
+				data[count++] = rivalAvatar.uniformColor2.ToHex();
+				data[count++] = rivalAvatar.uniformColor3.ToHex();
+				data[count++] = rivalAvatar.skinColor.ToHex();
 				data[count++] = eventCount;
 				data[count++] = playerGoals;
 				data[count++] = ownPlayerGoals;
 				data[count++] = rivalGoals;
 				data[count++] = totalEvents;
-				data[count++] = superWinCount;
-				data[count++] = winCount;
 				data[count++] = eventID;
 				object[] signatureMovesData = new object[signatureMoves.Count];
 				for(int i=0;i<signatureMoves.Count;i++)

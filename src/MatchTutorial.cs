@@ -65,11 +65,10 @@ public class MatchTutorial : MonoBehaviour
 		
 		UIMatchScreen.Instance.NewEvent();
 		
-		tutorialSteps[currentTutorial].SetAsCurrent();
-		
-		// Captured after the first step is set so prepareHand can flip the hand by scaling this
+		// Captured before the first step is set so prepareHand can flip the hand by scaling this
 		// base value.
 		handScale = hand.transform.localScale;
+		tutorialSteps[currentTutorial].SetAsCurrent();
 	}
 	
 	private void Update ()

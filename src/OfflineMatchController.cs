@@ -89,10 +89,8 @@ public class OfflineMatchController : MatchController
 
         int nextMatchEvent = (int)MatchData.MatchEvent.EventArea;
         int minValue = playerPoints < rivalPoints ? playerPoints : rivalPoints;
-        // ParametersData.MatchSuperPercentage/100 is integer division if the value is an int, e.g.
-        // 30/100 = 0, so any nonzero gap counts as super. A strict > is used here, while the
-        // tutorial uses >=.
-        bool isSuper = Mathf.Abs(playerPoints - rivalPoints) > minValue * ( ParametersData.MatchSuperPercentage/100 );
+        // A strict > is used here, while the tutorial uses >=.
+        bool isSuper = Mathf.Abs(playerPoints - rivalPoints) > minValue * ( ParametersData.MatchSuperPercentage/100f );
         // A tie counts as a loss.
         if (playerPoints > rivalPoints)
         {
@@ -138,7 +136,6 @@ public class OfflineMatchController : MatchController
             else
             {
                 PlayerGoals++;
-                OwnPlayerGoals++;
             }
         }
 

@@ -139,10 +139,11 @@ public class PlayerData : MonoBehaviour
             teamPlayersHairColor2 = new List<string>();
             teamPlayersSkinColor = new List<string>();
 
-            // The constructor also adds eleven teammates to the live PlayerData singleton, so
-            // every new Data, including the one Load creates, does this.
-            for (int i = 0; i < 11; i++) //init with 11 new players
-                TeamPlayers.Add(PlayerData.GenerateTeamPlayer());
+            // The constructor also gives the live PlayerData singleton its eleven teammates when
+            // it has none yet (a new player).
+            if (TeamPlayers.Count == 0)
+                for (int i = 0; i < 11; i++) //init with 11 new players
+                    TeamPlayers.Add(PlayerData.GenerateTeamPlayer());
 
             lastFameUpTime = null;
         }

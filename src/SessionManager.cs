@@ -228,10 +228,6 @@ public class SessionManager : MonoBehaviour {
                 LoginData loginData = new LoginData();
                 loginData.tutorialStep = -1;
 
-                // OnLogged listeners run before loginData is stored and before the starting
-                // currency is set.
-                if(OnLogged != null) OnLogged(loginData);
-
                 uint index = 1;
                 DateTime serverTime = new DateTime(
                     (int) (uint) response.data[index++], 
@@ -242,7 +238,11 @@ public class SessionManager : MonoBehaviour {
                     (int) (uint) response.data[index++]
                 );
 
-                DataManager.ServerTimeDownloaded(serverTime);
+                loginData.serverTime = serverTime;
+
+                // OnLogged listeners run before loginData is stored and before the starting
+                // currency is set.
+                if(OnLogged != null) OnLogged(loginData);
 
                 SessionManager.loginData = loginData;
 

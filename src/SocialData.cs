@@ -91,7 +91,7 @@ public class SocialData : MonoBehaviour
 
 	public static void ListUserFriends ()
 	{
-		Server.Request(RequestType.ListFriends, Instance.ListedUserFriends);
+		Server.Request(RequestType.ListFriends, Instance.ListedUserFriends, SessionManager.PlayerID);
 	}
 
 	/// <summary>
@@ -316,7 +316,7 @@ public class SocialData : MonoBehaviour
 
 	public static void RefreshFriendInvitations()
 	{
-		Server.Request(RequestType.ListFriendRequests, OnListFriendInvitations);
+		Server.Request(RequestType.ListFriendRequests, OnListFriendInvitations, SessionManager.PlayerID);
 	}
 
 	/// <summary>

@@ -161,12 +161,10 @@ public class StorySequence : MonoBehaviour
             }
 
             endedAnimation = false;
-            // The next clip is started by name, yet the timer below uses animation.clip, the
-            // default clip's length.
             animation.Play(clipNames[++currentAnimation]);
             
             CancelInvoke("EndedAnimation");
-            Invoke("EndedAnimation", animation.clip.length);
+            Invoke("EndedAnimation", animation[clipNames[currentAnimation]].length);
         }
         else
         {

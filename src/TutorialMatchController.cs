@@ -82,7 +82,7 @@ public class TutorialMatchController : MatchController
 		int nextMatchEvent = (int)MatchData.MatchEvent.EventArea;
 		int minValue = playerPoints < rivalPoints ? playerPoints : rivalPoints;
 		// Uses >= where the offline match uses >, so an equal margin still counts as super.
-		bool isSuper = Math.Abs(playerPoints - rivalPoints) >= minValue * ( ParametersData.MatchSuperPercentage /100 );
+		bool isSuper = Math.Abs(playerPoints - rivalPoints) >= minValue * ( ParametersData.MatchSuperPercentage /100f );
 		if (playerPoints > rivalPoints)
 		{
 			if (isSuper)

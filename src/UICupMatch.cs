@@ -39,10 +39,10 @@ public class UICupMatch : MonoBehaviour
 
         infoLabel.text = leftTeamGoals + " - " + rightTeamGoals;
 
-        // The marker goes to the side with more goals, so on a tie (2 - 2) it lands on the right
+        // The marker goes to the side with fewer goals, so on a tie (2 - 2) it lands on the right
         // shield.
         if (loserSprite)
-            SetLoserSpritePosition(leftTeamGoals > rightTeamGoals ? leftTeam.shield.transform.position : rightTeam.shield.transform.position);
+            SetLoserSpritePosition(leftTeamGoals < rightTeamGoals ? leftTeam.shield.transform.position : rightTeam.shield.transform.position);
     }
     
     public void SetFutureMatch(GameData.GuildInfo guildA, GameData.GuildInfo guildB, bool isPlayerMatch)

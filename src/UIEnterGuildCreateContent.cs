@@ -56,6 +56,7 @@ public class UIEnterGuildCreateContent : UIPopUpContent
 	{
 		// An empty name is ignored.
 		if(string.IsNullOrEmpty(nameInput.text)) return;
+		GuildData.Create(nameInput.text, PlayerData.Avatar.shieldShape, PlayerData.Avatar.uniform, false, PlayerData.Avatar.uniformColor1, PlayerData.Avatar.uniformColor2, PlayerData.Avatar.uniformColor3, string.Empty, typeSelected == 1, 0);
 	}
 	
 	private void OnCreateGuild(GameData.GuildInfo info)

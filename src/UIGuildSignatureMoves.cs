@@ -175,6 +175,7 @@ public class UIGuildSignatureMoves : MonoBehaviour {
 
         for (i = 0; i < minIndex; i++)
         {
+            signatureMoves[i].gameObject.SetActive(true);
             signatureMoves[i].collider.enabled = true;
 
             UISprite sprite = signatureMoves[i].tweenTarget.GetComponent<UISprite>();
@@ -185,8 +186,7 @@ public class UIGuildSignatureMoves : MonoBehaviour {
         // unavailable signature moves
         while (i < signatureMoves.Count)
         {
-            // Leftover buttons are hidden; nothing here turns them back on, so a later call with
-            // more moves leaves them hidden.
+            // Leftover buttons are hidden; the loop above shows them again on a later call.
             signatureMoves[i++].gameObject.SetActive(false);
         }
 

@@ -110,7 +110,7 @@ public class UIKickOffScreen : UIScreen
 			MatchData.NewOfflineMatch(OfflineData.CurrentCup.Teams[OfflineData.CurrentCup.Victories].Name,
 			                          OfflineData.CurrentCup.Teams[OfflineData.CurrentCup.Victories].Talents);
 		}
-		else if (UIGameData.MatchType == MatchType.OnlineMatch)
+		else if (UIGameData.MatchType == MatchType.RandomMatch)
 		{
 			MatchData.NewOnlineMatch();
 		}

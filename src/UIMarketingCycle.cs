@@ -109,6 +109,7 @@ public class UIMarketingCycle : MonoBehaviour {
 		bg.spriteName = "harvest_training_slot";
 		lockedIcon.enabled = false;
 		iconSprite.spriteName = cycle.SpriteName;
+		iconSprite.enabled = true;
 
 		// Cost and energy labels turn pendingLabelColor when the pending list reports not enough
 		// of that resource.
@@ -128,8 +129,7 @@ public class UIMarketingCycle : MonoBehaviour {
 			label.text = warningText;
 
 		bg.spriteName = "harvest_inactive_slot";
-		// Hides the icon; SetEnabled only sets the sprite name, so a slot reused after this stays
-		// without an icon.
+		// Hides the icon; SetEnabled shows it again.
 		iconSprite.enabled = false;
 	}
 

@@ -38,15 +38,15 @@ public class UIOfflineCupMatches : UIScreen
 
 		// Collects the names of teams not in the selected cup as filler opponents; a name is added
 		// only after it has been compared with every cup team.
+		randomNames.Clear();
 		for(int i = 0; i < OfflineData.Teams.Count; i++)
 		{
 			for(int j = 0; j < manager.selectedCup.Teams.Count; j++)
 			{
-				if(OfflineData.Teams[i].Name != manager.selectedCup.Teams[j].Name)
-				{
-					if(j == manager.selectedCup.Teams.Count-1)
-						randomNames.Add(OfflineData.Teams[i].Name);
-				}
+				if(OfflineData.Teams[i].Name == manager.selectedCup.Teams[j].Name)
+					break;
+				if(j == manager.selectedCup.Teams.Count-1)
+					randomNames.Add(OfflineData.Teams[i].Name);
 			}
 		}
 		for(int k = 0; k < randomTeams.Length; k++)

@@ -30,7 +30,7 @@ public class UIPlayer : MonoBehaviour {
 	{
 		// After one invite the row's buttons are destroyed, which prevents a second invite from
 		// this row.
-		GuildData.InvitePlayer(nameLabel.text, playerID);
+		GuildData.InvitePlayer(playerID, nameLabel.text);
 		foreach(GameObject go in buttonsToDestroy){
 			Destroy(go);
 		}

@@ -11,12 +11,8 @@ public class UITalentPoints : MonoBehaviour
         public List<UISprite> iconsBackground;
         public List<UISprite> arrows;
         public List<UILabel> levels;
-        /// <summary>
-        /// Color takes components from 0 to 1, so values like 210 are clamped and both colors end
-        /// up white unless set in the inspector.
-        /// </summary>
-        public Color lockedColor = new Color(210, 218, 179, 255);
-        public Color unlockedColor = new Color(241, 180, 127, 255);
+        public Color lockedColor = new Color(210 / 255f, 218 / 255f, 179 / 255f, 1f);
+        public Color unlockedColor = new Color(241 / 255f, 180 / 255f, 127 / 255f, 1f);
 
         /// <summary>
         /// Uses the longest list, so every list must hold at least Count entries or the indexing in

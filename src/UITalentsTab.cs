@@ -162,9 +162,9 @@ public class UITalentsTab : UITab
     private void Subtract(Talent talent)
     {
         // A point can be taken back only while some of this session's points are spent. A talent
-        // can never drop below 1. For example, with available 5 and currAvailable 5, nothing can
-        // be subtracted.
-        if (currAvailable >= available || currTalentPoints.Points(talent) <= 1)
+        // can never drop below 1 or below its value when the tab opened. For example, with
+        // available 5 and currAvailable 5, nothing can be subtracted.
+        if (currAvailable >= available || currTalentPoints.Points(talent) <= Mathf.Max(1, initialTalentPoints.Points(talent)))
         {
             return;
         }

@@ -130,7 +130,7 @@ public class UITournamentSignUp : UITab
 		tournamentsToSigIn.RemoveAll(t => t.StartDate <= GameTime.Date || t.Closed);
 
 		// Slots are reused: missing ones are added at the end, extra ones are removed from the
-		// front, then every kept slot is refilled in order.
+		// end, then every kept slot is refilled in order.
 		if(tournamentsToSigIn.Count > slots.Count)
 		{
 			while(tournamentsToSigIn.Count > slots.Count)
@@ -145,8 +145,8 @@ public class UITournamentSignUp : UITab
 		{
 			while(tournamentsToSigIn.Count < slots.Count)
 			{
-				Destroy(slots[0].gameObject);
-				slots.RemoveAt(0);
+				Destroy(slots[slots.Count-1].gameObject);
+				slots.RemoveAt(slots.Count-1);
 			}
 		}
 		

@@ -184,6 +184,7 @@ public class UIVisualTab : UITab
 
     private void OnNameSubmit(string newName)
     {
+        SessionManager.ChangeName(newName);
     }
 
     private void OnNameChanged(Server.RequestResponse response)

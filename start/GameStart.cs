@@ -127,6 +127,40 @@ public static class GameStart
 			});
 			Prefab("ClubLevel_" + level, "ClubCenterController");
 		}
+		foreach (string asset in new[] { "struct_attack_1", "struct_defense_1", "struct_technique_1", "struct_speed_1" })
+			Prefab(asset, "BuiltStructureBehaviour", delegate(Component c) { Building((IBehaviour)c); });
+	}
+
+	/// <summary>
+	/// A club building's parts: reward icon with its tweens, feedback, a mesh per level (3) and the
+	/// construction sites (one ahead of the level). The behaviour starts disabled: the club enables it
+	/// once its data is set.
+	/// </summary>
+	static void Building(IBehaviour b)
+	{
+		b.enabled = false;
+		var icon = Make<UISprite>("RewardIcon", b.transform);
+		icon.gameObject.AddComponent<TweenPosition>();
+		icon.gameObject.AddComponent<TweenAlpha>();
+		icon.gameObject.AddComponent<TweenScale>();
+		icon.gameObject.AddComponent<TweenRotation>();
+		b.rewardIcon = icon;
+		b.rewardIconMessage = icon.gameObject.AddComponent<UIButtonMessage>();
+		b.feedback = Make<StructureFeedback>("Feedback", b.transform);
+		foreach (string drop in new[] { "starDropped", "boosterDropped" })
+		{
+			var sprite = Make<UISprite>(drop, b.feedback.transform);
+			sprite.gameObject.AddComponent<UIButtonMessage>();
+			b.feedback.GetType().GetField(drop).SetValue(b.feedback, sprite.gameObject);
+		}
+		for (int i = 0; i < 4; i++)
+		{
+			if (i < 3)
+				b.upgradeMeshes.Add(Child(b.transform, "Level" + i));
+			GameObject site = Child(b.transform, "Construction" + i);
+			Child(site.transform, "CFXM_GroundSmokeExplosionAlt");
+			b.constructionSiteMeshes.Add(site);
+		}
 	}
 
 	static void Club()
@@ -135,6 +169,7 @@ public static class GameStart
 		var rig = Make<CameraControl>("CameraRig");
 		rig.cameraPositions = new[] { new Vector3(0f, 30f, -30f) };
 		rig.gameObject.AddComponent<DragRecognizer>();
+		rig.dragFilter = rig.gameObject.AddComponent<DragFilter>();
 		rig.gameObject.AddComponent<PinchRecognizer>();
 		var cam = Make<Camera>("Main Camera", rig.transform);
 		cam.tag = "MainCamera";
@@ -162,8 +197,10 @@ public static class GameStart
 		gui.gameObjectPrefabsToInstantiate = prefabs.ToArray();
 		var market = Make<MarketingCenterBehaviour>("MarketingCenter");
 		market.gameObject.AddComponent<BoxCollider>();
+		Building(market);
 		var club = Make<ClubController>("ClubController");
 		club.mainCam = cam;
+		club.signLvlPrefab = Prefab("Prefabs/Club/sign_lvl", null, delegate(Component sign) { Make<UILabel>("Label", sign.transform); });
 		Set(club, "canInteract", true);
 		Wake(false, rig, tutorials, gui, market, Make<Spawner>("Spawner"), club);
 	}
@@ -246,6 +283,47 @@ public static class GameStart
 
 	static void OfflineCup()
 	{
+		var manager = Make<UIOfflineCupManager>("UIOfflineCupManager");
+		var selection = Make<UICupSelectionScreen>("CupSelectionScreen", manager.transform);
+		selection.cupButtons = new List<UICupSelectionButton>();
+		for (int i = 0; i < 6; i++)
+		{
+			var button = Make<UICupSelectionButton>("Cup" + i, selection.transform);
+			button.selectedCup = i;
+			button.button = button.gameObject.AddComponent<UIButton>();
+			button.gameObject.AddComponent<UIButtonMessage>();
+			selection.cupButtons.Add(button);
+		}
+		var cup = Make<UIOfflineCupMatches>("CupMatchesScreen", manager.transform);
+		cup.positions = new Transform[5];
+		for (int i = 0; i < 5; i++)
+			cup.positions[i] = Child(cup.transform, "Round" + i).transform;
+		cup.firstRoundTeams = Labels(cup.transform, "First", 6);
+		cup.secondRoundTeams = Labels(cup.transform, "Second", 3);
+		cup.thirdRoundTeams = Labels(cup.transform, "Third", 2);
+		cup.fourthRoundTeams = Labels(cup.transform, "Fourth", 2);
+		cup.lastRoundTeams = Labels(cup.transform, "Last", 2);
+		cup.randomTeams = Labels(cup.transform, "Random", 16);
+		var matches = Make<UIOfflineScreen>("MatchesScreen", manager.transform);
+		matches.matches = new List<UIMatch>();
+		for (int i = 0; i < 5; i++)
+		{
+			var match = Make<UIMatch>("Match" + i, matches.transform);
+			Make<UILabel>("Label", match.transform);
+			match.colliderButton = match.gameObject.AddComponent<BoxCollider>();
+			matches.matches.Add(match);
+		}
+		var loading = Make<UILoadingScreen>("LoadingScreen", manager.transform);
+		loading.gameSceneName = "Match";
+		Wake(false, manager);
+	}
+
+	static UILabel[] Labels(Transform parent, string name, int count)
+	{
+		var labels = new UILabel[count];
+		for (int i = 0; i < count; i++)
+			labels[i] = Make<UILabel>(name + i, parent);
+		return labels;
 	}
 
 	/// <summary>One line on the player and the data loaded.</summary>

@@ -7,6 +7,8 @@ using UnityEngine;
 static class SceneKit
 {
 	static readonly Assembly game = typeof(Server).Assembly;
+	/// <summary>Objects Fill made; a field of a game class takes one of the tree's own components, not these.</summary>
+	static readonly HashSet<GameObject> made = new HashSet<GameObject>();
 
 	/// <summary>Finds a class of the game by name (null when it is not written yet).</summary>
 	public static Type GameType(string name)
@@ -94,6 +96,8 @@ static class SceneKit
 	/// <summary>
 	/// For each serialized field left null: a widget or GameObject field gets a fresh child named after
 	/// the field, a string "", an array or list an empty one, a serializable class a filled instance.
+	/// A field of a game class takes the component of that class already in the object tree, else a
+	/// fresh child too.
 	/// </summary>
 	public static void Fill(object target, Transform owner, int depth)
 	{
@@ -120,7 +124,12 @@ static class SceneKit
 		{
 			if (ft.IsAbstract || ft == typeof(MonoBehaviour) || ft == typeof(Behaviour) || ft == typeof(Component))
 				return null;
+			if (ft.Assembly == game)
+				foreach (Component k in owner.root.GetComponentsInChildren(ft, true))
+					if (!made.Contains(k.gameObject))
+						return k;
 			GameObject g = Child(owner, name);
+			made.Add(g);
 			Component c = ft == typeof(Transform) ? g.transform : g.AddComponent(ft);
 			Animation a = c as Animation;
 			if (a != null)

@@ -16,9 +16,9 @@ namespace GameData
             {
                 uint index = 0;
 
-                FriendID = (string)data[index++];
-                FriendName = (string)data[index++];
-                FriendFacebook = (string)data[index++];
+                FriendID = (string)GameUtils.RemoveWhiteSpaces(data[index++]);
+                FriendName = (string)GameUtils.RemoveWhiteSpaces(data[index++]);
+                FriendFacebook = (string)GameUtils.RemoveWhiteSpaces(data[index++]);
                 Victories = (int)(uint)data[index++];
                 Fame = (int)(uint)data[index++];
             }

@@ -272,7 +272,7 @@ namespace GameData
 				// matched by name.
 				for (int i = 0 + startIndex; i < size - endIndex; ++i)
 				{
-					object[] leaderboardData = (object[]) data[index + i];
+					object[] leaderboardData = (object[]) data[index + i - startIndex];
 					if ((string)GameUtils.RemoveWhiteSpaces(leaderboardData[0]) == SessionManager.PlayerName)
 					{
 						localPlayerAlreadyInList = true;

@@ -158,8 +158,8 @@ namespace GameData {
 		public List<ActionPendency> UpgradePending() {
 			List<ActionPendency> pending = new List<ActionPendency>();
 			int maxLevel = Levels.Count-1;
-			// With 5 levels maxLevel is 4; a Level of 5 cannot be upgraded further.
-			if (Level > maxLevel) {
+			// With 5 levels maxLevel is 4; a Level of 4 cannot be upgraded further.
+			if (Level >= maxLevel) {
                 pending.Add(new ActionPendency(ActionPendency.Type.MaxLevelReached, maxLevel));
 				return pending;
 			}
@@ -229,8 +229,7 @@ namespace GameData {
 			Server.Request(RequestType.DoneUpgradingMarketingCenter);
 
 			if (OnUpgradeDone != null) {
-				// Levels[Level] is the level just reached; at the top level this index is past the
-				// end of the list.
+				// Levels[Level] is the level just reached.
 				OnUpgradeDone(Levels[Level]);
 			}
         }
