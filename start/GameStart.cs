@@ -20,12 +20,23 @@ public static class GameStart
 
 	public static void RegisterScenes()
 	{
+		Textures("UniformPatterns/pattern_", 31);
+		Textures("CrestPatterns/custom_crest_", 21);
+		ClubPrefabs();
+		MatchPrefabs();
 		Host.RegisterScene(FirstScene, delegate { Wake(false, Make<DownloadObb>("DownloadObb")); });
 		Host.RegisterScene("Persistent", Persistent);
 		Host.RegisterScene("Login", Login);
 		Host.RegisterScene("Club", Club);
 		Host.RegisterScene("Match", Match);
 		Host.RegisterScene("OfflineCup", OfflineCup);
+	}
+
+	/// <summary>The pattern textures the characters and crests load by name: path1..pathN.</summary>
+	static void Textures(string path, int count)
+	{
+		for (int i = 1; i <= count; i++)
+			Host.RegisterResource(path + i, new Texture2D(64, 64) { name = path.Substring(path.IndexOf('/') + 1) + i });
 	}
 
 	static string Embedded(string file)
@@ -85,7 +96,6 @@ public static class GameStart
 		var config = Make<LoginModeConfig>("LoginModeConfig");
 		config.uiLoginPopUp = loginPopup;
 		GameObject root = Child(null, "LoginProgress");
-		root.SetActive(false);
 		var progress = Make<UILoginProgress>("UILoginProgress", root.transform);
 		progress.root = root;
 		progress.statusLabel = new[] { Make<UILabel>("StatusLabel", progress.transform) };
@@ -106,8 +116,11 @@ public static class GameStart
 	/// <summary>Slot layout of every club level: slot id and slot type.</summary>
 	static readonly int[,] slots = { { 1, 0 }, { 2, 0 }, { 3, 1 }, { 4, 1 }, { 5, 0 }, { 6, 1 }, { 7, 0 }, { 8, 1 } };
 
-	static void ClubResources()
+	/// <summary>The club's prefabs: slot layouts and club models per level, buildings, popups.</summary>
+	static void ClubPrefabs()
 	{
+		GameObject sign = Prefab("Prefabs/Club/SlotSign", null), signFeedback = Prefab("Prefabs/Club/SlotSignFeedback", null);
+		GameObject feedback = Prefab("Prefabs/Club/SlotFeedback", "StructureFeedback");
 		for (int level = 1; level <= 3; level++)
 		{
 			Prefab("Slots_" + level, null, delegate(Component root)
@@ -119,9 +132,9 @@ public static class GameStart
 					slot.transform.localPosition = new Vector3(10f * i, 0f, 0f);
 					Set(slot, "id", slots[i, 0]);
 					slot.SlotType = (StructureSlotType)slots[i, 1];
-					slot.signPrefab = Prefab("Prefabs/Club/SlotSign", null);
-					slot.feedbackPrefab = Prefab("Prefabs/Club/SlotFeedback", "StructureFeedback");
-					slot.signFeedbackPrefab = Prefab("Prefabs/Club/SlotSignFeedback", null);
+					slot.signPrefab = sign;
+					slot.feedbackPrefab = feedback;
+					slot.signFeedbackPrefab = signFeedback;
 					slot.fameRequiredLabel = new[] { Make<UILabel>("FameLabel", slot.transform) };
 				}
 			});
@@ -129,6 +142,16 @@ public static class GameStart
 		}
 		foreach (string asset in new[] { "struct_attack_1", "struct_defense_1", "struct_technique_1", "struct_speed_1" })
 			Prefab(asset, "BuiltStructureBehaviour", delegate(Component c) { Building((IBehaviour)c); });
+		Prefab("Prefabs/Club/sign_lvl", null, delegate(Component c) { Make<UILabel>("Label", c.transform); });
+		for (int i = 0; i < clubPopups.Length; i += 2)
+			Prefab("Prefabs/_GUI/Club/" + clubPopups[i], clubPopups[i + 1], delegate(Component c)
+			{
+				if (c is UIClubScreen)
+					Avatar(((UIClubScreen)c).statsPopUp = Make<UIStatsPopUp>("PlayerStatsPopUp", c.transform));
+				if (c is UILoadingScreen)
+					((UILoadingScreen)c).gameSceneName = "Match";
+			});
+		Prefab("Prefabs/_GUI/Club/PlayerStatsPopUp", "UIStatsPopUp", Avatar);
 	}
 
 	/// <summary>
@@ -165,7 +188,6 @@ public static class GameStart
 
 	static void Club()
 	{
-		ClubResources();
 		var rig = Make<CameraControl>("CameraRig");
 		rig.cameraPositions = new[] { new Vector3(0f, 30f, -30f) };
 		rig.gameObject.AddComponent<DragRecognizer>();
@@ -174,43 +196,28 @@ public static class GameStart
 		var cam = Make<Camera>("Main Camera", rig.transform);
 		cam.tag = "MainCamera";
 		var tutorials = Make<TutorialManager>("TutorialManager");
-		tutorials.harvestTutorial = Tutorial<HarvestTutorial, HarvestTutorialStep>("HarvestTutorial", 20, "harvestTutorial");
-		var uiRoot = Child(null, "UI Root");
-		uiRoot.SetActive(false);
-		var uiCam = Make<Camera>("Camera", uiRoot.transform);
-		uiCam.gameObject.AddComponent<UICamera>();
-		var gui = Make<ClubGUICreator>("ClubGUICreator", uiRoot.transform);
+		tutorials.harvestTutorial = Tutorial<HarvestTutorial, HarvestTutorialStep>(20, "harvestTutorial");
+		tutorials.marketingTutorial = Tutorial<MarketingTutorial, MarketingTutorialStep>(5, "marketingTutorial");
+		tutorials.guildTutorial = Tutorial<DreamTeamTutorial, DreamTeamTutorialStep>(15, "dreamTeamTutorial");
+		var gui = Make<ClubGUICreator>("ClubGUICreator", Child(null, "UI Root").transform);
 		var prefabs = new List<GameObject>();
 		for (int i = 0; i < clubPopups.Length; i += 2)
-		{
-			string type = clubPopups[i + 1];
-			prefabs.Add(Prefab("Prefabs/_GUI/Club/" + clubPopups[i], type, delegate(Component c)
-			{
-				var hud = c as UIClubScreen;
-				if (hud != null)
-					hud.uiCam = uiCam;
-				var loading = c as UILoadingScreen;
-				if (loading != null)
-					loading.gameSceneName = "Match";
-			}));
-		}
+			prefabs.Add((GameObject)Resources.Load("Prefabs/_GUI/Club/" + clubPopups[i]));
 		gui.gameObjectPrefabsToInstantiate = prefabs.ToArray();
 		var market = Make<MarketingCenterBehaviour>("MarketingCenter");
 		market.gameObject.AddComponent<BoxCollider>();
 		Building(market);
 		var club = Make<ClubController>("ClubController");
 		club.mainCam = cam;
-		club.signLvlPrefab = Prefab("Prefabs/Club/sign_lvl", null, delegate(Component sign) { Make<UILabel>("Label", sign.transform); });
+		club.signLvlPrefab = (GameObject)Resources.Load("Prefabs/Club/sign_lvl");
 		Set(club, "canInteract", true);
 		Wake(false, rig, tutorials, gui, market, Make<Spawner>("Spawner"), club);
 	}
 
-	/// <summary>
-	/// A tutorial object (inactive until TutorialManager starts it) with its steps.
-	/// </summary>
-	static GameObject Tutorial<T, TStep>(string name, int steps, string backField) where T : Component where TStep : Component
+	/// <summary>A tutorial object (inactive until TutorialManager starts it) with its steps.</summary>
+	static GameObject Tutorial<T, TStep>(int steps, string backField) where T : Component where TStep : Component
 	{
-		var tutorial = Make<T>(name);
+		var tutorial = Make<T>(typeof(T).Name);
 		Steps<TStep>(tutorial, steps, backField);
 		Fill(tutorial, tutorial.transform, 2);
 		return tutorial.gameObject;
@@ -237,7 +244,7 @@ public static class GameStart
 		Path(screen.transform, "Panel/Common/Top/Opponent/UIShieldBuilder").AddComponent<UIShieldBuilder>();
 		screen.clockSlider = Make<UISprite>("ClockSlider", Path(screen.transform, "Panel/Common/Clock").transform);
 		var result = Make<UIResultScreen>("ResultScreen");
-		result.storeGameObjectPrefab = Prefab("Prefabs/_GUI/Club/Store", "UIStoreScreen");
+		result.storeGameObjectPrefab = (GameObject)Resources.Load("Prefabs/_GUI/Club/Store");
 		Path(result.transform, "Panel/Center/Player/TweenScorePlayer/UIShieldBuilder").AddComponent<UIShieldBuilder>();
 		Path(result.transform, "Panel/Center/Opponent/TweenScoreOpp/UIShieldBuilder").AddComponent<UIShieldBuilder>();
 
@@ -245,17 +252,17 @@ public static class GameStart
 		var material = new Material(Shader.Find("Diffuse"));
 		field.rivalUniforms = field.rivalGoalKeeperUniforms = field.rivalGoalKeeperSkins = new[] { material };
 		field.matchConfig = ScriptableObject.CreateInstance<MatchConfig>();
-		field.matchConfig.playerGoalCommemorations = new List<GameObject> { Prefab("Prefabs/Match/PlayerGoal", null) };
-		field.matchConfig.rivalGoalCommemorations = new List<GameObject> { Prefab("Prefabs/Match/RivalGoal", null) };
-		field.preMatch = Prefab("Prefabs/Match/PreMatch", null);
-		field.posMatch = Prefab("Prefabs/Match/PosMatch", null);
+		field.matchConfig.playerGoalCommemorations = new List<GameObject> { (GameObject)Resources.Load("Prefabs/Match/PlayerGoal") };
+		field.matchConfig.rivalGoalCommemorations = new List<GameObject> { (GameObject)Resources.Load("Prefabs/Match/RivalGoal") };
+		field.characterPrefab = (GameObject)Resources.Load("Prefabs/Match/Character");
+		field.preMatch = (GameObject)Resources.Load("Prefabs/Match/PreMatch");
+		field.posMatch = (GameObject)Resources.Load("Prefabs/Match/PosMatch");
 		GameObject stadium = Child(field.transform, "Stadium");
 		Child(stadium.transform, "gol_animated").AddComponent<Animation>();
 		field.stadiums = new List<FieldViewer3DInGame.StadiumConfig> { new FieldViewer3DInGame.StadiumConfig { minFame = 0, obj = stadium } };
 
 		var tutorials = Make<TutorialManager>("TutorialManager");
 		var tutorial = Child(null, "MatchTutorial");
-		tutorial.SetActive(false);
 		var story = Make<StorySequence>("StorySequence", tutorial.transform);
 		var matchTutorial = Make<MatchTutorial>("Tutorial", tutorial.transform);
 		matchTutorial.gameObject.SetActive(false);
@@ -274,11 +281,43 @@ public static class GameStart
 		for (int i = 0; i < story.scenes.Length; i++)
 			story.scenes[i] = Child(story.transform, "Scene" + i);
 		story.tutorialTalk = Make<Animation>("TutorialTalk", story.transform).gameObject;
-		story.uiStatsPrefab = Prefab("Prefabs/_GUI/Club/PlayerStatsPopUp", "UIStatsPopUp");
+		story.uiStatsPrefab = (GameObject)Resources.Load("Prefabs/_GUI/Club/PlayerStatsPopUp");
 		Fill(story, story.transform, 2);
 		Fill(matchTutorial, matchTutorial.transform, 2);
 		tutorials.matchTutorial = tutorial;
 		Wake(false, manager, tutorials, kickOff, screen, result, field);
+	}
+
+	/// <summary>The match's prefabs: a character, the players before and after the match, goal celebrations.</summary>
+	static void MatchPrefabs()
+	{
+		GameObject character = Prefab("Prefabs/Match/Character", "CharacterBuilder", delegate(Component c)
+		{
+			Skins((CharacterBuilder)c);
+			GameObject main = Child(c.transform, "Main");
+			Child(main.transform, "ball1").AddComponent<MeshRenderer>();
+			Child(main.transform, "shadow_ball").AddComponent<MeshRenderer>();
+		});
+		Prefab("Prefabs/Match/PreMatch", null, delegate(Component c) { Make<MatchPlayerSpawner>("Player", c.transform).prefab = character; });
+		Prefab("Prefabs/Match/PosMatch", null);
+		Prefab("Prefabs/Match/PlayerGoal", null);
+		Prefab("Prefabs/Match/RivalGoal", null);
+	}
+
+	/// <summary>The stats popup's visual tab, which shows the avatar.</summary>
+	static void Avatar(Component statsPopUp)
+	{
+		var tab = Make<UIVisualTab>("Visual", statsPopUp.transform);
+		tab.characterBuilder = Make<CharacterBuilder>("Character", tab.transform);
+		Skins(tab.characterBuilder);
+	}
+
+	/// <summary>A character's three skin tones (dark, middle, light).</summary>
+	static void Skins(CharacterBuilder character)
+	{
+		character.skinMaterials = new Material[3];
+		for (int i = 0; i < 3; i++)
+			character.skinMaterials[i] = new Material(Shader.Find("Diffuse")) { name = "skin" + i };
 	}
 
 	static void OfflineCup()

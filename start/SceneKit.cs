@@ -16,26 +16,19 @@ static class SceneKit
 		return game.GetType(name);
 	}
 
-	/// <summary>A new inactive object holding a component of type T.</summary>
+	/// <summary>A new object (an inactive root when parent is null) holding a component of type T.</summary>
 	public static T Make<T>(string name, Transform parent = null) where T : Component
 	{
-		return (T)Make(typeof(T), name, parent);
+		return Child(parent, name).AddComponent<T>();
 	}
 
-	public static Component Make(Type type, string name, Transform parent = null)
-	{
-		GameObject g = Child(parent, name);
-		if (parent == null) g.SetActive(false);
-		return type == typeof(Transform) ? g.transform : g.AddComponent(type);
-	}
-
-	/// <summary>A new object under parent (a root when parent is null).</summary>
+	/// <summary>A new object under parent, or a new inactive root when parent is null.</summary>
 	public static GameObject Child(Transform parent, string name)
 	{
 		GameObject g = new GameObject(name);
+		g.SetActive(false);
 		if (parent == null)
 			return g;
-		g.SetActive(false);
 		g.transform.parent = parent;
 		g.transform.localPosition = Vector3.zero;
 		g.transform.localScale = Vector3.one;
@@ -62,7 +55,6 @@ static class SceneKit
 	{
 		Type t = type == null ? null : GameType(type);
 		GameObject g = Child(null, path.Substring(path.LastIndexOf('/') + 1));
-		g.SetActive(false);
 		Component c = t != null ? g.AddComponent(t) : g.transform;
 		if (setup != null)
 			setup(c);

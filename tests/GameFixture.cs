@@ -1,0 +1,82 @@
+extern alias server;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>The stand-in server in-process on a free loopback port, and the game booted through start/ against it.</summary>
+	public static class Game
+	{
+		static server::GameServer.StandInServer srv;
+		static readonly List<string> serverLog = new List<string>();
+		public static string Url;
+
+		public static server::GameServer.StandInServer Server { get { Ensure(); return srv; } }
+
+		static void Ensure()
+		{
+			if (srv != null) return;
+			srv = new server::GameServer.StandInServer(Path.Combine(AppContext.BaseDirectory, "content.txt"));
+			srv.Log = delegate(string line) { lock (serverLog) serverLog.Add(line); };
+			Url = "http://127.0.0.1:" + srv.Start(0) + "/";
+		}
+
+		/// <summary>Requests the server has answered since the last call whose line contains the text.</summary>
+		public static int ServerSaw(string text)
+		{
+			lock (serverLog) return serverLog.FindAll(delegate(string l) { return l.Contains(text); }).Count;
+		}
+
+		public static string NewDataDir()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			return dir;
+		}
+
+		/// <summary>A fresh engine on the data folder, then the program's start.</summary>
+		public static void Boot(string dataDir)
+		{
+			Ensure();
+			Host.Reset();
+			Host.DataPath = dataDir;
+			GameStart.Boot(Url);
+		}
+
+		public static bool RunUntil(Func<bool> cond, int maxFrames = 3000)
+		{
+			return Host.RunUntil(cond, maxFrames, 2);
+		}
+
+		/// <summary>Runs until the scene is loaded and the game data is in.</summary>
+		public static void Reach(string scene)
+		{
+			Assert.True(RunUntil(delegate { return Application.loadedLevelName == scene && DataManager.AllDataLoaded; }), "scene " + scene + " not reached; in " + Application.loadedLevelName);
+			Host.RunFrames(30);
+		}
+
+		/// <summary>Runs until the server has answered one more request whose log line contains the text.</summary>
+		public static void AwaitServer(string text, int before)
+		{
+			Assert.True(RunUntil(delegate { return ServerSaw(text) > before; }), text + " not answered");
+			Host.RunFrames(10);
+		}
+
+		/// <summary>A new account whose tutorial step is set as the game sets it, started again: it reaches Club.</summary>
+		public static string NewClubPlayer(int tutorialStep)
+		{
+			string dir = NewDataDir();
+			Boot(dir);
+			Reach("Match");
+			int sent = ServerSaw("setTutorialStep");
+			UIGameData.CurrentTutorial = tutorialStep;
+			AwaitServer("setTutorialStep", sent);
+			Boot(dir);
+			Reach("Club");
+			return dir;
+		}
+	}
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>Jobs 1-3 and 23: the start, the login or a new account, the data, the Club.</summary>
+	public class StartTests
+	{
+		[Fact]
+		public void NewPlayerIsCreatedAndOpensTheTutorialMatch()
+		{
+			int created = Game.ServerSaw("createUser");
+			Game.Boot(Game.NewDataDir());
+			Game.Reach("Match");
+			Assert.Equal(created + 1, Game.ServerSaw("createUser"));
+			Assert.Equal(-1, UIGameData.CurrentTutorial);
+			Assert.Equal(MatchType.TutorialMatch, UIGameData.MatchType);
+		}
+
+		[Fact]
+		public void PlayerPastTheTutorialReachesClubWithTheServersDataAndLogsInWithTheSavedId()
+		{
+			int created = Game.ServerSaw("createUser");
+			Game.NewClubPlayer(6);
+			Assert.Equal(created + 1, Game.ServerSaw("createUser"));
+			Assert.NotNull(Object.FindObjectOfType(typeof(ClubController)));
+			Assert.Equal(6, UIGameData.CurrentTutorial);
+			Assert.Equal(250, PlayerData.SoftCurrency);
+		}
+	}
+}
