@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using static SceneKit;
 
@@ -10,6 +11,7 @@ public static class GameStart
 	/// <summary>The scene the player starts in: its DownloadObb loads Persistent.</summary>
 	public const string FirstScene = "DownloadObb";
 
+	/// <summary>Points the game at its server (the PlayerPrefs setting Server reads), then loads the first scene.</summary>
 	public static void Boot(string hostUrl)
 	{
 		PlayerPrefs.SetString("HostUrl", hostUrl);
@@ -18,6 +20,7 @@ public static class GameStart
 		Application.LoadLevel(FirstScene);
 	}
 
+	/// <summary>The project's Resources (textures, prefabs) and a builder for every scene the code loads.</summary>
 	public static void RegisterScenes()
 	{
 		Textures("UniformPatterns/pattern_", 31);
@@ -39,6 +42,7 @@ public static class GameStart
 			Host.RegisterResource(path + i, new Texture2D(64, 64) { name = path.Substring(path.IndexOf('/') + 1) + i });
 	}
 
+	/// <summary>A text file shipped in the game assembly (src/Resources).</summary>
 	static string Embedded(string file)
 	{
 		var asm = typeof(Server).Assembly;
@@ -90,6 +94,7 @@ public static class GameStart
 			Make<LeaderboardNotifier>("LeaderboardNotifier"), Make<OptionsData>("OptionsData"), splash);
 	}
 
+	/// <summary>The login: its config checks the server and starts the automatic login; the progress bar is kept.</summary>
 	static void Login()
 	{
 		var loginPopup = Make<UILoginPopUp2>("UILoginPopUp2");
@@ -186,6 +191,7 @@ public static class GameStart
 		}
 	}
 
+	/// <summary>The club: camera rig, tutorials, the HUD and popups (ClubGUICreator), marketing centre, spawner, controller.</summary>
 	static void Club()
 	{
 		var rig = Make<CameraControl>("CameraRig");
@@ -235,6 +241,7 @@ public static class GameStart
 		tutorial.GetType().GetField("tutorialSteps").SetValue(tutorial, list);
 	}
 
+	/// <summary>The match: its screens, the 3D field with one stadium, and the tutorial (story, then the guided match).</summary>
 	static void Match()
 	{
 		var manager = Make<UIMatchManager>("UIMatchManager");
@@ -320,6 +327,7 @@ public static class GameStart
 			character.skinMaterials[i] = new Material(Shader.Find("Diffuse")) { name = "skin" + i };
 	}
 
+	/// <summary>The offline cups: selection (six cups), bracket and match screens under their manager.</summary>
 	static void OfflineCup()
 	{
 		var manager = Make<UIOfflineCupManager>("UIOfflineCupManager");
@@ -357,6 +365,7 @@ public static class GameStart
 		Wake(false, manager);
 	}
 
+	/// <summary>count labels named name0.. under parent.</summary>
 	static UILabel[] Labels(Transform parent, string name, int count)
 	{
 		var labels = new UILabel[count];
@@ -377,6 +386,6 @@ public static class GameStart
 	/// <summary>Sets a private serialized field, as the inspector would.</summary>
 	static void Set(object target, string field, object value)
 	{
-		target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 	}
 }
