@@ -27,5 +27,24 @@ namespace Tests
 			Assert.Equal(6, UIGameData.CurrentTutorial);
 			Assert.Equal(250, PlayerData.SoftCurrency);
 		}
+	
+		[Fact]
+		public void ServerRefusalAndIdleSessionBothGoBackToLogin()
+		{
+			Game.NewClubPlayer(6);
+			UIMessagePopup popup = UIPopupProxy.Instance.Popup;
+			Server.Request(RequestType.SpeedUp, 99u, 0u);
+			Assert.True(Game.RunUntil(delegate { return popup.IsOpen; }));
+			Assert.Contains("speedUp", popup.descLabel.text);
+			popup.SendMessage("YesClicked");
+			Assert.True(Game.RunUntil(delegate { return Application.loadedLevelName == "Login"; }));
+
+			Game.Reach("Club");
+			((SessionManager)Object.FindObjectOfType(typeof(SessionManager))).secondsToExpire = 1;
+			Assert.True(Game.RunUntil(delegate { return UIPopupProxy.Instance.Popup.IsOpen; }));
+			Assert.False(SessionManager.IsLogged);
+			UIPopupProxy.Instance.Popup.SendMessage("YesClicked");
+			Assert.True(Game.RunUntil(delegate { return Application.loadedLevelName == "Login"; }));
+		}
 	}
 }
