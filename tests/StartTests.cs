@@ -29,13 +29,21 @@ namespace Tests
 		}
 	
 		[Fact]
-		public void ServerRefusalAndIdleSessionBothGoBackToLogin()
+		public void ServerRefusalWrongSessionAndIdleSessionEachGoBackToLogin()
 		{
 			Game.NewClubPlayer(6);
 			UIMessagePopup popup = UIPopupProxy.Instance.Popup;
 			Server.Request(RequestType.SpeedUp, 99u, 0u);
 			Assert.True(Game.RunUntil(delegate { return popup.IsOpen; }));
 			Assert.Contains("speedUp", popup.descLabel.text);
+			popup.SendMessage("YesClicked");
+			Assert.True(Game.RunUntil(delegate { return Application.loadedLevelName == "Login"; }));
+
+			Game.Reach("Club");
+			typeof(SessionManager).GetProperty("SessionID").SetValue(null, "not-the-servers-session");
+			Server.Request(RequestType.SpeedUp, 99u, 0u);
+			Assert.True(Game.RunUntil(delegate { return popup.IsOpen; }));
+			Assert.Contains("InvalidSession", popup.descLabel.text);
 			popup.SendMessage("YesClicked");
 			Assert.True(Game.RunUntil(delegate { return Application.loadedLevelName == "Login"; }));
 
