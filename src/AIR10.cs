@@ -211,8 +211,8 @@ public class AIR10 : AIMovement
             SessionManager.loginData.lastUsedR10 = new DateTime(GameTime.Date.Year, GameTime.Date.Month, GameTime.Date.Day);
             IsActive = false;
 
-            // 86400 seconds is one day, the time until the star can be used again.
-            GameNotification.Instance.RefreshR10ArrivedLocalNotification(86400);
+            // The star can be used again at the start of the next calendar day (AllowedToUse).
+            GameNotification.Instance.RefreshR10ArrivedLocalNotification((int)(SessionManager.loginData.lastUsedR10.AddDays(1) - GameTime.Date).TotalSeconds);
             GameNotification.Instance.RefreshTrainingCycleLocalNotification();
         }
         else 

@@ -282,6 +282,11 @@ public class ClubAnimator : MonoBehaviour
 
     public static void ShowPlayerAvatar() 
     {
+        if (!startedObjects) 
+        {
+            return;
+        }
+
         Instance.playerCustomization.StartConfig(PlayerData.Avatar, false);
 
         if (Instance.playerMarker == null) 

@@ -337,6 +337,7 @@ public class GameNotification : MonoBehaviour
 		if(!this.Activated)
 			return;
 		
+		int soonest = -1;
 		for(int i = 0; i < GuildData.AppliedTournaments.Count; i++)
 		{
 			if(GuildData.AppliedTournaments[i].Tournament == null)
@@ -349,11 +350,15 @@ public class GameNotification : MonoBehaviour
 
 			DateTime serverTime = startDate.Subtract(GameTime.ServerDateDiff);
 			int timeRemaining = (int)(serverTime - DateTime.Now).TotalSeconds;
-			
-			// Every upcoming tournament reuses id 8, so each pass replaces the last and only the
-			// final one in the list stays scheduled.
+			if(soonest < 0 || timeRemaining < soonest)
+				soonest = timeRemaining;
+		}
+
+		// One reminder (id 8), for the soonest upcoming tournament.
+		if(soonest >= 0)
+		{
 			ALNManager.CancelLocalNotification(8);
-			ALNManager.SendNotification("SocceR10", Localization.Localize("notification_TournamentStarted"), (long)timeRemaining, 8);
+			ALNManager.SendNotification("SocceR10", Localization.Localize("notification_TournamentStarted"), (long)soonest, 8);
 		}
 	}
 	#endregion

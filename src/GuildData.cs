@@ -61,6 +61,7 @@ public class GuildData : MonoBehaviour
     private static GameData.GuildTournament listingTournamentPositions;
 
     private static float timeToRefresh = 0f;
+    private static int reportedTournamentID = -1;
 	private static bool joiningGuild = false;
 
     public static bool skipUpdate = false;
@@ -260,6 +261,8 @@ public class GuildData : MonoBehaviour
             applyingTournamentCallback = null;
             tournamentMatchesCallback = null;
             joiningGuild = false;
+            skipUpdate = false;
+            timeToRefresh = 0f;
             joiningBuiltSocialTraining = null;
             applyingTournament = null;
             listingTournamentPositions = null;
@@ -753,7 +756,8 @@ public class GuildData : MonoBehaviour
         if (builtSocialTraining.Members.Count >= socialTraining.RequiredMembers)
             builtSocialTraining.Start ();
 
-        BuiltSocialTrainings.Add (builtSocialTraining);
+        if (!BuiltSocialTrainings.Contains (builtSocialTraining))
+            BuiltSocialTrainings.Add (builtSocialTraining);
 
         GameNotification.Instance.RefreshSocialTrainingLocalNotification ();
 
@@ -1112,7 +1116,9 @@ public class GuildData : MonoBehaviour
         }
         List<GameData.GuildTournament> tournaments = new global::System.Collections.Generic.List<global::GameData.GuildTournament> ();
         AppliedTournaments.ForEach ((GameData.GuildAppliedTournament applied) => {
-            tournaments.Add (Tournaments.Find ((GameData.GuildTournament t) => {return t.ID == applied.TournamentID;}));
+            GameData.GuildTournament found = Tournaments.Find ((GameData.GuildTournament t) => {return t.ID == applied.TournamentID;});
+            if (found != null)
+                tournaments.Add (found);
         });
 
         tournaments.Sort ((t1, t2) => {return (int)(t2.StartDate - t1.StartDate).TotalSeconds;});
@@ -1125,11 +1131,13 @@ public class GuildData : MonoBehaviour
 
         GameData.GuildTournament lastTournament = tournaments [0];
 
-        // A tournament whose last match is still in the future raises no finish event.
-        if (lastTournament.LastMatchDate > GameTime.Date)
+        // A tournament whose last match is still in the future raises no finish event. One that
+        // ended before the data load is already counted in the login data, and each is reported once.
+        if (lastTournament.LastMatchDate > GameTime.Date || lastTournament.LastMatchDate < GameTime.AllDataLoadedDate || lastTournament.ID == reportedTournamentID)
         {
             return;
         }
+        reportedTournamentID = lastTournament.ID;
 
 
         // Request Positions
@@ -1659,7 +1667,7 @@ public class GuildData : MonoBehaviour
         int start = 0;
         uint index = 0;
 
-        object[] packedData = CustomPacker.Unpack ("<A I 256s 256s 2I", response.bytes, ref start);
+        object[] packedData = CustomPacker.Unpack ("<A I 256s 256s 4I", response.bytes, ref start);
 
         List<GameData.GuildCupMatch> tournamentMatches = new List<global::GameData.GuildCupMatch> ();
         uint tournamentMatchesCount = (uint)packedData[index++];
@@ -1670,7 +1678,7 @@ public class GuildData : MonoBehaviour
         }
         
         index = 0;
-        packedData = CustomPacker.Unpack ("<A 256s 256s 6s 6s I", response.bytes, ref start);
+        packedData = CustomPacker.Unpack ("<A 256s i 6s 6s 6s 2I B 64s", response.bytes, ref start);
         List<GameData.GuildInfo> infos = new List<global::GameData.GuildInfo> ();
         uint guildCount = (uint)packedData[index++];
         for (int i = 0; i < guildCount; i ++)

@@ -3,7 +3,7 @@ using GameData;
 
 /// <summary>
 /// The guild training ground of the club: shows the player's social training. A tap collects a
-/// finished training, otherwise it opens the guild popup where trainings are joined.
+/// finished training, otherwise it opens the social training popup (the guild popup without a guild).
 /// </summary>
 public class GuildTrainingStructure : MonoBehaviour
 {
@@ -36,6 +36,8 @@ public class GuildTrainingStructure : MonoBehaviour
 		BuiltSocialTraining training = PlayerTraining();
 		if (CurrentState == TrainingState.READY)
 			GuildData.CollectSocialTrainingResult(training, training.getSocialTraining());
+		else if (GuildData.BelongsToAGuild)
+			UISocialTrainingPopUp.Instance.Open();
 		else if (UIClubScreen.Instance != null)
 			UIClubScreen.Instance.Guild(true);
 	}

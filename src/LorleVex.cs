@@ -5,7 +5,7 @@ using System.Threading;
 
 /// <summary>
 /// Sends support e-mails to Constants.SupportEmail over SMTP (host and port from the PlayerPrefs
-/// settings "SmtpHost" and "SmtpPort", default 127.0.0.1:25), on a background thread; the callback
+/// settings "SmtpHost" and "SmtpPort", default 127.0.0.1:25) as HTML, on a background thread; the callback
 /// runs on the main thread with whether the mail was sent.
 /// </summary>
 public static class LorleVex
@@ -24,6 +24,7 @@ public static class LorleVex
 				using (MailMessage mail = new MailMessage(from, to, subject, body))
 				using (SmtpClient client = new SmtpClient(host, port))
 				{
+					mail.IsBodyHtml = true;
 					client.Timeout = 10000;
 					client.Send(mail);
 				}

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Marks the scene's MatchButton so tutorials can find it through Instance.
+/// Marks the scene's MatchButton so tutorials can find it through Instance; a click opens the match popup.
 /// </summary>
 public class MatchButton : MonoBehaviour
 {
@@ -10,5 +10,10 @@ public class MatchButton : MonoBehaviour
 	void Awake()
 	{
 		Instance = this;
+	}
+
+	void OnClick()
+	{
+		UIMatchPopUp.Instance.Open();
 	}
 }

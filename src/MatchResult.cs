@@ -5,6 +5,5 @@ public enum MatchResult
 {
 	Win,
 	Lose,
-	Draw,
-	Defeat
+	Draw
 }

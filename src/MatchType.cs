@@ -5,7 +5,6 @@ public enum MatchType
 {
 	TutorialMatch,
 	OfflineMatch,
-	OnlineMatch,
 	RandomMatch,
 	FriendMatch
 }

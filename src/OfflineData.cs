@@ -139,6 +139,7 @@ public class OfflineData : MonoBehaviour
 	void OnDestroy()
 	{
 		instance = null;
+		MatchData.OnMatchFinished -= OnMatchFinished;
 	}
 	#endregion
 

@@ -43,10 +43,10 @@ public class OfflineMatchController : MatchController
     {
         base.StartMatch(signatureMoves);
 
-        // The keys of MatchEvents are used as the bounds for the event count. Random.Range with
-        // ints excludes the max, e.g. keys 1..60 give 1 to 59.
-        int minEventRange = ParametersData.MatchEvents.Keys.Min();
-        int maxEventRange = ParametersData.MatchEvents.Keys.Max();
+        // The match lengths of the clock tables bound the event count; Random.Range with ints
+        // excludes the max, hence the + 1 (lengths 6 and 8 give 6 to 8).
+        int minEventRange = ParametersData.MatchTime.Keys.Min();
+        int maxEventRange = ParametersData.MatchTime.Keys.Max() + 1;
 
         TotalEvents = (int)Random.Range(minEventRange, maxEventRange);
 

@@ -159,7 +159,7 @@ public class OnlineMatchController : MatchController
 		// Response layout: name, four talent values, hair, beard flag, uniform, six hex colours,
 		// shield shape. The order must match the server.
 		uint index = 0;
-		RivalName = (string)response.data[index++];
+		RivalName = (string)GameUtils.RemoveWhiteSpaces(response.data[index++]);
 		RivalTalentPoints = new GameData.TalentPoints((int)(uint)response.data[index++],
 													  (int)(uint)response.data[index++],
 													  (int)(uint)response.data[index++],

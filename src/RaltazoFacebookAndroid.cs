@@ -109,7 +109,15 @@ public class RaltazoFacebookAndroid : MonoBehaviour
 		FacebookAndroid.loginWithReadPermissions(permissions);
 	}
 
+	/// <summary>
+	/// Opens Facebook's feed dialog for the score: the description and the inspector's parameters
+	/// go as query values.
+	/// </summary>
 	private void ShowPostScoreDialog()
 	{
+		string url = "https://www.facebook.com/dialog/feed?description=" + WWW.EscapeURL(postScoreDescription.GetMessage(string.Empty));
+		foreach (PostParameter parameter in postScoreParameters)
+			url += "&" + WWW.EscapeURL(parameter.key) + "=" + WWW.EscapeURL(parameter.val);
+		WebPage.Open(url);
 	}
 }

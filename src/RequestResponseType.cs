@@ -10,5 +10,6 @@ public enum RequestResponseType
 	GuildAlreadyExists = 3,
 	GuildFull = 4,
 	FacebookIdNotUsed = 5,
-	MultipleFacebookId = 6
+	MultipleFacebookId = 6,
+	NameAlreadyUsed = 7
 }

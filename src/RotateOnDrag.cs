@@ -13,13 +13,12 @@ public class RotateOnDrag : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Horizontal drag turns the target around Y, one degree per unit of delta. The sensibility
-	/// field is not applied.
+	/// Horizontal drag turns the target around Y, sensibility degrees per unit of delta.
 	/// </summary>
 	void OnDrag(Vector2 delta)
 	{
 		Vector3 euler = target.rotation.eulerAngles;
-		euler.y -= delta.x;
+		euler.y -= delta.x * sensibility;
 		target.rotation = Quaternion.Euler(euler);	
 	}
 	

@@ -224,7 +224,7 @@ public class Server : MonoBehaviour {
         requestPosts.Add(RequestType.UpgradingDone,               new RequestPost("upgradingDone",              "<II",                                 "<", false, true));
         requestPosts.Add(RequestType.UpgradeStructure,            new RequestPost("upgradeStructure",           "<II",                                 "<", false, true));
         requestPosts.Add(RequestType.SpeedUp,                     new RequestPost("speedUp",                    "<II",                                 "<", false, true));
-        requestPosts.Add(RequestType.SpeedUpMarketingCenter,      new RequestPost("speedUpMarketingCenter",     "<II",                                 "<", false, true));
+        requestPosts.Add(RequestType.SpeedUpMarketingCenter,      new RequestPost("speedUpMarketingCenter",     "<",                                   "<", false, true));
         requestPosts.Add(RequestType.StartHarvest,                new RequestPost("startHarvest",               "<III",                                "<", false, true));
         requestPosts.Add(RequestType.CollectHarvest,              new RequestPost("collectHarvest",             "<II",                                 "<", false, true));
         requestPosts.Add(RequestType.MoveStructure,               new RequestPost("moveStructure",              "<3I",                                 "<", false, true));
@@ -315,7 +315,7 @@ public class Server : MonoBehaviour {
         requestPosts.Add(RequestType.PayToEnterTournament,        new RequestPost("payToEnterTournament",        "<I",                                  "<", false, true));
         requestPosts.Add(RequestType.SetTutorialStep,             new RequestPost("setTutorialStep",             "<i",                                  "<", false, true));
         
-        requestPosts.Add(RequestType.ListTournamentMatches,       new RequestPost("listTournamentMatches",       "<",                                   "<", silentFail: true, sendSessionID: true));
+        requestPosts.Add(RequestType.ListTournamentMatches,       new RequestPost("listTournamentMatches",       "<I",                                  "<", silentFail: true, sendSessionID: true));
         
         requestPosts.Add(RequestType.ListAvailableSocialTrainings, new RequestPost("listAvailableSocialTrainings", "<",                                   "<A II 256s 8I", false, true));
         requestPosts.Add(RequestType.StartOrJoinSocialTraining,    new RequestPost("startOrJoinSocialTraining",    "<I",                                  "<I", false, true));

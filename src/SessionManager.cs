@@ -204,10 +204,10 @@ public class SessionManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// The name is changed locally without waiting for the server reply.
+    /// The name is changed locally without waiting for the server reply; the callback gets the reply.
     /// </summary>
-    public static void ChangeName(string newName) {
-        Server.Request(RequestType.ChangeName, newName);
+    public static void ChangeName(string newName, Action<Server.RequestResponse> callback) {
+        Server.Request(RequestType.ChangeName, callback, newName);
         PlayerName = newName;
     }
 

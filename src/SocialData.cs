@@ -343,6 +343,7 @@ public class SocialData : MonoBehaviour
             requests.Add(friendRequest);
         }
 
+        Instance.FriendRequests = requests;
         if (OnFriendRequestsDownloaded != null)
 	        OnFriendRequestsDownloaded(requests);
 

@@ -158,6 +158,7 @@ public class SpecialOfferData : MonoBehaviour
 		// login.
 		SessionManager.OnSessionFinished += ( ) =>
 		{
+			AllowedToOffer = null;
 			specialOffers = null;
 			offeredIDs = null;
 			lastOfferTime = DateTime.MinValue;

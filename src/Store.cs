@@ -190,12 +190,13 @@ public class Store : MonoBehaviour
         Debug.Log("RESPONSE TYPE: " + response.type);
 
         // Drops index 0 on any response, success or not, on the assumption that the answered
-        // request was for the front receipt, then moves on to the next one.
+        // request was for the front receipt, then moves on to the next one on the next frame,
+        // once this answer's item has been given.
         if (!boughtItem.ShopItem.isNotIAP)
         {
             pendingReceipts.RemoveAt(0);
             Save();
-            RetryValidation();
+            Invoke("RetryValidation", 0f);
         }
         
 

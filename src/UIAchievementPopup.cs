@@ -2,7 +2,8 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// Popup announcing each newly finished achievement (AchievementsData.OnNewFinished).
+/// Popup announcing a finished achievement (AchievementsData.OnNewFinished, or the first one still
+/// unclaimed when opened); its claim button collects the reward.
 /// </summary>
 public class UIAchievementPopup : UIPopUp
 {
@@ -21,23 +22,37 @@ public class UIAchievementPopup : UIPopUp
 	/// </summary>
 	public UILabel[] descriptionLabel;
 
+	GameData.Achievement shown;
+
 	/// <summary>
 	/// Subscribed for the popup's lifetime, so it hears achievements while hidden.
 	/// </summary>
 	protected override void Awake()
 	{
-		AchievementsData.OnNewFinished += OnNewFinished;
+		AchievementsData.OnNewFinished += Show;
 		base.Awake();
 	}
 
 	void OnDestroy()
 	{
-		AchievementsData.OnNewFinished -= OnNewFinished;
+		AchievementsData.OnNewFinished -= Show;
 	}
 
-	void OnNewFinished(GameData.Achievement achievement)
+	/// <summary>
+	/// Shows the first finished achievement not yet claimed, if any.
+	/// </summary>
+	public override void Open()
 	{
-		Open();
+		if (AchievementsData.Finished != null && AchievementsData.Finished.Count > 0)
+			Show(AchievementsData.Finished[0]);
+		else
+			base.Open();
+	}
+
+	void Show(GameData.Achievement achievement)
+	{
+		shown = achievement;
+		base.Open();
 
 		// Name and Description are already localized by the achievement.
 		foreach (UILabel label in titleLabel)
@@ -48,5 +63,21 @@ public class UIAchievementPopup : UIPopUp
 
 		if (OnShow != null)
 			OnShow();
+	}
+
+	/// <summary>
+	/// Claim button: gives the shown achievement's reward, then shows the next unclaimed one or closes.
+	/// </summary>
+	void ClaimButton()
+	{
+		if (shown == null || !AchievementsData.Finished.Contains(shown))
+			return;
+
+		AchievementsData.ClaimReward(shown);
+		shown = null;
+		if (AchievementsData.Finished.Count > 0)
+			Show(AchievementsData.Finished[0]);
+		else
+			Close();
 	}
 }

@@ -19,7 +19,7 @@ public static class UIGameData
 
 	static UIGameData()
 	{
-		MatchType = MatchType.OnlineMatch;
+		MatchType = MatchType.RandomMatch;
 		PlayerData.OnFameUp += OnFameUp;
 		UIPopUp.OnPopUpClosed += OnPopUpClosed;
 	}

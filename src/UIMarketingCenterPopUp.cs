@@ -88,8 +88,8 @@ public class UIMarketingCenterPopUp : UIPopUp
 				cycles[i].SetEnabled(cycle, pending);
 		}
 
-		// Levels[Level] holds the cost of leaving the current level.
-		bool canUpgrade = center.Level < center.Levels.Count;
+		// Levels[Level] holds the cost of leaving the current level; the last level is the top.
+		bool canUpgrade = center.Level < center.Levels.Count - 1;
 		upgradeCycle.gameObject.SetActive(canUpgrade);
 		if (canUpgrade)
 			upgradeCycle.SetUpgrade(center.Levels[center.Level], center.UpgradePending());

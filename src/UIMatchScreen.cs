@@ -902,12 +902,12 @@ public class UIMatchScreen : UIScreen
         }
 
         int amountA = matchEvent.OptionA.SignatureMove != null ? matchEvent.OptionA.SignatureMove.TalentPoints : 0;
-        // The button shows the player's own talent points plus any signature-move points.
-        // OnEventFinished uses the total talent points instead.
-        this.talentA.amountLabel.ToList().ForEach(l => l.text = (amountA + PlayerData.PlayerTalentPoints.Points(matchEvent.OptionA.Talent)).ToString());
+        // The button shows the player's total talent points plus any signature-move points, the
+        // number OnEventFinished compares.
+        this.talentA.amountLabel.ToList().ForEach(l => l.text = (amountA + PlayerData.TotalTalentPoints.Points(matchEvent.OptionA.Talent)).ToString());
 
         int amountB = matchEvent.OptionB.SignatureMove != null ? matchEvent.OptionB.SignatureMove.TalentPoints : 0;
-        this.talentB.amountLabel.ToList().ForEach(l => l.text = (amountB + PlayerData.PlayerTalentPoints.Points(matchEvent.OptionB.Talent)).ToString());
+        this.talentB.amountLabel.ToList().ForEach(l => l.text = (amountB + PlayerData.TotalTalentPoints.Points(matchEvent.OptionB.Talent)).ToString());
 
         SetTalentButton(matchEvent.OptionA.Talent, this.talentA);
         SetTalentButton(matchEvent.OptionB.Talent, this.talentB);

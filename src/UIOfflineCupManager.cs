@@ -2,8 +2,8 @@ using UnityEngine;
 using GameData;
 
 /// <summary>
-/// Runs the OfflineCup scene's screens: the cup selection first, then the chosen cup's bracket;
-/// a match picked on the match map is played in the Match scene as an offline match.
+/// Runs the OfflineCup scene's screens: the cup selection first, then the chosen cup's bracket, then
+/// the match map; a match picked there is played in the Match scene as an offline match.
 /// </summary>
 public class UIOfflineCupManager : MonoBehaviour
 {
@@ -34,6 +34,15 @@ public class UIOfflineCupManager : MonoBehaviour
 		selectedCup = cup;
 		cupSelectionScreen.Close();
 		cupMatchesScreen.Open();
+	}
+
+	/// <summary>
+	/// Leaves the bracket for the match map, where the next match is picked.
+	/// </summary>
+	public void OpenMatches()
+	{
+		cupMatchesScreen.Close();
+		matchesScreen.Open();
 	}
 
 	void OnMatchSelected()

@@ -184,7 +184,7 @@ public class UIVisualTab : UITab
 
     private void OnNameSubmit(string newName)
     {
-        SessionManager.ChangeName(newName);
+        SessionManager.ChangeName(newName, OnNameChanged);
     }
 
     private void OnNameChanged(Server.RequestResponse response)

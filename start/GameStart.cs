@@ -88,10 +88,25 @@ public static class GameStart
 			Make<DataManager>("DataManager"), assets, Make<GameTime>("GameTime"), Make<PlayerData>("PlayerData"),
 			Make<ClubData>("ClubData"), parameters, Make<MatchData>("MatchData"), Make<OfflineData>("OfflineData"),
 			Make<GuildData>("GuildData"), Make<SocialData>("SocialData"), Make<GameData.LeaderboardData>("LeaderboardData"),
-			Make<ShopData>("ShopData"), Make<InAppPurchase>("InAppPurchase"), Make<Store>("Store"),
+			Make<ShopData>("ShopData"), Make<InAppPurchase>("InAppPurchase"), Make<InAppPurchaseGoogle>("InAppPurchaseGoogle"), Make<Store>("Store"),
 			Make<SpecialOfferData>("SpecialOfferData"), Make<AchievementsData>("AchievementsData"),
 			Make<ContractsManager>("ContractsManager"), Make<GameNotification>("GameNotification"), Make<FacebookController>("FacebookController"),
 			Make<LeaderboardNotifier>("LeaderboardNotifier"), Make<OptionsData>("OptionsData"), splash);
+		Wake(true, SocialServices());
+	}
+
+	/// <summary>Google Play games (its stand-in answers not signed in) and the score posting call points.</summary>
+	static Component[] SocialServices()
+	{
+		var twitter = Make<TwitterPostScore>("TwitterPostScore");
+		twitter.callPoints.Add("PostScore");
+		twitter.postScoreMessage = Make<DynamicMessage>("Message", twitter.transform);
+		twitter.postScoreMessage.components = new[] { new DynamicMessage.MessageComponent { text = "postScoreMessage", translate = true, posChar = "" } };
+		var facebook = Make<RaltazoFacebookAndroid>("RaltazoFacebookAndroid");
+		facebook.callPoints = new List<RaltazoFacebookAndroid.CallConfig> { new RaltazoFacebookAndroid.CallConfig { callPoint = "PostScore" } };
+		facebook.postScoreDescription = Make<DynamicMessage>("Description", facebook.transform);
+		facebook.postScoreDescription.components = new[] { new DynamicMessage.MessageComponent { text = "postScoreDescription", translate = true, posChar = "" } };
+		return new Component[] { Make<GooglePlaySocialPlatform>("GooglePlaySocialPlatform"), twitter, facebook };
 	}
 
 	/// <summary>The login: its config checks the server and starts the automatic login; the progress bar is kept.</summary>
@@ -114,8 +129,8 @@ public static class GameStart
 		"MarketingCenterPopUp", "UIMarketingCenterPopUp", "NoGuildPopUp", "UIInitialGuildPopUp", "StructPopUp", "UIStructurePopUp",
 		"Store", "UIStoreScreen", "TournamentResultsPopUp", "UIGuildTournamentResultPopUp", "UIUpSellPopUp", "UIUpSellPopUp",
 		"UIUnlockSlotPopup", "UIUnlockSlotPopUp", "TournamentCancel", "UITournamentCancel", "ClubManager", "UIClubManager",
-		"BoosterPopUp", "UIBoosterPopUp", "SocialPopUp", "UISocialPopUp", "OptionsPopUp", "UIOptionsPopUp",
-		"GuildRewardPopUp", "UIGuildRewardPopUp", "SpecialOfferPopUp", "UISpecialOfferPopUp", "MatchPopUp", "UILoadingScreen"
+		"BoosterPopUp", "UIBoosterPopUp", "SocialPopUp", "UISocialPopUp", "LeaderboardPopUp", "UILeaderboardPopUp", "AchievementPopUp", "UIAchievementPopup", "OptionsPopUp", "UIOptionsPopUp",
+		"GuildRewardPopUp", "UIGuildRewardPopUp", "SocialTrainingPopUp", "UISocialTrainingPopUp", "SpecialOfferPopUp", "UISpecialOfferPopUp", "MatchPopUp", "UIMatchPopUp"
 	};
 
 	/// <summary>Slot layout of every club level: slot id and slot type.</summary>
@@ -146,17 +161,248 @@ public static class GameStart
 			Prefab("ClubLevel_" + level, "ClubCenterController");
 		}
 		foreach (string asset in new[] { "struct_attack_1", "struct_defense_1", "struct_technique_1", "struct_speed_1" })
-			Prefab(asset, "BuiltStructureBehaviour", delegate(Component c) { Building((IBehaviour)c); });
+			Prefab(asset, "BuiltStructureBehaviour", delegate(Component c)
+			{
+				Building((IBehaviour)c);
+				c.gameObject.AddComponent<BoxCollider>();
+				c.tag = "HarvestStruct";
+				((IBehaviour)c).rewardIconMessage.functionName = "IconClicked";
+			});
 		Prefab("Prefabs/Club/sign_lvl", null, delegate(Component c) { Make<UILabel>("Label", c.transform); });
 		for (int i = 0; i < clubPopups.Length; i += 2)
 			Prefab("Prefabs/_GUI/Club/" + clubPopups[i], clubPopups[i + 1], delegate(Component c)
 			{
 				if (c is UIClubScreen)
 					Avatar(((UIClubScreen)c).statsPopUp = Make<UIStatsPopUp>("PlayerStatsPopUp", c.transform));
-				if (c is UILoadingScreen)
-					((UILoadingScreen)c).gameSceneName = "Match";
+				MatchScenes.Popups(c);
+				StorePrefabs(c);
+				ClubJobPopups(c);
+				SocialPrefabs(c);
+				GuildPopups(c);
+				if (c is UIOptionsPopUp)
+					Options((UIOptionsPopUp)c);
 			});
 		Prefab("Prefabs/_GUI/Club/PlayerStatsPopUp", "UIStatsPopUp", Avatar);
+	}
+
+	/// <summary>The options popup's tabs: configuration (music, sound, notifications), support, credits.</summary>
+	static void Options(UIOptionsPopUp options)
+	{
+		var config = Make<UIConfigurationTab>("Configuration", options.transform);
+		var support = Make<UISupportTab>("Support", options.transform);
+		var credits = Make<UICreditsTab>("Credits", options.transform);
+		options.tabBar = Make<UITabBar>("TabBar", options.transform);
+		options.tabBar.tabs = new UITab[] { config, support, credits };
+		Msg(Child(options.transform, "CloseButton"), options, "Close");
+		Msg(Child(config.transform, "MusicButton"), config, "OnMusicButtonClicked");
+		Msg(Child(config.transform, "SoundButton"), config, "OnSoundButtonClicked");
+		Msg(Child(config.transform, "NotificationsButton"), config, "OnNotificationsButtonClicked");
+		support.subjectPopupList = Make<UIPopupList>("Subject", support.transform);
+		support.subjectPopupList.items.AddRange(new[] { "options_sup_subject_bug", "options_sup_subject_purchase", "options_sup_subject_other" });
+		Msg(Child(support.transform, "SendButton"), support, "OnSendButtonClicked");
+		credits.rollSpeed = 30f;
+		credits.rollEndY = 600f;
+	}
+
+	/// <summary>
+	/// The store screen's tabs (one per item category, named as the code opens them), each with its list
+	/// and row prefab, and its restore button; the special offer popup's item layouts (1 to 4 items) and buttons.
+	/// </summary>
+	static void StorePrefabs(Component c)
+	{
+		var store = c as UIStoreScreen;
+		if (store != null)
+		{
+			store.tabBar = store.gameObject.AddComponent<UITabBar>();
+			string[] names = Enum.GetNames(typeof(Item.Category));
+			store.tabBar.tabs = new UITab[names.Length];
+			store.lists = new UIStoreList[names.Length];
+			for (int i = 0; i < names.Length; i++)
+			{
+				store.tabBar.tabs[i] = Make<UITab>(names[i], c.transform);
+				store.lists[i] = Make<UIStoreList>("List", store.tabBar.tabs[i].transform);
+				store.lists[i].category = (Item.Category)i;
+				store.lists[i].prefabs = new List<GameObject> { StoreRow(names[i]) };
+			}
+			Make<UIStoreRestoreButton>("RestoreButton", c.transform).gameObject.AddComponent<BoxCollider>();
+		}
+		var offer = c as UISpecialOfferPopUp;
+		if (offer == null)
+			return;
+		offer.packages = new List<UISpecialOfferPopUp.ItemsPackage>();
+		for (int n = 1; n <= 4; n++)
+		{
+			var package = new UISpecialOfferPopUp.ItemsPackage { parent = Child(c.transform, "Items" + n), items = new List<UISpecialOfferPopUp.ItemsPackage.Item>() };
+			for (int i = 0; i < n; i++)
+				package.items.Add(new UISpecialOfferPopUp.ItemsPackage.Item { titleLabel = Make<UILabel>("Title" + i, package.parent.transform), iconSprite = Make<UISprite>("Icon" + i, package.parent.transform) });
+			offer.packages.Add(package);
+		}
+		offer.totalPriceLabel = new List<UILabel> { Make<UILabel>("TotalPrice", c.transform) };
+		offer.buyButtonLabel = new List<UILabel> { Make<UILabel>("BuyPrice", c.transform) };
+		offer.discountLabel = new List<UILabel> { Make<UILabel>("Discount", c.transform) };
+		foreach (string button in new[] { "BuyButton", "CloseButton" })
+		{
+			var message = Make<UIButtonMessage>(button, c.transform);
+			message.gameObject.AddComponent<BoxCollider>();
+			message.target = c.gameObject;
+			message.functionName = "On" + button + "Clicked";
+		}
+	}
+
+	/// <summary>A store row prefab of a category; a tap on it buys its item (or plays the video).</summary>
+	static GameObject StoreRow(string category)
+	{
+		string type = category == "Video" ? "UIStoreVideoItem" : category == "SpecialOffer" ? "UISpecialOfferStoreItem"
+			: category.EndsWith("Currency") ? "UIStoreCoinsItem" : "UIStoreConsumableItem";
+		return Prefab("Prefabs/_GUI/Club/Store/" + category + "Row", type, delegate(Component row)
+		{
+			row.gameObject.AddComponent<BoxCollider>();
+			row.gameObject.AddComponent<UIButtonMessage>().functionName = category == "Video" ? "Watch" : "BuyItem";
+			((UIStoreItem)row).priceLabel = new[] { Make<UILabel>("Price", row.transform) };
+			if (row is UIStoreVideoItem)
+				((UIStoreVideoItem)row).rewardLabel = new[] { Make<UILabel>("Reward", row.transform) };
+		});
+	}
+
+	/// <summary>
+	/// The club jobs' popup widgets: buttons sending their messages, the structure and marketing cycle
+	/// slots, the process status with its speed-up, the level-up popup's close, the stats popup's tabs.
+	/// </summary>
+	static void ClubJobPopups(Component c)
+	{
+		var build = c as UIBuildPopUp;
+		if (build != null)
+		{
+			build.buildingButtons = new UIButton[4];
+			build.nameLabel = new UILabel[4];
+			build.priceLabel = new UILabel[4];
+			for (int i = 0; i < 4; i++)
+			{
+				build.buildingButtons[i] = Button<UIButton>("Building" + i, c, "BuildingClicked");
+				build.nameLabel[i] = Make<UILabel>("Name", build.buildingButtons[i].transform);
+				build.priceLabel[i] = Make<UILabel>("Price", build.buildingButtons[i].transform);
+			}
+		}
+		var structure = c as UIStructurePopUp;
+		if (structure != null)
+		{
+			Transform cycles = Child(c.transform, "TrainingCycles").transform;
+			structure.cycles = new UICycle[3];
+			for (int i = 0; i < 3; i++)
+				structure.cycles[i] = Button<UICycle>("Cycle" + (i + 1), cycles, null);
+			structure.upgradeCycle = Button<UICycle>("UpgradeCycle", c, null);
+			Button<UIButtonMessage>("MoveButton", c, "MoveButton");
+			Button<UIButtonMessage>("SellButton", c, "SellButton");
+		}
+		if (c is UIUnlockSlotPopUp)
+			Button<UIButtonMessage>("BuyButton", c, "BuyButton");
+		var market = c as UIMarketingCenterPopUp;
+		if (market != null)
+		{
+			market.cyclePrefab = Prefab("Prefabs/_GUI/Club/MarketingCycle", "UIMarketingCycle", delegate(Component k)
+			{
+				k.gameObject.AddComponent<BoxCollider>();
+				((UIMarketingCycle)k).popup = market;
+			});
+			market.upgradeCycle = Button<UIMarketingCycle>("UpgradeCycle", c, null);
+		}
+		var screen = c as UIClubScreen;
+		if (screen == null)
+			return;
+		screen.processStatusPopUp = Make<UISingleProcessStatus>("SingleProcessStatusPopUp", c.transform);
+		screen.processStatusPopUp.speedUpButton = Button<FinishNowButton>("FinishNowButton", screen.processStatusPopUp, "SpeedUpButton").gameObject;
+		screen.levelUpPopUp = Make<UILevelUpPopUp>("LevelUpPopUp", c.transform);
+		Button<UIButtonMessage>("CloseButton", screen.levelUpPopUp, "Close");
+		UITalentsTab talents = screen.statsPopUp.talentsTab;
+		foreach (string talent in new[] { "Attack", "Defense", "Technique", "Speed" })
+		{
+			UIButton add = Button<UIButton>(talent + "Add", talents, "Add" + talent);
+			Button<UIButton>(talent + "Subtract", talents, "Subt" + talent);
+			typeof(UITalentsTab).GetField((talent == "Technique" ? "tehcnique" : talent.ToLower()) + "AddButton").SetValue(talents, add);
+		}
+	}
+
+	/// <summary>
+	/// Friends, leaderboard and achievement popups: the social popup's row (layouts and buttons sending to
+	/// the row), the leaderboard's row (enter tween, marker) and post-score button, the achievement's claim button.
+	/// </summary>
+	static void SocialPrefabs(Component c)
+	{
+		var social = c as UISocialPopUp;
+		if (social != null)
+		{
+			social.itemPrefab = Prefab("Prefabs/_GUI/Club/SocialItem", "UISocialItem", delegate(Component k)
+			{
+				var item = (UISocialItem)k;
+				item.guildShield = Make<UIShieldBuilder>("guildShield", item.transform).gameObject;
+				foreach (string layout in new[] { "itemGameFriend", "itemFacebookFriend", "itemGuildInvitation", "itemFriendshipInvitation", "itemSearchResult" })
+					typeof(UISocialItem).GetField(layout).SetValue(item, Child(item.transform, layout));
+				string[,] buttons = { { "acceptFriendBtn", "itemFriendshipInvitation", "OnAcceptFriendship" }, { "rejectFriendBtn", "itemFriendshipInvitation", "OnRejectFriendship" },
+					{ "acceptGuildBtn", "itemGuildInvitation", "OnAcceptGuild" }, { "rejectGuildBtn", "itemGuildInvitation", "OnRejectGuild" }, { "addBtn", "itemSearchResult", "OnAddFriend" },
+					{ "deleteBtn", null, "OnDeleteFriend" }, { "callMatchBtn", null, "OnCallMatch" }, { "guildInviteBtn", null, "OnGuildInvite" }, { "itemBtn", null, "OnClickItem" } };
+				for (int i = 0; i < buttons.GetLength(0); i++)
+				{
+					Transform parent = buttons[i, 1] == null ? item.transform : item.transform.Find(buttons[i, 1]);
+					typeof(UISocialItem).GetField(buttons[i, 0]).SetValue(item, Msg(Child(parent, buttons[i, 0]), item, buttons[i, 2]).GetComponent<UIButtonMessage>());
+				}
+			});
+			social.searchInput = Make<UIInput>("SearchInput", c.transform);
+			Button<UIButtonMessage>("SearchButton", c, "SearchButton");
+		}
+		var leaderboard = c as UILeaderboardPopUp;
+		if (leaderboard != null)
+		{
+			leaderboard.slotPrefab = Prefab("Prefabs/_GUI/Club/LeaderboardSlot", "UILeaderboardSlot", delegate(Component k)
+			{
+				var slot = (UILeaderboardSlot)k;
+				k.gameObject.AddComponent<TweenPosition>();
+				Make<TweenColor>("Marker", k.transform);
+				slot.positionLabel = new[] { Make<UILabel>("Position", k.transform) };
+				slot.nameLabel = new[] { Make<UILabel>("Name", k.transform) };
+				slot.winsLabel = new[] { Make<UILabel>("Wins", k.transform) };
+				slot.goalsLabel = new[] { Make<UILabel>("Goals", k.transform) };
+			});
+			Button<Social>("PostScoreButton", c, null).callPoint = "PostScore";
+		}
+		var achievement = c as UIAchievementPopup;
+		if (achievement != null)
+		{
+			achievement.titleLabel = new[] { Make<UILabel>("Title", c.transform) };
+			achievement.descriptionLabel = new[] { Make<UILabel>("Description", c.transform) };
+			Button<UIButtonMessage>("ClaimButton", c, "ClaimButton");
+		}
+	}
+
+	/// <summary>A tappable child of type T (with a collider) whose tap sends message to parent, when one is given.</summary>
+	static T Button<T>(string name, Component parent, string message) where T : Component
+	{
+		T button = Make<T>(name, parent.transform);
+		button.gameObject.AddComponent<BoxCollider>();
+		if (message == null)
+			return button;
+		UIButtonMessage send = button as UIButtonMessage ?? button.gameObject.AddComponent<UIButtonMessage>();
+		send.target = parent.gameObject;
+		send.functionName = message;
+		return button;
+	}
+
+	/// <summary>
+	/// The club's R10 star, woken unfilled (it walks once the club has ground nodes; a tap selects it, the
+	/// next tap on a training structure speeds it up) and the markers the club puts on selected structures.
+	/// </summary>
+	static AIR10 ClubR10(ClubController club)
+	{
+		club.structureSelectionMarkerPrefab = club.structureSpeedUpSelectorPrefab = club.structureSpeedUpSelectorPrefabField
+			= Prefab("Prefabs/Club/SelectionMarker", null, delegate(Component k) { Make<Animation>("Marker", k.transform); });
+		GameObject g = Child(null, "R10");
+		g.AddComponent<AIMotor>();
+		g.AddComponent<BoxCollider>();
+		var r10 = g.AddComponent<AIR10>();
+		r10.animationComponent = g.AddComponent<Animation>();
+		r10.walkingClip = new AIMovement.AnimationConfig { clip = new AnimationClip { name = "walk" } };
+		r10.idleClip = new AIMovement.AnimationConfig { clip = new AnimationClip { name = "idle" } };
+		r10.r10MarkerPrefab = club.structureSelectionMarkerPrefab;
+		return r10;
 	}
 
 	/// <summary>
@@ -217,7 +463,84 @@ public static class GameStart
 		club.mainCam = cam;
 		club.signLvlPrefab = (GameObject)Resources.Load("Prefabs/Club/sign_lvl");
 		Set(club, "canInteract", true);
-		Wake(false, rig, tutorials, gui, market, Make<Spawner>("Spawner"), club);
+		var r10 = ClubR10(club);
+		var scenery = ClubScenery(r10);
+		var training = Make<GuildTrainingStructure>("GuildTraining");
+		training.tag = "GuildTrainingStruct";
+		training.gameObject.AddComponent<BoxCollider>();
+		Wake(false, rig, tutorials, gui, market, Make<Spawner>("Spawner"), club, training, scenery.transform.parent);
+		r10.gameObject.SetActive(true);
+		Wake(false, Make<UISpecialOfferPopUpOpener>("UISpecialOfferPopUpOpener", gui.transform.parent));
+	}
+
+	/// <summary>
+	/// The club's scenery: a 3x3 grid of ground nodes, a runners' loop and two air nodes, and the ClubAnimator
+	/// (under them) that spawns the birds, the coach, the players (the first shows the avatar), the runners
+	/// and the star, whose scene object becomes its prefab; an ambience sound plays at random times.
+	/// </summary>
+	static ClubAnimator ClubScenery(AIR10 r10)
+	{
+		GameObject nodes = Child(null, "Nodes");
+		var ground = new DefaultGroundNode[9];
+		for (int i = 0; i < 9; i++)
+		{
+			ground[i] = Make<DefaultGroundNode>("Ground" + i, nodes.transform);
+			ground[i].transform.position = new Vector3(20f * (i % 3), 0f, 20f * (i / 3));
+			ground[i].neighbors = new List<GroundNode>();
+			if (i % 3 > 0) ground[i].neighbors.Add(ground[i - 1]);
+			if (i >= 3) ground[i].neighbors.Add(ground[i - 3]);
+		}
+		var runners = new RunnersGroundNode[4];
+		for (int i = 0; i < 4; i++)
+		{
+			runners[i] = Make<RunnersGroundNode>("Runners" + i, nodes.transform);
+			runners[i].transform.position = new Vector3(i % 2 == 0 ? -20f : 60f, 0f, i < 2 ? -20f : 60f);
+		}
+		for (int i = 0; i < 4; i++)
+			runners[i].neighbors = new List<GroundNode> { runners[new[] { 1, 3, 0, 2 }[i]] };
+		var air = new[] { Make<AirNode>("Air0", nodes.transform), Make<AirNode>("Air1", nodes.transform) };
+		air[0].transform.position = new Vector3(-50f, 30f, 0f);
+		air[1].transform.position = new Vector3(100f, 30f, 40f);
+		air[0].neighbors = new List<AirNode> { air[1] };
+		air[1].neighbors = new List<AirNode>();
+		var animator = Make<ClubAnimator>("ClubAnimator", nodes.transform);
+		animator.birdPrefab = Prefab("Prefabs/Club/Bird", "AISimpleMotor", delegate(Component c) { c.gameObject.AddComponent<AIBird>(); });
+		animator.birdAmount = 2;
+		animator.birdSpawnerTime = new Range { min = 2f, max = 5f };
+		animator.coachPrefab = Walker("Prefabs/Club/Coach", "AICoach");
+		animator.playerPrefab = Walker("Prefabs/Club/Player", "AIPlayer");
+		animator.playerRunnerPrefab = Walker("Prefabs/Club/Runner", "AIPlayer");
+		animator.playerRunnerPrefab.GetComponent<AIPlayer>().playerType = AIMovement.PlayerType.Runner;
+		animator.playerMarkerPrefab = Prefab("Prefabs/Club/PlayerMarker", null);
+		Host.RegisterResource("Prefabs/Club/R10", r10.gameObject);
+		animator.r10Prefab = r10.gameObject;
+		var ambience = Make<AudioSource>("Ambience", nodes.transform).gameObject.AddComponent<SoundRandomTime>();
+		Set(ambience, "soundName", "Sounds/club_ambience");
+		Host.RegisterResource("Sounds/club_ambience", new AudioClip { name = "club_ambience", length = 20f });
+		return animator;
+	}
+
+	/// <summary>A club walker's prefab: its AI with a motor, animation clips and times, and a character holding a ball.</summary>
+	static GameObject Walker(string path, string type)
+	{
+		return Prefab(path, type, delegate(Component c)
+		{
+			c.gameObject.AddComponent<AIMotor>();
+			c.gameObject.AddComponent<BoxCollider>();
+			var model = Make<Animation>("Model", c.transform);
+			foreach (FieldInfo f in c.GetType().GetFields())
+			{
+				if (f.FieldType == typeof(Animation))
+					f.SetValue(c, model);
+				if (f.FieldType == typeof(AIMovement.AnimationConfig))
+					f.SetValue(c, new AIMovement.AnimationConfig { clip = new AnimationClip { name = f.Name } });
+				if (f.FieldType == typeof(Range))
+					f.SetValue(c, new Range { min = 1f, max = 3f });
+			}
+			var character = Make<CharacterBuilder>("Character", model.transform);
+			Skins(character);
+			Child(character.transform, "ball1");
+		});
 	}
 
 	/// <summary>A tutorial object (inactive until TutorialManager starts it) with its steps.</summary>
@@ -292,6 +615,8 @@ public static class GameStart
 		Fill(story, story.transform, 2);
 		Fill(matchTutorial, matchTutorial.transform, 2);
 		tutorials.matchTutorial = tutorial;
+		MatchScenes.Match(manager, kickOff, screen, result, field);
+		MatchScenes.TutorialSteps(matchTutorial);
 		Wake(false, manager, tutorials, kickOff, screen, result, field);
 	}
 
@@ -309,14 +634,142 @@ public static class GameStart
 		Prefab("Prefabs/Match/PosMatch", null);
 		Prefab("Prefabs/Match/PlayerGoal", null);
 		Prefab("Prefabs/Match/RivalGoal", null);
+		MatchScenes.Prefabs(character);
 	}
 
-	/// <summary>The stats popup's visual tab, which shows the avatar.</summary>
+	/// <summary>
+	/// The stats popup with its tab strip and the visual tab as the saved popup holds them: the character
+	/// and crest, the hair, uniform and crest pickers, the colour swatches and pickers, the name input.
+	/// </summary>
 	static void Avatar(Component statsPopUp)
 	{
-		var tab = Make<UIVisualTab>("Visual", statsPopUp.transform);
+		var popup = (UIStatsPopUp)statsPopUp;
+		popup.talentsTab = Make<UITalentsTab>("Talents", popup.transform);
+		var tab = Make<UIVisualTab>("Visual", popup.transform);
+		popup.visualTab = tab;
+		popup.tabBar = Make<UITabBar>("TabBar", popup.transform);
+		popup.tabBar.tabs = new UITab[] { popup.talentsTab, Make<UITab>("Stats", popup.transform), tab, Make<UITab>("Achievements", popup.transform) };
+		Msg(Child(popup.transform, "CloseButton"), popup, "Close");
 		tab.characterBuilder = Make<CharacterBuilder>("Character", tab.transform);
 		Skins(tab.characterBuilder);
+		var c = tab.characterBuilder;
+		c.hairRenderers = new Renderer[10];
+		for (int i = 0; i < 10; i++)
+			c.hairRenderers[i] = Make<MeshRenderer>("Hair" + (i + 1), c.transform);
+		c.beardRenderer = Make<MeshRenderer>("Beard", c.transform);
+		c.uniformRenderer = Make<MeshRenderer>("Uniform", c.transform);
+		c.skinRenderer = Make<MeshRenderer>("Skin", c.transform);
+		var crest = Make<UITexture>("Crest", tab.transform);
+		crest.material = new Material(Shader.Find("Crest"));
+		tab.crestCustomizer = crest.gameObject.AddComponent<UIShieldBuilder>();
+		tab.uniformPopup = Picker<UISelectSpritePopup, UISelectSpriteButton>(tab, "Uniform", 31);
+		tab.crestPopup = Picker<UISelectSpritePopup, UISelectSpriteButton>(tab, "Crest", 21);
+		tab.hairPopup = Picker<UISelectHairPopup, UISelectHairButton>(tab, "Hair", 11);
+		tab.teamColorPopup = ColorPicker(tab, "TeamColorPopup");
+		tab.bandanaColorPopup = ColorPicker(tab, "BandanaColorPopup");
+		tab.teamColors = new List<UIColorPickerButton>();
+		for (int i = 0; i < 3; i++)
+			tab.teamColors.Add(Swatch(tab, "TeamColor" + (i + 1), tab.teamColorPopup));
+		tab.bandanaButton = Child(tab.transform, "BandanaButton");
+		tab.bandanaColor = Swatch(tab, "BandanaColor", tab.bandanaColorPopup);
+		tab.bandanaColor.transform.parent = tab.bandanaButton.transform;
+		tab.beardCheckbox = Make<UICheckbox>("Beard", tab.transform);
+		tab.beardCheckbox.eventReceiver = tab.gameObject;
+		tab.beardCheckbox.functionName = "EnableBeard";
+		tab.hairColorButton = Msg(Make<UISprite>("HairColorButton", tab.transform).gameObject, tab, "OpenHairColorPopup").GetComponent<UISprite>();
+		tab.skinColorButton = Msg(Make<UISprite>("SkinColorButton", tab.transform).gameObject, tab, "OpenSkinColorPopup").GetComponent<UISprite>();
+		tab.hairColorPopup = Child(tab.transform, "HairColorPopup");
+		tab.skinColorPopup = Child(tab.transform, "SkinColorPopup");
+		Msg(Child(tab.hairColorPopup.transform, "Confirm"), tab, "ConfirmHairColor");
+		Msg(Child(tab.skinColorPopup.transform, "Confirm"), tab, "ConfirmSkinColor");
+		tab.hairColorsCheckbox = Swatches(tab, tab.hairColorPopup, "ChangeHairColor", new Color(0.255f, 0.165f, 0.102f), new Color(0.996f, 0.820f, 0.420f), new Color(0f, 0.027f, 0.180f), new Color(0.961f, 0.424f, 0.078f));
+		tab.skinColorsCheckbox = Swatches(tab, tab.skinColorPopup, "ChangeSkinColor", new Color(0.965f, 0.843f, 0.663f), new Color(0.749f, 0.576f, 0.388f), new Color(0.576f, 0.396f, 0.243f));
+		tab.randomizeButton = Msg(Msg(Child(tab.transform, "RandomizeButton"), c, "Randomize"), tab, "AvatarRandomlyUpdated");
+		tab.saveButton = Msg(Child(tab.transform, "SaveButton"), popup, "SaveButton");
+		tab.input = Make<UIInput>("NameInput", tab.transform);
+		tab.input.label = Make<UILabel>("Label", tab.input.transform);
+		tab.input.eventReceiver = tab.gameObject;
+		tab.input.functionName = "OnNameSubmit";
+		tab.nameInput = tab.input.gameObject;
+		tab.playerNameLabel = new[] { Make<UILabel>("NameLabel", tab.transform) };
+		tab.nameLabel = tab.playerNameLabel[0].gameObject;
+		tab.characterRotate = Make<RotateOnDrag>("Rotate", tab.transform);
+		tab.characterRotate.target = c.transform;
+	}
+
+	/// <summary>A button: a collider and a UIButtonMessage sending function to target on click.</summary>
+	static GameObject Msg(GameObject button, Component target, string function)
+	{
+		if (button.GetComponent<BoxCollider>() == null)
+			button.AddComponent<BoxCollider>();
+		var m = button.AddComponent<UIButtonMessage>();
+		m.target = target.gameObject;
+		m.functionName = function;
+		return button;
+	}
+
+	/// <summary>A sprite picker (uniform, crest, hair): its open and confirm buttons, the scroll list and the option button prefab.</summary>
+	static TPopup Picker<TPopup, TButton>(Component tab, string name, int count) where TPopup : Component where TButton : Component
+	{
+		var popup = Make<TPopup>(name + "Popup", tab.transform);
+		GameObject parent = Child(popup.transform, "Popup");
+		var panel = Make<UIDraggablePanel>("Panel", parent.transform);
+		var grid = Make<UIGrid>("Grid", panel.transform);
+		var button = Prefab("Prefabs/_GUI/Club/" + name + "Option", typeof(TButton).Name, delegate(Component b)
+		{
+			b.gameObject.AddComponent<UIDragPanelContents>();
+			b.gameObject.AddComponent<BoxCollider>();
+		});
+		Type t = typeof(TPopup);
+		t.GetField("popupParent").SetValue(popup, parent);
+		t.GetField("spritesParent").SetValue(popup, grid.gameObject);
+		t.GetField("draggablePanel").SetValue(popup, panel);
+		t.GetField("buttonPrefab").SetValue(popup, button.GetComponent<TButton>());
+		t.GetField("mainSprite").SetValue(popup, Make<UISprite>(name + "Sprite", tab.transform));
+		t.GetField("maxSpriteIndex").SetValue(popup, count);
+		Msg(Child(tab.transform, name + "Button"), popup, "Open");
+		Msg(Child(parent.transform, "Confirm"), popup, "ConfirmButton");
+		return popup;
+	}
+
+	/// <summary>A hue and brightness colour picker with its two sliders and confirm button.</summary>
+	static UIColorPickerPopup ColorPicker(Component tab, string name)
+	{
+		var picker = Make<UIColorPickerPopup>(name, tab.transform);
+		picker.hueSlider = Make<UISimpleSlider>("Hue", picker.transform);
+		picker.brightnessSlider = Make<UISimpleSlider>("Brightness", picker.transform);
+		foreach (UISimpleSlider s in new[] { picker.hueSlider, picker.brightnessSlider })
+		{
+			s.gameObject.AddComponent<BoxCollider>().size = new Vector3(20f, 200f, 1f);
+			s.thumb = Child(s.transform, "Thumb").transform;
+			s.backgroundSprite = Make<MeshRenderer>("Background", s.transform).gameObject;
+		}
+		Msg(Child(picker.transform, "Confirm"), picker, "ConfirmButton");
+		return picker;
+	}
+
+	static UIColorPickerButton Swatch(Component tab, string name, UIColorPickerPopup picker)
+	{
+		var swatch = Make<UIColorPickerButton>(name, tab.transform);
+		swatch.gameObject.AddComponent<BoxCollider>();
+		swatch.colorSprite = Make<UISprite>("Color", swatch.transform);
+		swatch.picker = picker;
+		return swatch;
+	}
+
+	/// <summary>Colour checkboxes Color1..N in a popup, each with its Fill sprite, sending function with itself to the tab.</summary>
+	static UICheckbox[] Swatches(Component tab, GameObject popup, string function, params Color[] colors)
+	{
+		var boxes = new UICheckbox[colors.Length];
+		for (int i = 0; i < colors.Length; i++)
+		{
+			boxes[i] = Make<UICheckbox>("Color" + (i + 1), popup.transform);
+			boxes[i].radioButtonRoot = popup.transform;
+			boxes[i].startsChecked = false;
+			Make<UISprite>("Fill", boxes[i].transform).color = colors[i];
+			Msg(boxes[i].gameObject, tab, function);
+		}
+		return boxes;
 	}
 
 	/// <summary>A character's three skin tones (dark, middle, light).</summary>
@@ -362,6 +815,7 @@ public static class GameStart
 		}
 		var loading = Make<UILoadingScreen>("LoadingScreen", manager.transform);
 		loading.gameSceneName = "Match";
+		MatchScenes.OfflineCup(manager, selection, cup);
 		Wake(false, manager);
 	}
 
@@ -381,6 +835,99 @@ public static class GameStart
 			+ ": SC " + PlayerData.SoftCurrency + ", HC " + PlayerData.HardCurrency + ", XP " + PlayerData.XP + ", fame " + PlayerData.Fame
 			+ ", tutorial step " + UIGameData.CurrentTutorial + ", club level " + ClubData.Level + ", structures "
 			+ (ClubData.BuiltStructures == null ? 0 : ClubData.BuiltStructures.Count);
+	}
+
+	/// <summary>
+	/// The guild popups as the saved prefabs hold them: the enter-guild popup (on the club screen) with its
+	/// four pages, the guild popup's tab bar and tabs (overview, matches, tournament sign-up) with their row
+	/// prefabs, and the social training popup.
+	/// </summary>
+	static void GuildPopups(Component c)
+	{
+		T[] Many<T>(Transform parent, string name, int n) where T : Component
+		{
+			var list = new T[n];
+			for (int i = 0; i < n; i++)
+				list[i] = Make<T>(name + i, parent);
+			return list;
+		}
+		if (c is UIClubScreen)
+		{
+			var enter = Make<UIEnterGuildPopUp>("EnterGuildPopUp", c.transform);
+			((UIClubScreen)c).enterGuildPopUp = enter;
+			var initial = Make<UIEnterGuildInitialContent>("Initial", enter.transform);
+			var search = Make<UIEnterGuildJoinSearchContent>("JoinSearch", enter.transform);
+			var details = Make<UIEnterGuildJoinDetailsContent>("JoinDetails", enter.transform);
+			var create = Make<UIEnterGuildCreateContent>("CreateEdit", enter.transform);
+			enter.contents = new UIPopUpContent[] { initial, search, details, create };
+			Msg(Child(initial.transform, "CreateButton"), initial, "CreateButton");
+			Msg(Child(initial.transform, "JoinButton"), initial, "JoinButton");
+			search.uiGuildPrefab = Prefab("Prefabs/_GUI/Club/GuildPopUp/Guild", "UIGuild", delegate(Component g) { g.gameObject.AddComponent<BoxCollider>(); });
+			Msg(Child(search.transform, "SearchButton"), search, "SearchButton");
+			details.joinButton = Msg(Child(details.transform, "JoinButton"), details, "JoinButton");
+			Msg(Child(details.transform, "BackButton"), details, "BackButton");
+			Msg(Child(create.transform, "CreateButton"), create, "CreateButton");
+		}
+		if (c is UIGuildPopUp2)
+		{
+			var popup = (UIGuildPopUp2)c;
+			Transform tabs = Path(popup.transform, "Panel/Tabs").transform;
+			var overview = Make<UIGuildOverviewTab>("OverviewTab", tabs);
+			overview.memberPrefab = Prefab("Prefabs/_GUI/Club/GuildPopUp/Member", "UIGuildMember2", delegate(Component m)
+			{
+				var member = (UIGuildMember2)m;
+				member.kickOutButton = Make<UIButton>("KickOut", m.transform);
+				Msg(member.kickOutButton.gameObject, m, "KickOut");
+			});
+			overview.membersList = Make<UIList>("Members", overview.transform);
+			overview.leaveButton = Msg(Path(overview.transform, "Left/Leave"), overview, "LeaveButton");
+			var matches = Make<UIGuildMatchTab>("MatchesTab", tabs);
+			foreach (string side in new[] { "Mine", "Opponent" })
+			{
+				var rows = Many<UIGuildMatchMember>(matches.transform, side, 10);
+				foreach (var row in rows)
+				{
+					row.boosterIcons = Many<UIBoosterIcon>(row.transform, "Booster", 3);
+					row.boosterObjects = new GameObject[3];
+					for (int i = 0; i < 3; i++)
+						row.boosterObjects[i] = Msg(Child(row.transform, "BoosterSlot" + i), matches, "BoosterClicked" + i);
+					row.boosterPlusIcons = new[] { Child(row.transform, "Plus0"), Child(row.transform, "Plus1"), Child(row.transform, "Plus2") };
+					row.signatureMoveObject = Msg(Child(row.transform, "SignatureMove"), matches, "SignatureMoveClicked");
+				}
+				if (side == "Mine") matches.myGuildMembers = rows; else matches.opponentGuildMembers = rows;
+			}
+			matches.attackBoosters = Labels(matches.transform, "AttackBooster", 4);
+			matches.defenseBoosters = Labels(matches.transform, "DefenseBooster", 4);
+			matches.techniqueBoosters = Labels(matches.transform, "TechniqueBooster", 4);
+			matches.speedBoosters = Labels(matches.transform, "SpeedBooster", 4);
+			matches.attackButtons = Many<BoxCollider>(matches.transform, "AttackButton", 4);
+			matches.defenseButtons = Many<BoxCollider>(matches.transform, "DefenseButton", 4);
+			matches.techniqueButtons = Many<BoxCollider>(matches.transform, "TechniqueButton", 4);
+			matches.speedButtons = Many<BoxCollider>(matches.transform, "SpeedButton", 4);
+			matches.matchEventPrefab = Prefab("Prefabs/_GUI/Club/GuildPopUp/MatchEvent", null, delegate(Component e) { Make<UISprite>("EventIcon", e.transform); });
+			matches.scoutButton = Msg(Child(matches.transform, "ScoutButton"), matches, "OpenScoutPopUp");
+			var signUp = Make<UITournamentSignUp>("TournamentSignInTab", tabs);
+			signUp.tournamentListParent = Make<UIDraggablePanel>("List", signUp.transform).transform;
+			signUp.tournamentSignUpSlotPrefab = Prefab("Prefabs/_GUI/Club/GuildPopUp/TournamentSlot", "UITournamentSignUpSlot", delegate(Component s)
+			{
+				var slot = (UITournamentSignUpSlot)s;
+				slot.tournamentName = Labels(s.transform, "Name", 1);
+				slot.playerFrames = Many<UISprite>(s.transform, "Frame", 5);
+				slot.playerIcons = Many<UISprite>(s.transform, "Icon", 5);
+				slot.playerPhotos = Many<UITexture>(s.transform, "Photo", 5);
+				slot.signUpButton = Make<UIButton>("SignUpButton", s.transform);
+				Msg(slot.signUpButton.gameObject, s, "SignUp");
+			});
+			popup.tabBar = Make<UITabBar>("TabBar", Path(popup.transform, "Panel/BottomLeft").transform);
+			popup.tabBar.tabs = new UITab[] { overview, matches, signUp };
+		}
+		if (c is UISocialTrainingPopUp)
+		{
+			var training = (UISocialTrainingPopUp)c;
+			training.joinButton = Msg(Child(c.transform, "JoinButton"), c, "JoinButton");
+			training.collectButton = Msg(Child(c.transform, "CollectButton"), c, "CollectButton");
+			Msg(Child(c.transform, "NextButton"), c, "NextButton");
+		}
 	}
 
 	/// <summary>Sets a private serialized field, as the inspector would.</summary>

@@ -260,8 +260,8 @@ namespace GameData
 					startIndex = 2;
 				}
 				// Offset used to turn a row index back into a rank relative to the player's global
-				// position.
-				int indexInc = 2 * startIndex;
+				// position: beyond position 6 the request started four rows above the player.
+				int indexInc = GlobalPlayerPosition > 6 ? 4 : 2 * startIndex;
 				index += (uint)startIndex;
 				int endIndex = (int)(size > 7 ? size - 7 : 0);
 
@@ -369,6 +369,12 @@ namespace GameData
 					localPlayerData.position = ++index;
 					playerFriends.Add (localPlayerData);
 				}
+			}
+
+			if (playerFriends.Count == 0)
+			{
+				localPlayerData.position = 0;
+				playerFriends.Add(localPlayerData);
 			}
 
 			if (OnFriendLeaderboardUpdated != null)

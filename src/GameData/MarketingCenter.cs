@@ -111,16 +111,16 @@ namespace GameData {
         }
 
 		/// <summary>
-		/// Only counts upgrades; cycles report 0. Negative once the upgrade is overdue, for example
-		/// start plus 60 s with 70 s elapsed gives -10.
+		/// Seconds left of a cycle or an upgrade; 0 otherwise. Negative once the process is overdue,
+		/// for example start plus 60 s with 70 s elapsed gives -10.
 		/// </summary>
 		public int TimeToFinishProcess {
 			get {
-				if (State != StructureState.Upgrading) {
+				if (State != StructureState.Upgrading && State != StructureState.Cycle) {
 					return 0;
 				}
 				DateTime processFinishTime = ProcessStartTime;
-				processFinishTime = processFinishTime.AddSeconds(Levels[Level].WaitTime);
+				processFinishTime = processFinishTime.AddSeconds(State == StructureState.Cycle ? CurrMarketingCycle.WaitTime : Levels[Level].WaitTime);
 				int secondsToFinish = Mathf.CeilToInt((float)(processFinishTime - GameTime.Date).TotalSeconds);
 				return secondsToFinish;
 			}
@@ -277,7 +277,6 @@ namespace GameData {
 			if (State == StructureState.Idle) {
 				return;
 			}
-			// The cost is based on TimeToFinishProcess, which is 0 outside upgrades.
 			SpeedUp speedUp = ParametersData.GetSpeedUp(TimeToFinishProcess);
             PlayerData.SoftCurrency -= speedUp.SoftCurrencyCost;
 			PlayerData.HardCurrency -= speedUp.HardCurrencyCost;

@@ -33,7 +33,7 @@ namespace GameServer
 				var name = Str(a[0]);
 				if (name.Length == 0) return Fail("The name is empty.");
 				var other = players.Values.FirstOrDefault(x => x != p && string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase));
-				if (other != null) return Fail("The name " + name + " is taken.");
+				if (other != null) return Head(RequestResponseType.NameAlreadyUsed);
 				p.Name = name;
 				return Ok();
 			});

@@ -131,7 +131,7 @@ namespace GameServer
 			Reg("upgradeMarketingCenter", "<", true, (p, a) =>
 			{
 				var levels = C.All("mclevel");
-				if (p.McState != Idle || p.McLevel >= levels.Count) return Fail("The marketing center cannot be upgraded.");
+				if (p.McState != Idle || p.McLevel >= levels.Count - 1) return Fail("The marketing center cannot be upgraded.");
 				var l = levels[p.McLevel];
 				if (p.Fame < N(l, 4)) return Fail("Not enough fame.");
 				if (!Pay(p, N(l, 2), 0)) return Fail("Not enough soft currency.");
@@ -172,10 +172,11 @@ namespace GameServer
 				p.McState = Idle;
 				return Ok();
 			});
-			Reg("speedUpMarketingCenter", "<II", true, (p, a) =>
+			Reg("speedUpMarketingCenter", "<", true, (p, a) =>
 			{
 				if (p.McState == Idle) return Fail("Nothing to speed up.");
-				int left = p.McState == Upgrading ? (int)Math.Ceiling((p.McStart.AddSeconds(N(C.All("mclevel")[p.McLevel], 3)) - Now()).TotalSeconds) : 0;
+				int wait = p.McState == Upgrading ? N(C.All("mclevel")[p.McLevel], 3) : N(C.Find("mccycle", p.McCycle), 7);
+				int left = (int)Math.Ceiling((p.McStart.AddSeconds(wait) - Now()).TotalSeconds);
 				var r = SpeedUpPay(p, left);
 				if (r != null) return r;
 				p.McStart = new DateTime(1800, 1, 1);
@@ -193,9 +194,11 @@ namespace GameServer
 			Reg("selectContract", "<I", true, (p, a) =>
 			{
 				var c = C.Find("contract", U(a[0]));
-				if (c == null || N(c, 3) > p.Fame) return Fail("The contract is not available.");
+				if (c == null) return Fail("The contract is not available.");
 				if (p.ActiveContract == N(c, 1)) return Ok();
-				if (!p.NeedsContract && !Pay(p, N(c, 11), N(c, 12))) return Fail("Not enough currency to change contracts.");
+				// The game picks a fame-up's contract before it sends the collect that brings the XP: a contract above the fame held is that pick.
+				bool fameUpPick = p.NeedsContract || N(c, 3) > p.Fame;
+				if (!fameUpPick && !Pay(p, N(c, 11), N(c, 12))) return Fail("Not enough currency to change contracts.");
 				if (!p.UsedContracts.Contains(N(c, 1)))
 				{
 					p.UsedContracts.Add(N(c, 1));
@@ -301,7 +304,7 @@ namespace GameServer
 			}
 			if (!up) return;
 			var offer = AvailableContracts(p);
-			if (offer.Count > 0 && N(offer[0], 3) == p.Fame) p.NeedsContract = true;
+			if (offer.Count > 0 && N(offer[0], 3) == p.Fame && N(C.Find("contract", p.ActiveContract), 3) < p.Fame) p.NeedsContract = true;
 		}
 
 		List<string[]> AvailableContracts(Player p)

@@ -244,13 +244,21 @@ namespace GameServer
 				}
 				return Ok("<A 256s 7I 6s 6s 6s", v);
 			});
-			Reg("listTournamentMatches", "<", true, (p, a) =>
+			Reg("listTournamentMatches", "<I", true, (p, a) =>
 			{
 				UpdateTournaments();
-				var list = p.Guild == null ? new List<GuildMatchRun>() : guildMatches.Where(m => m.A == p.Guild || m.B == p.Guild).ToList();
+				var t = tournaments.FirstOrDefault(x => x.Id == U(a[0]));
+				var list = t == null ? new List<GuildMatchRun>() : guildMatches.Where(m => m.Tournament == t).OrderBy(m => m.Date).ToList();
 				var v = new Vals().U(list.Count);
-				foreach (var m in list) v.U(m.Id).S(m.A.Name, 256).S(m.B.Name, 256).U(0, 0);
-				return Cat(Ok("<A I 256s 256s 2I", v), Pack("<I", new Vals().U(0)));
+				foreach (var m in list)
+					v.U(m.Id).S(m.A.Name, 256).S(m.B.Name, 256).U(Math.Min(4, (int)(m.Date - t.Start).TotalSeconds / C.P("tournamentMatchInterval")), m.Settled ? 1 : 0, m.GoalsA, m.GoalsB);
+				var w = new Vals().U(t == null ? 0 : t.Guilds.Count);
+				foreach (var g in t == null ? new List<Guild>() : t.Guilds)
+				{
+					w.S(g.Name, 256).I(g.Shield).S(g.Colors[0], 6).S(g.Colors[1], 6).S(g.Colors[2], 6).U(g.Pattern, g.Invert, t.Paid[g].Count);
+					foreach (var id in t.Paid[g]) w.S(id, 64);
+				}
+				return Cat(Ok("<A I 256s 256s 4I", v), Pack("<A 256s i 6s 6s 6s 2I B 64s", w));
 			});
 			Reg("listGuildMatches", "<6I", true, (p, a) =>
 			{
@@ -344,7 +352,7 @@ namespace GameServer
 			});
 			Reg("listSocialTrainings", "<", true, (p, a) =>
 			{
-				var list = socialRuns.Where(r => r.Guild == p.Guild).ToList();
+				var list = socialRuns.Where(r => r.Guild == p.Guild && !r.Collected.Contains(p.Id)).ToList();
 				var v = new Vals().U(list.Count);
 				foreach (var r in list)
 				{
@@ -474,7 +482,7 @@ namespace GameServer
 			int interval = C.P("tournamentMatchInterval");
 			foreach (var row in C.All("tournament"))
 			{
-				if (tournaments.Any(t => N(t.Row, 1) == N(row, 1) && now < t.Start)) continue;
+				if (tournaments.Any(t => t.Row[2] == row[2] && now < t.Start)) continue;
 				var start = now.AddSeconds(-now.Second).AddMinutes(Math.Max(1, N(row, 15)));
 				var run = new TournamentRun { Row = (string[])row.Clone(), Slots = N(row, 16), Start = start, LastMatch = start.AddSeconds(interval * Math.Max(0, N(row, 16) - 1)) };
 				run.Id = nextId++;

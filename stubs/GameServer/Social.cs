@@ -48,9 +48,10 @@ namespace GameServer
 				return Ok();
 			});
 			Reg("listPlayersByRanking", "<II", true, (p, a) => RankingPage(Ranked(players.Values), U(a[0]), U(a[1])));
-			Reg("listFriendPlayersByRanking", "<II", true, (p, a) => RankingPage(Ranked(FriendsAndSelf(p)), U(a[0]), U(a[1])));
-			Reg("getPlayerRankPosition", "<", true, (p, a) => Ok("<I", new Vals().U(Ranked(players.Values).IndexOf(p) + 1)));
-			Reg("getFriendPlayerRankPosition", "<", true, (p, a) => Ok("<I", new Vals().U(Ranked(FriendsAndSelf(p)).IndexOf(p) + 1)));
+			// The friends' ranking holds the friends only (the game places the player among them); positions are 0-based row offsets.
+			Reg("listFriendPlayersByRanking", "<II", true, (p, a) => RankingPage(Ranked(p.Friends.Select(x => players[x])), U(a[0]), U(a[1])));
+			Reg("getPlayerRankPosition", "<", true, (p, a) => Ok("<I", new Vals().U(Ranked(players.Values).IndexOf(p))));
+			Reg("getFriendPlayerRankPosition", "<", true, (p, a) => Ok("<I", new Vals().U(Ranked(FriendsAndSelf(p)).IndexOf(p))));
 			Reg("claimAchievement", "<I", true, (p, a) =>
 			{
 				var r = C.Find("achievement", U(a[0]));

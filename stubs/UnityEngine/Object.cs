@@ -83,7 +83,10 @@ namespace UnityEngine
 				if (type.IsInstanceOfType(g)) { r.Add(g); continue; }
 				foreach (Component c in g.comps) if (!c.destroyed && type.IsInstanceOfType(c)) r.Add(c);
 			}
-			return r.ToArray();
+			// As in Unity, the array's own type is the type asked for, so callers may cast it.
+			Object[] a = (Object[])Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), r.Count);
+			r.CopyTo(a);
+			return a;
 		}
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }

@@ -1,4 +1,4 @@
-// Stand-in for Prime31's Play Game Services plugin: never signed in; submitted scores and achievement calls are recorded in StandInRecorded.
+// Stand-in for Prime31's Play Game Services plugin: not signed in unless a test calls StandInSignIn; submitted scores and achievement calls are recorded in StandInRecorded.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -20,12 +20,25 @@ namespace Prime31
 		public int numberOfSteps;
 	}
 
+	/// <summary>A new listener hears the plugin's silent sign-in answer at once: signed in or not.</summary>
 	public class GPGManager
 	{
-		public static event Action<string> authenticationSucceededEvent;
-		public static event Action<string> authenticationFailedEvent;
+		static Action<string> succeeded, failed;
 
-		internal static void AuthenticationFailed(string error) { if (authenticationFailedEvent != null) authenticationFailedEvent(error); }
+		public static event Action<string> authenticationSucceededEvent
+		{
+			add { succeeded += value; if (PlayGameServices.isSignedIn()) value(PlayGameServices.getLocalPlayerInfo().playerId); }
+			remove { succeeded -= value; }
+		}
+
+		public static event Action<string> authenticationFailedEvent
+		{
+			add { failed += value; if (!PlayGameServices.isSignedIn()) value("not signed in"); }
+			remove { failed -= value; }
+		}
+
+		internal static void AuthenticationSucceeded(string id) { if (succeeded != null) succeeded(id); }
+		internal static void AuthenticationFailed(string error) { if (failed != null) failed(error); }
 	}
 
 	public static class PlayGameServices
@@ -37,7 +50,18 @@ namespace Prime31
 		public static void setAchievementToastSettings(GPGToastPlacement placement, int offset) { }
 		public static void setWelcomeBackToastSettings(GPGToastPlacement placement, int offset) { }
 
-		public static bool isSignedIn() { return false; }
+		static string playerId;
+		static List<GPGAchievementMetadata> achievements = new List<GPGAchievementMetadata>();
+
+		/// <summary>Test hook: signs in as playerId with the game's achievements as Google keeps them (a null id signs out).</summary>
+		public static void StandInSignIn(string id, List<GPGAchievementMetadata> achievementMetadata)
+		{
+			playerId = id;
+			achievements = achievementMetadata ?? new List<GPGAchievementMetadata>();
+			if (id != null) GPGManager.AuthenticationSucceeded(id);
+		}
+
+		public static bool isSignedIn() { return playerId != null; }
 
 		/// <summary>Raises authenticationFailedEvent at once.</summary>
 		public static void authenticate()
@@ -46,13 +70,25 @@ namespace Prime31
 			GPGManager.AuthenticationFailed("not signed in");
 		}
 
-		public static GPGPlayerInfo getLocalPlayerInfo() { return new GPGPlayerInfo(); }
+		public static GPGPlayerInfo getLocalPlayerInfo() { return new GPGPlayerInfo { playerId = playerId }; }
 
-		public static List<GPGAchievementMetadata> getAllAchievementMetadata() { return new List<GPGAchievementMetadata>(); }
+		public static List<GPGAchievementMetadata> getAllAchievementMetadata() { return new List<GPGAchievementMetadata>(isSignedIn() ? achievements : new List<GPGAchievementMetadata>()); }
 
 		public static void submitScore(string leaderboardId, long score) { Record("submitScore " + leaderboardId + " " + score); }
-		public static void incrementAchievement(string achievementId, int numSteps) { Record("incrementAchievement " + achievementId + " " + numSteps); }
-		public static void unlockAchievement(string achievementId, bool showsCompletionNotification) { Record("unlockAchievement " + achievementId); }
+
+		public static void incrementAchievement(string achievementId, int numSteps)
+		{
+			GPGAchievementMetadata a = achievements.Find(x => x.achievementId == achievementId);
+			if (a != null) a.completedSteps = Math.Min(a.numberOfSteps, a.completedSteps + numSteps);
+			Record("incrementAchievement " + achievementId + " " + numSteps);
+		}
+
+		public static void unlockAchievement(string achievementId, bool showsCompletionNotification)
+		{
+			GPGAchievementMetadata a = achievements.Find(x => x.achievementId == achievementId);
+			if (a != null) a.completedSteps = a.numberOfSteps;
+			Record("unlockAchievement " + achievementId);
+		}
 
 		static void Record(string call)
 		{
