@@ -85,7 +85,8 @@ public class SpecialOfferData : MonoBehaviour
 	private static void UpdateNextOffer()
 	{
 		// specialOffers is sorted by RequiredFame, so this takes the lowest-fame offer not yet
-		// shown. It is null when every offer has been shown.
+		// shown. It is null when every offer has been shown, and waits for the store items.
+		if ( specialOffers == null ) return;
 		NextOffer = specialOffers.Find( offer => !AlreadyOffered( offer.ID ) );
 	}
 
@@ -195,6 +196,7 @@ public class SpecialOfferData : MonoBehaviour
 
 		// Ascending fame order is what UpdateNextOffer relies on to pick the next offer.
 		specialOffers = specialOffers.OrderBy( p => p.RequiredFame ).ToList();
+		UpdateNextOffer();
 	}
 
 	private void OnAllDataLoaded()

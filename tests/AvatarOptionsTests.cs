@@ -125,7 +125,7 @@ namespace Tests
 			tokens = Game.ServerSaw("setGCMToken");
 			Tap(config, "NotificationsButton");
 			Game.AwaitServer("setGCMToken", tokens);
-			Assert.False(OptionsData.NotificationsOn || GameNotification.Instance.Activated);
+			Assert.True(Game.RunUntil(delegate { return !OptionsData.NotificationsOn && !GameNotification.Instance.Activated; }));
 			Assert.Empty(ALNManager.Scheduled);
 			Assert.Equal("options_iconNotificationOff", tab.notificationsSprite.spriteName);
 			Assert.False(UIWaitingServerPopup.IsOpen);

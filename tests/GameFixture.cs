@@ -41,9 +41,30 @@ namespace Tests
 		public static void Boot(string dataDir)
 		{
 			Ensure();
+			if (SessionManager.IsLogged) SessionManager.FinishSession();
 			Host.Reset();
+			DropDeadHandlers();
 			Host.DataPath = dataDir;
 			GameStart.Boot(Url);
+		}
+
+		/// <summary>A new process would hold no handlers of the objects that Reset destroyed: static events drop them.</summary>
+		static void DropDeadHandlers()
+		{
+			foreach (System.Reflection.Assembly asm in new[] { typeof(Server).Assembly, typeof(UILabel).Assembly })
+				foreach (Type t in asm.GetTypes())
+					foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+					{
+						if (t.ContainsGenericParameters || !typeof(Delegate).IsAssignableFrom(f.FieldType) || f.IsInitOnly) continue;
+						Delegate all = (Delegate)f.GetValue(null), kept = null;
+						if (all == null) continue;
+						foreach (Delegate d in all.GetInvocationList())
+						{
+							UnityEngine.Object owner = d.Target as UnityEngine.Object;
+							if (ReferenceEquals(owner, null) || owner) kept = Delegate.Combine(kept, d);
+						}
+						f.SetValue(null, kept);
+					}
 		}
 
 		public static bool RunUntil(Func<bool> cond, int maxFrames = 3000)
