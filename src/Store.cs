@@ -80,9 +80,9 @@ public class Store : MonoBehaviour
         InAppPurchase.OnPurchaseCancelled += OnPuchaseCancelled;
         InAppPurchase.OnPurchaseFailed += OnPuchaseFailed;
 
-        // Pending receipts are resent once game data is loaded, because Inventory.Items must be
-        // filled before the item can be looked up by ID.
-        DataManager.OnAllDataLoaded += RetryValidation;
+        // Pending receipts are resent once the store items of the login are in (a reply of their
+        // own), because Inventory.Items must be filled before the item can be looked up by ID.
+        ShopData.OnShopItemsUpdated += OnShopItemsUpdated;
 
         Load();
     }
@@ -98,7 +98,7 @@ public class Store : MonoBehaviour
         InAppPurchase.OnPurchaseCancelled -= OnPuchaseCancelled;
         InAppPurchase.OnPurchaseFailed -= OnPuchaseFailed;
 
-        DataManager.OnAllDataLoaded -= RetryValidation;
+        ShopData.OnShopItemsUpdated -= OnShopItemsUpdated;
     }
 
     void OnPurchaseCompleted(string id, InAppItem inAppItem, string receipt)
@@ -282,6 +282,11 @@ public class Store : MonoBehaviour
         WaitingServerPopupProxy.Instance.WaitingServerPopup.HideLoading();
         UIPopupProxy.Instance.Popup.ShowMessage("warningPopupPurchaseFailed", true);
         Debug.Log("Error " + e);
+    }
+
+    void OnShopItemsUpdated(List<ShopData.ShopItemData> items)
+    {
+        RetryValidation();
     }
 
     /// <summary>

@@ -60,6 +60,13 @@ namespace Tests
 			Game.Reach("Club");
 		}
 
+		/// <summary>Frames until the game shows the purchase's answer.</summary>
+		static void Await(Func<bool> answered)
+		{
+			Assert.True(Game.RunUntil(answered), "no answer in the game");
+			Host.RunFrames(2);
+		}
+
 		static int AttackC { get { return ParametersData.GetBooster(Talent.Attack, BoosterType.C).Amount; } }
 
 		[Fact]
@@ -73,7 +80,8 @@ namespace Tests
 			for (int i = 1; i <= 2; i++)
 			{
 				Tap(row);
-				Game.AwaitServer("buyStoreItemGoogle", sent + i - 1);
+				Await(delegate { return PlayerData.HardCurrency == 10 - 5 * i; });
+				Assert.Equal(sent + i, Game.ServerSaw("buyStoreItemGoogle"));
 				Assert.Equal("warningPopupPurchaseCompleted", Popup());
 				Assert.Equal(250 + 200 * i, PlayerData.SoftCurrency);
 				Assert.Equal(10 - 5 * i, PlayerData.HardCurrency);
@@ -102,8 +110,8 @@ namespace Tests
 			Assert.Equal("Energy", store.tabBar.CurrentTab);
 			int sent = Game.ServerSaw("buyStoreItemGoogle");
 			Tap(Row(store, "energy_refill"));
-			Game.AwaitServer("buyStoreItemGoogle", sent);
-			Assert.Equal(8, PlayerData.HardCurrency);
+			Await(delegate { return PlayerData.HardCurrency == 8; });
+			Assert.Equal(sent + 1, Game.ServerSaw("buyStoreItemGoogle"));
 		}
 
 		[Fact]
@@ -141,9 +149,8 @@ namespace Tests
 			Host.RunFrames(1);
 			Assert.Equal(new[] { receipt }, CachedReceipts(dir));
 
-			Game.AwaitServer("buyStoreItemGoogle", sent);
+			Await(delegate { return PlayerData.HardCurrency == 30; });
 			Assert.Equal("warningPopupPurchaseCompleted", Popup());
-			Assert.Equal(30, PlayerData.HardCurrency);
 			Assert.Empty(CachedReceipts(dir));
 
 			Relaunch(dir);
@@ -203,8 +210,8 @@ namespace Tests
 			int sent = Game.ServerSaw("buyStoreItemGoogle");
 			GoogleBilling.SetNextPurchasePaid("offer-" + Guid.NewGuid(), "signature");
 			Tap(buy);
-			Game.AwaitServer("buyStoreItemGoogle", sent);
-			Assert.False(popup.IsOpen);
+			Await(delegate { return !popup.IsOpen; });
+			Assert.Equal(sent + 1, Game.ServerSaw("buyStoreItemGoogle"));
 			Assert.Null(SpecialOfferData.AllowedToOffer);
 			Assert.Equal(40, PlayerData.HardCurrency);
 			Assert.Equal(1250, PlayerData.SoftCurrency);
