@@ -184,7 +184,7 @@ public class UIStoreItem : MonoBehaviour {
     	return Localization.Localize(key);
 	}
 
-	protected void NotifyBuy(Item itemToBuy)
+	public static void NotifyBuy(Item itemToBuy)
 	{
 		Store.Status status = Store.BuyItem(itemToBuy);
 		string msg = string.Empty;

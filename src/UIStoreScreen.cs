@@ -51,24 +51,7 @@ public class UIStoreScreen : UIScreen
 	/// </summary>
 	public void Buy(Item item)
 	{
-		Store.BuyItem(item);
-
-		if (!item.ShopItem.isNotIAP)
-			return;
-
-		if (item.ShopItem.scPrice > PlayerData.SoftCurrency)
-			UIUpSellPopUp.Instance.SetAndOpen(0, item.ShopItem.scPrice - PlayerData.SoftCurrency);
-		else if (item.ShopItem.hcPrice > PlayerData.HardCurrency)
-			UIUpSellPopUp.Instance.SetAndOpen(item.ShopItem.hcPrice - PlayerData.HardCurrency, 0);
-		else
-		{
-			// Input waits behind the waiting popup until the server answers.
-			UIClubManager.BlockUICamera(true);
-			UIMatchManager.BlockUICamera(true);
-			WaitingServerPopupProxy.Instance.WaitingServerPopup.ShowLoading(Localization.Localize("waitingServerPopupWaiting"));
-
-			Store.RequestItemPurchase(item.ShopItem.itemID, item, string.Empty, string.Empty);
-		}
+		UIStoreItem.NotifyBuy(item);
 	}
 
 	/// <summary>
