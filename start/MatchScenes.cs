@@ -179,14 +179,20 @@ static class MatchScenes
 		return g;
 	}
 
-	/// <summary>The club's match popup (random match, friend match, the cups) and the HUD's match button that opens it.</summary>
+	/// <summary>The club's match popup (random match, friend match, the cups) and the HUD's buttons (match, store, leaderboard, social, focus).</summary>
 	public static void Popups(Component c)
 	{
 		if (c is UIMatchPopUp)
 			foreach (string choice in new[] { "RandomMatch", "FriendMatch", "OfflineCup" })
 				Button(choice + "Button", c, c, choice);
 		if (c is UIClubScreen)
+		{
 			Make<MatchButton>("MatchButton", c.transform).gameObject.AddComponent<BoxCollider>();
+			Make<StoreButton>("StoreButton", c.transform).gameObject.AddComponent<BoxCollider>();
+			Make<LeaderboardButton>("LeaderboardButton", c.transform).gameObject.AddComponent<BoxCollider>();
+			Make<SocialButton>("SocialButton", c.transform).gameObject.AddComponent<BoxCollider>();
+			Make<FocusButton>("FocusButton", c.transform).gameObject.AddComponent<BoxCollider>();
+		}
 	}
 
 	/// <summary>The cups' buttons: a cup button chooses its cup, the bracket's play button opens the match map.</summary>
