@@ -139,7 +139,8 @@ public static class GameStart
 	/// <summary>The club's prefabs: slot layouts and club models per level, buildings, popups.</summary>
 	static void ClubPrefabs()
 	{
-		GameObject sign = Prefab("Prefabs/Club/SlotSign", null), signFeedback = Prefab("Prefabs/Club/SlotSignFeedback", null);
+		GameObject sign = Prefab("Prefabs/Club/SlotSign", null);
+		GameObject signFeedback = Prefab("Prefabs/Club/SlotSignFeedback", null, delegate(Component c) { Make<ParticleSystem>("newSlotSparkles", c.transform).duration = 2f; });
 		GameObject feedback = Prefab("Prefabs/Club/SlotFeedback", "StructureFeedback");
 		for (int level = 1; level <= 3; level++)
 		{
@@ -334,6 +335,7 @@ public static class GameStart
 			social.itemPrefab = Prefab("Prefabs/_GUI/Club/SocialItem", "UISocialItem", delegate(Component k)
 			{
 				var item = (UISocialItem)k;
+				item.socialPopUp = social;
 				item.guildShield = Make<UIShieldBuilder>("guildShield", item.transform).gameObject;
 				foreach (string layout in new[] { "itemGameFriend", "itemFacebookFriend", "itemGuildInvitation", "itemFriendshipInvitation", "itemSearchResult" })
 					typeof(UISocialItem).GetField(layout).SetValue(item, Child(item.transform, layout));
@@ -564,7 +566,7 @@ public static class GameStart
 		tutorial.GetType().GetField("tutorialSteps").SetValue(tutorial, list);
 	}
 
-	/// <summary>The match: its screens, the 3D field with one stadium, and the tutorial (story, then the guided match).</summary>
+	/// <summary>The match: its screens, the upsell popup, the 3D field with one stadium, and the tutorial (story, then the guided match).</summary>
 	static void Match()
 	{
 		var manager = Make<UIMatchManager>("UIMatchManager");
@@ -575,6 +577,8 @@ public static class GameStart
 		screen.clockSlider = Make<UISprite>("ClockSlider", Path(screen.transform, "Panel/Common/Clock").transform);
 		var result = Make<UIResultScreen>("ResultScreen");
 		result.storeGameObjectPrefab = (GameObject)Resources.Load("Prefabs/_GUI/Club/Store");
+		var upSell = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/_GUI/Club/UIUpSellPopUp"));
+		upSell.SetActive(false);
 		Path(result.transform, "Panel/Center/Player/TweenScorePlayer/UIShieldBuilder").AddComponent<UIShieldBuilder>();
 		Path(result.transform, "Panel/Center/Opponent/TweenScoreOpp/UIShieldBuilder").AddComponent<UIShieldBuilder>();
 
@@ -617,7 +621,7 @@ public static class GameStart
 		tutorials.matchTutorial = tutorial;
 		MatchScenes.Match(manager, kickOff, screen, result, field);
 		MatchScenes.TutorialSteps(matchTutorial);
-		Wake(false, manager, tutorials, kickOff, screen, result, field);
+		Wake(false, manager, tutorials, kickOff, screen, result, upSell.transform, field);
 	}
 
 	/// <summary>The match's prefabs: a character, the players before and after the match, goal celebrations.</summary>
@@ -876,6 +880,7 @@ public static class GameStart
 			overview.memberPrefab = Prefab("Prefabs/_GUI/Club/GuildPopUp/Member", "UIGuildMember2", delegate(Component m)
 			{
 				var member = (UIGuildMember2)m;
+				member.overviewTab = overview;
 				member.kickOutButton = Make<UIButton>("KickOut", m.transform);
 				Msg(member.kickOutButton.gameObject, m, "KickOut");
 			});

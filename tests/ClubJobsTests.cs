@@ -66,7 +66,7 @@ namespace Tests
 			return dir;
 		}
 
-		static server::GameServer.Player ServerPlayer()
+		internal static server::GameServer.Player ServerPlayer()
 		{
 			var players = (System.Collections.IDictionary)typeof(server::GameServer.StandInServer).GetField("players", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Game.Server);
 			return (server::GameServer.Player)players[SessionManager.PlayerID];
@@ -222,12 +222,18 @@ namespace Tests
 		public void BuyAClubSlot()
 		{
 			string dir = Player(200, 0, 1);
-			int sent = Game.ServerSaw("buySlot");
+			int errors = Host.ErrorCount, sent = Game.ServerSaw("buySlot");
 			TapSlot(5);
 			Assert.True(UIUnlockSlotPopUp.Instance.IsOpen);
 			Tap(UIUnlockSlotPopUp.Instance.transform.Find("BuyButton"));
 			Game.AwaitServer("buySlot", sent);
 			Assert.True(ClubController.Instance.slots[5].Unlocked);
+			Assert.Contains(5, ClubData.OwnedSlotsIds);
+			Assert.Equal(50, PlayerData.SoftCurrency);
+			Assert.Equal(errors, Host.ErrorCount);
+			Assert.True(ClubController.Instance.CanInteract);
+			Host.RunFrames(300);
+			Assert.Equal(errors, Host.ErrorCount);
 			Relog(dir);
 			Assert.Contains(5, ClubData.OwnedSlotsIds);
 			Assert.Equal(50, PlayerData.SoftCurrency);

@@ -80,6 +80,7 @@ namespace Tests
 
 			NewPlayer();
 			string joinerId = SessionManager.PlayerID;
+			int errors = Host.ErrorCount;
 			UIClubScreen.Instance.Guild(true);
 			enter = UIClubScreen.Instance.enterGuildPopUp;
 			int searched = Game.ServerSaw("/searchGuildByName [");
@@ -105,6 +106,7 @@ namespace Tests
 			Game.AwaitServer("/leaveGuild [" + joinerId, left);
 			Assert.False(GuildData.BelongsToAGuild);
 			Assert.False(UIGuildPopUp2.Instance.IsOpen);
+			Assert.Equal(errors, Host.ErrorCount);
 
 			Login(ownerDir);
 			Assert.Equal(name, GuildData.PlayerGuildInfo.Name);
@@ -135,10 +137,16 @@ namespace Tests
 			int accepted = Game.ServerSaw("/acceptGuildApplication [");
 			GuildData.AcceptApplication(applicantName);
 			Game.AwaitServer("/acceptGuildApplication [", accepted);
+			Login(ownerDir);
 			Assert.True(GuildData.MemberAllowedToKick(applicantId));
-			int kicked = Game.ServerSaw("/kickGuildMember [");
-			GuildData.KickMember(applicantId);
+			int errors = Host.ErrorCount, kicked = Game.ServerSaw("/kickGuildMember [");
+			UIClubScreen.Instance.Guild(true);
+			UIGuildMember2 row = null;
+			Assert.True(Game.RunUntil(delegate { row = UIGuildPopUp2.Instance.GetComponentsInChildren<UIGuildMember2>().FirstOrDefault(m => m.memberID == applicantId); return row != null; }), "no member row");
+			Tap(row.kickOutButton.gameObject);
 			Game.AwaitServer("/kickGuildMember [", kicked);
+			Assert.DoesNotContain(UIGuildPopUp2.Instance.GetComponentsInChildren<UIGuildMember2>(), m => m.memberID == applicantId);
+			Assert.Equal(errors, Host.ErrorCount);
 			var player = new GameObject("Player").AddComponent<UIPlayer>();
 			player.nameLabel = player.gameObject.AddComponent<UILabel>();
 			player.buttonsToDestroy = new GameObject[0];

@@ -93,6 +93,9 @@ namespace Tests
 		public void RandomMatchFromTheClubsPopupRunsToItsResultAndTheServerKeepsTheRewards()
 		{
 			string dir = Game.NewClubPlayer(6);
+			ClubJobsTests.ServerPlayer().Energy = ParametersData.MatchEnergyCost;
+			Game.Boot(dir);
+			Game.Reach("Club");
 			int xp = PlayerData.XP, sc = PlayerData.SoftCurrency, choices = Game.ServerSaw("sendChoice");
 			Tap(MatchButton.Instance.gameObject);
 			Assert.True(UIMatchPopUp.Instance.IsOpen);
@@ -110,6 +113,11 @@ namespace Tests
 			sc = PlayerData.SoftCurrency;
 			GameObject club = Screen<UIResultScreen>().transform.Find("ClubButton").gameObject;
 			Assert.True(Game.RunUntil(delegate { return club.activeInHierarchy; }));
+			// The match took the last energy: the next match asks for more.
+			int errors = Host.ErrorCount;
+			Tap(Screen<UIResultScreen>().nextMatchButton);
+			Assert.True(UIUpSellPopUp.Instance.IsOpen);
+			Assert.Equal(errors, Host.ErrorCount);
 			Tap(club);
 			Assert.True(Game.RunUntil(delegate { return Application.loadedLevelName == "Club"; }));
 

@@ -69,6 +69,7 @@ namespace Tests
 			string idA = SessionManager.PlayerID, nameA = SessionManager.PlayerName;
 			Game.NewClubPlayer(6);
 			string idB = SessionManager.PlayerID;
+			int errors = Host.ErrorCount;
 
 			UISocialPopUp social = OpenSocial();
 			social.searchInput.text = nameA;
@@ -81,8 +82,10 @@ namespace Tests
 			Tap(found.addBtn.gameObject);
 			Game.AwaitServer("sendFriendRequest", sent);
 			Assert.DoesNotContain(found, Rows(social.searchList));
+			Assert.Equal(errors, Host.ErrorCount);
 
 			Relaunch(dirA);
+			errors = Host.ErrorCount;
 			Assert.Contains(SocialData.Instance.FriendRequests, delegate(DataManager.FriendRequest r) { return r.friendID == idB; });
 			social = OpenSocial();
 			UISocialItem request = null;
@@ -93,6 +96,7 @@ namespace Tests
 			Game.AwaitServer("listFriends [", listed);
 			Assert.Empty(SocialData.Instance.FriendRequests);
 			Assert.True(Game.RunUntil(delegate { return Rows(social.friendsList).Exists(delegate(UISocialItem r) { return r.friendID == idB; }); }));
+			Assert.Equal(errors, Host.ErrorCount);
 
 			Relaunch(dirA);
 			Assert.Contains(SocialData.Friends.FriendPlayersInfo, delegate(Friends.FriendInfo f) { return f.FriendID == idB; });
@@ -175,7 +179,14 @@ namespace Tests
 				Assert.Equal(2, Host.OpenedUrls.Count);
 				Assert.StartsWith("https://www.facebook.com/dialog/feed?description=postScoreDescription", Host.OpenedUrls[1]);
 
-				Relaunch(dir);
+				// Back to Login with the Facebook session open: the login goes by Facebook and syncs the friends with the new session.
+				int errors = Host.ErrorCount;
+				synced = Game.ServerSaw("updateFacebookFriends");
+				SessionManager.ResetSession();
+				Game.Reach("Club");
+				Game.AwaitServer("updateFacebookFriends", synced);
+				Assert.Equal(SessionManager.LoginAttemptType.Facebook, SessionManager.currentAttempt);
+				Assert.Equal(errors, Host.ErrorCount);
 				Assert.Equal(fb, SessionManager.FacebookID);
 				Assert.Equal(sc + reward, PlayerData.SoftCurrency);
 			}

@@ -1,10 +1,11 @@
 // Stand-in for Prime31's Facebook plugin (Android) and its Graph helper: no one is signed in unless a test calls FacebookAndroid.StandInSignIn.
+// As the plugin does, it answers on a later frame (through Loom), never inside the call.
 using System;
 using System.Collections.Generic;
 using Prime31;
 using UnityEngine;
 
-/// <summary>Graph helper; global here because UIResultScreen uses it without `using Prime31;`. Answers come at once.</summary>
+/// <summary>Graph helper; global here because UIResultScreen uses it without `using Prime31;`. Answers come on the next frame.</summary>
 public class Facebook
 {
 	static readonly Facebook inst = new Facebook();
@@ -15,29 +16,31 @@ public class Facebook
 	public void getMe(Action<string, FacebookMeResult> completionHandler)
 	{
 		FacebookAndroid.Account a = FacebookAndroid.session;
-		if (a == null) { completionHandler(NotSignedIn, null); return; }
-		completionHandler(null, new FacebookMeResult { id = a.userId, first_name = a.firstName, last_name = a.lastName });
+		if (a == null) { Loom.QueueOnMainThread(() => completionHandler(NotSignedIn, null)); return; }
+		FacebookMeResult r = new FacebookMeResult { id = a.userId, first_name = a.firstName, last_name = a.lastName };
+		Loom.QueueOnMainThread(() => completionHandler(null, r));
 	}
 
 	public void getFriends(Action<string, FacebookFriendsResult> completionHandler)
 	{
 		FacebookAndroid.Account a = FacebookAndroid.session;
-		if (a == null) { completionHandler(NotSignedIn, null); return; }
+		if (a == null) { Loom.QueueOnMainThread(() => completionHandler(NotSignedIn, null)); return; }
 		FacebookFriendsResult r = new FacebookFriendsResult();
 		foreach (string id in a.friendIds) r.data.Add(new FacebookFriend { id = id });
-		completionHandler(null, r);
+		Loom.QueueOnMainThread(() => completionHandler(null, r));
 	}
 
 	/// <summary>No pictures exist here, so the handler gets null (a missing picture).</summary>
 	public void fetchProfileImageForUserId(string userId, Action<Texture2D> completionHandler)
 	{
-		completionHandler(null);
+		Loom.QueueOnMainThread(() => completionHandler(null));
 	}
 
 	public void postImage(byte[] image, string message, Action<string, object> completionHandler)
 	{
 		Debug.Log("[Facebook] postImage (" + (image == null ? 0 : image.Length) + " bytes): " + (FacebookAndroid.session == null ? NotSignedIn : "posted"));
-		if (completionHandler != null) completionHandler(FacebookAndroid.session == null ? NotSignedIn : null, null);
+		string error = FacebookAndroid.session == null ? NotSignedIn : null;
+		if (completionHandler != null) Loom.QueueOnMainThread(() => completionHandler(error, null));
 	}
 }
 
@@ -81,13 +84,13 @@ namespace Prime31
 		public static event Action reauthorizationSucceededEvent;
 		public static event Action<P31Error> reauthorizationFailedEvent;
 
-		internal static void SessionOpened() { if (sessionOpenedEvent != null) sessionOpenedEvent(); }
-		internal static void LoginFailed(P31Error e) { if (loginFailedEvent != null) loginFailedEvent(e); }
-		internal static void ReauthorizationSucceeded() { if (reauthorizationSucceededEvent != null) reauthorizationSucceededEvent(); }
-		internal static void ReauthorizationFailed(P31Error e) { if (reauthorizationFailedEvent != null) reauthorizationFailedEvent(e); }
+		internal static void SessionOpened() { Loom.QueueOnMainThread(() => { if (sessionOpenedEvent != null) sessionOpenedEvent(); }); }
+		internal static void LoginFailed(P31Error e) { Loom.QueueOnMainThread(() => { if (loginFailedEvent != null) loginFailedEvent(e); }); }
+		internal static void ReauthorizationSucceeded() { Loom.QueueOnMainThread(() => { if (reauthorizationSucceededEvent != null) reauthorizationSucceededEvent(); }); }
+		internal static void ReauthorizationFailed(P31Error e) { Loom.QueueOnMainThread(() => { if (reauthorizationFailedEvent != null) reauthorizationFailedEvent(e); }); }
 	}
 
-	/// <summary>Answers (events) are raised at once, inside the call.</summary>
+	/// <summary>Answers (events) are raised on the next frame.</summary>
 	public static class FacebookAndroid
 	{
 		internal class Account
