@@ -134,7 +134,7 @@ public static class GameStart
 	};
 
 	/// <summary>Slot layout of every club level: slot id and slot type.</summary>
-	static readonly int[,] slots = { { 1, 0 }, { 2, 0 }, { 3, 1 }, { 4, 1 }, { 5, 0 }, { 6, 1 }, { 7, 0 }, { 8, 1 } };
+	static readonly int[,] slots = { { 0, 0 }, { 1, 0 }, { 2, 1 }, { 3, 1 }, { 4, 0 }, { 5, 1 }, { 6, 0 }, { 7, 1 } };
 
 	/// <summary>The club's prefabs: slot layouts and club models per level, buildings, popups.</summary>
 	static void ClubPrefabs()
@@ -149,6 +149,8 @@ public static class GameStart
 				{
 					var slot = Make<StructureSlot>("Slot" + slots[i, 0], root.transform);
 					slot.gameObject.AddComponent<MeshRenderer>();
+					slot.gameObject.AddComponent<BoxCollider>();
+					slot.tag = "StructSlot";
 					slot.transform.localPosition = new Vector3(10f * i, 0f, 0f);
 					Set(slot, "id", slots[i, 0]);
 					slot.SlotType = (StructureSlotType)slots[i, 1];
@@ -276,20 +278,23 @@ public static class GameStart
 			build.buildingButtons = new UIButton[4];
 			build.nameLabel = new UILabel[4];
 			build.priceLabel = new UILabel[4];
+			Transform page = Path(c.transform, "Panel/Pages/Page1").transform;
 			for (int i = 0; i < 4; i++)
 			{
-				build.buildingButtons[i] = Button<UIButton>("Building" + i, c, "BuildingClicked");
+				build.buildingButtons[i] = Msg(Make<UIButton>("Building" + i, page).gameObject, c, "BuildingClicked").GetComponent<UIButton>();
+				build.buildingButtons[i].gameObject.AddComponent<UIButtonTween>();
 				build.nameLabel[i] = Make<UILabel>("Name", build.buildingButtons[i].transform);
 				build.priceLabel[i] = Make<UILabel>("Price", build.buildingButtons[i].transform);
 			}
+			Msg(Path(c.transform, "Panel/Center/CloseButton"), c, "Close");
 		}
 		var structure = c as UIStructurePopUp;
 		if (structure != null)
 		{
-			Transform cycles = Child(c.transform, "TrainingCycles").transform;
+			Transform cycles = Path(c.transform, "Panel/BottomRight/Offset/Tween/TrainingCycles").transform;
 			structure.cycles = new UICycle[3];
 			for (int i = 0; i < 3; i++)
-				structure.cycles[i] = Button<UICycle>("Cycle" + (i + 1), cycles, null);
+				structure.cycles[i] = Button<UICycle>("Cycle" + (i + 1), cycles, null).gameObject.AddComponent<UIButtonTween>().GetComponent<UICycle>();
 			structure.upgradeCycle = Button<UICycle>("UpgradeCycle", c, null);
 			Button<UIButtonMessage>("MoveButton", c, "MoveButton");
 			Button<UIButtonMessage>("SellButton", c, "SellButton");
@@ -305,10 +310,13 @@ public static class GameStart
 				((UIMarketingCycle)k).popup = market;
 			});
 			market.upgradeCycle = Button<UIMarketingCycle>("UpgradeCycle", c, null);
+			market.cyclesList = Make<UIList>("MarketingCycles", Path(c.transform, "Panel/BottomRight/Offset/Tween").transform);
 		}
 		var screen = c as UIClubScreen;
 		if (screen == null)
 			return;
+		screen.uiCam = Make<Camera>("Camera", c.transform);
+		screen.uiCam.tag = "UICamera";
 		screen.processStatusPopUp = Make<UISingleProcessStatus>("SingleProcessStatusPopUp", c.transform);
 		screen.processStatusPopUp.speedUpButton = Button<FinishNowButton>("FinishNowButton", screen.processStatusPopUp, "SpeedUpButton").gameObject;
 		screen.levelUpPopUp = Make<UILevelUpPopUp>("LevelUpPopUp", c.transform);
@@ -420,13 +428,19 @@ public static class GameStart
 		icon.gameObject.AddComponent<TweenRotation>();
 		b.rewardIcon = icon;
 		b.rewardIconMessage = icon.gameObject.AddComponent<UIButtonMessage>();
+		icon.GetComponent<TweenAlpha>().callWhenFinished = icon.GetComponent<TweenRotation>().callWhenFinished = "ShowGlowEffect";
+		icon.GetComponent<TweenScale>().callWhenFinished = "TrainingCompletedFinished";
 		b.feedback = Make<StructureFeedback>("Feedback", b.transform);
 		foreach (string drop in new[] { "starDropped", "boosterDropped" })
 		{
 			var sprite = Make<UISprite>(drop, b.feedback.transform);
-			sprite.gameObject.AddComponent<UIButtonMessage>();
+			sprite.gameObject.AddComponent<UIButtonMessage>().functionName = drop == "starDropped" ? "CollectStarReward" : "CollectBoosterReward";
 			b.feedback.GetType().GetField(drop).SetValue(b.feedback, sprite.gameObject);
 		}
+		b.feedback.glowScaleTween = Make<TweenScale>("Glow", b.feedback.transform);
+		b.feedback.glowScaleTween.callWhenFinished = "ShowFameStar";
+		b.feedback.fameStar = Make<Animation>("FameStar", b.feedback.transform).gameObject;
+		b.feedback.booster = Make<Animation>("Booster", b.feedback.transform).gameObject;
 		for (int i = 0; i < 4; i++)
 		{
 			if (i < 3)
@@ -458,6 +472,7 @@ public static class GameStart
 		gui.gameObjectPrefabsToInstantiate = prefabs.ToArray();
 		var market = Make<MarketingCenterBehaviour>("MarketingCenter");
 		market.gameObject.AddComponent<BoxCollider>();
+		market.tag = "MarketingCenter";
 		Building(market);
 		var club = Make<ClubController>("ClubController");
 		club.mainCam = cam;

@@ -1,4 +1,3 @@
-extern alias server;
 using System;
 using System.Linq;
 using System.Reflection;
@@ -57,19 +56,13 @@ namespace Tests
 		static string Player(int sc, int hc, int fame)
 		{
 			string dir = Game.NewClubPlayer(6);
-			var p = ServerPlayer();
+			var p = Game.ServerPlayer();
 			p.SC = sc;
 			p.HC = hc;
 			p.Fame = fame;
 			p.Xp = fame == 0 ? 0 : ParametersData.FameUps[fame - 1].RequiredXP;
 			Relog(dir);
 			return dir;
-		}
-
-		static server::GameServer.Player ServerPlayer()
-		{
-			var players = (System.Collections.IDictionary)typeof(server::GameServer.StandInServer).GetField("players", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Game.Server);
-			return (server::GameServer.Player)players[SessionManager.PlayerID];
 		}
 
 		static void Relog(string dir)
@@ -103,25 +96,25 @@ namespace Tests
 		{
 			string dir = Game.NewClubPlayer(6);
 			int errors = Host.ErrorCount, sent = Game.ServerSaw("buildStructure");
-			TapSlot(1);
+			TapSlot(0);
 			Assert.True(UIBuildPopUp.Instance.IsOpen);
 			Tap(UIBuildPopUp.Instance.buildingButtons[0]);
 			Game.AwaitServer("buildStructure", sent);
 			Assert.Equal(150, PlayerData.SoftCurrency);
-			Assert.NotNull(FindBehaviour(1));
+			Assert.NotNull(FindBehaviour(0));
 			Assert.Equal(errors, Host.ErrorCount);
 			Game.Boot(dir);
 			Game.Reach("Club");
 			Assert.Equal(150, PlayerData.SoftCurrency);
 			Assert.Equal(StructureState.Upgrading, ClubData.BuiltStructures[0].State);
-			Assert.Equal(1, ClubData.BuiltStructures[0].SlotPosition);
+			Assert.Equal(0, ClubData.BuiltStructures[0].SlotPosition);
 		}
 	
 		[Fact]
 		public void UpgradeAStructureAndCollectIt()
 		{
 			string dir = Player(1000, 0, 2);
-			BuiltStructureBehaviour b = Build(1);
+			BuiltStructureBehaviour b = Build(0);
 			Later(15);
 			Collect(b, "upgradingDone");
 			Assert.Equal(0, b.builtStructure.Level);
@@ -150,7 +143,7 @@ namespace Tests
 		public void TrainAndCollectTheBooster()
 		{
 			string dir = Player(1000, 0, 2);
-			BuiltStructureBehaviour b = Build(1);
+			BuiltStructureBehaviour b = Build(0);
 			Later(15);
 			Collect(b, "upgradingDone");
 			int sent = Game.ServerSaw("startHarvest"), energy = PlayerData.Energy;
@@ -172,7 +165,7 @@ namespace Tests
 		public void SpeedUpUseR10MoveAndSell()
 		{
 			string dir = Player(1000, 50, 2);
-			BuiltStructureBehaviour b = Build(1);
+			BuiltStructureBehaviour b = Build(0);
 			int sent = Game.ServerSaw("speedUp ");
 			UIClubScreen.Instance.SingleBuiltProcessStatus(b, true);
 			Assert.True(UIClubScreen.Instance.processStatusPopUp.IsOpen);
@@ -198,17 +191,17 @@ namespace Tests
 			UIClubScreen.Instance.SelectStructure(b);
 			Tap(UIStructurePopUp.Instance.transform.Find("MoveButton"));
 			Assert.True(ClubController.Instance.ChangeStructPosition);
-			typeof(ClubController).GetMethod("MoveStructure", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(BuiltStructureBehaviour), typeof(int) }, null).Invoke(ClubController.Instance, new object[] { b, 2 });
+			typeof(ClubController).GetMethod("MoveStructure", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(BuiltStructureBehaviour), typeof(int) }, null).Invoke(ClubController.Instance, new object[] { b, 1 });
 			Game.AwaitServer("moveStructure", sent);
 			Relog(dir);
-			Assert.Equal(2, ClubData.BuiltStructures[0].SlotPosition);
+			Assert.Equal(1, ClubData.BuiltStructures[0].SlotPosition);
 			Assert.Equal(49, PlayerData.HardCurrency);
 			Assert.Equal(GameTime.Date.Date, SessionManager.loginData.lastUsedR10);
 			Assert.False(AIR10.Instance != null && AIR10.Instance.gameObject.activeSelf);
 
 			sent = Game.ServerSaw("sellStructure");
 			int sc = PlayerData.SoftCurrency;
-			UIClubScreen.Instance.SelectStructure(FindBehaviour(2));
+			UIClubScreen.Instance.SelectStructure(FindBehaviour(1));
 			Tap(UIStructurePopUp.Instance.transform.Find("SellButton"));
 			UIPopupProxy.Instance.Popup.SendMessage("YesClicked");
 			Game.AwaitServer("sellStructure", sent);
@@ -223,13 +216,13 @@ namespace Tests
 		{
 			string dir = Player(200, 0, 1);
 			int sent = Game.ServerSaw("buySlot");
-			TapSlot(5);
+			TapSlot(4);
 			Assert.True(UIUnlockSlotPopUp.Instance.IsOpen);
 			Tap(UIUnlockSlotPopUp.Instance.transform.Find("BuyButton"));
 			Game.AwaitServer("buySlot", sent);
-			Assert.True(ClubController.Instance.slots[5].Unlocked);
+			Assert.True(ClubController.Instance.slots[4].Unlocked);
 			Relog(dir);
-			Assert.Contains(5, ClubData.OwnedSlotsIds);
+			Assert.Contains(4, ClubData.OwnedSlotsIds);
 			Assert.Equal(50, PlayerData.SoftCurrency);
 		}
 
@@ -278,7 +271,7 @@ namespace Tests
 		public void LevelUpChoosesAContractAndTalentPointsAreDistributed()
 		{
 			string dir = Player(1000, 0, 0);
-			BuiltStructureBehaviour b = Build(1);
+			BuiltStructureBehaviour b = Build(0);
 			Later(15);
 			int contracts = Game.ServerSaw("selectContract");
 			Collect(b, "upgradingDone");
@@ -315,13 +308,13 @@ namespace Tests
 		public void PendingListsKeepBuildsUpgradesAndCyclesFromStarting()
 		{
 			Player(150, 0, 0);
-			BuiltStructureBehaviour b = Build(1);
+			BuiltStructureBehaviour b = Build(0);
 			Structure shooting = b.builtStructure.Structure;
 			Assert.Equal(new[] { ActionPendency.Type.SlotOcupied, ActionPendency.Type.SoftCurrencyNotEnough },
-				ClubData.BuildStructurePending(shooting, 1).ConvertAll(x => x.type));
-			Assert.Equal(ActionPendency.Type.SoftCurrencyNotEnough, ClubData.BuildStructurePending(shooting, 2).Single().type);
+				ClubData.BuildStructurePending(shooting, 0).ConvertAll(x => x.type));
+			Assert.Equal(ActionPendency.Type.SoftCurrencyNotEnough, ClubData.BuildStructurePending(shooting, 1).Single().type);
 			int builds = Game.ServerSaw("buildStructure"), upgrades = Game.ServerSaw("upgradeStructure");
-			TapSlot(2);
+			TapSlot(1);
 			Tap(UIBuildPopUp.Instance.buildingButtons[0]);
 			Assert.True(UIUpSellPopUp.Instance.IsOpen);
 			Assert.True(UIUpSellPopUp.Instance.softCurrencyObject.activeSelf);
@@ -346,7 +339,7 @@ namespace Tests
 		{
 			string dir = Game.NewClubPlayer(6);
 			Assert.Equal(new[] { 1, 2, 5, 10 }, new[] { 59, 60, 3599, 3600 }.Select(t => ParametersData.GetSpeedUp(t).HardCurrencyCost).ToArray());
-			var p = ServerPlayer();
+			var p = Game.ServerPlayer();
 			p.Fame = 5;
 			p.Xp = 240;
 			p.HC = 10;

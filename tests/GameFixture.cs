@@ -86,6 +86,13 @@ namespace Tests
 			Host.RunFrames(10);
 		}
 
+		/// <summary>The logged-in player's account as the server keeps it.</summary>
+		public static server::GameServer.Player ServerPlayer()
+		{
+			var players = (System.Collections.IDictionary)typeof(server::GameServer.StandInServer).GetField("players", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Server);
+			return (server::GameServer.Player)players[SessionManager.PlayerID];
+		}
+
 		/// <summary>A new account whose tutorial step is set as the game sets it, started again: it reaches Club.</summary>
 		public static string NewClubPlayer(int tutorialStep)
 		{

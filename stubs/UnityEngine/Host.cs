@@ -48,6 +48,9 @@ namespace UnityEngine
 		/// <summary>Holds a key (or mouse button: KeyCode.Mouse0..) down until released; GetKeyDown/Up see the change in the next frame.</summary>
 		public static void SetKey(KeyCode key, bool down) { Input.Set(key, down); }
 
+		/// <summary>The world object a touch lands on: the main camera's ray through the touch hits its collider (null: nothing).</summary>
+		public static Collider Touched { get { return Physics.touched; } set { Physics.touched = value; } }
+
 		/// <summary>Activates several objects as one scene load does: all are active before the first Awake runs.</summary>
 		public static void Activate(params GameObject[] roots)
 		{
@@ -134,6 +137,7 @@ namespace UnityEngine
 			SystemInfo.id = null;
 			Time.ResetClock();
 			Input.Clear();
+			Physics.touched = null;
 			DeltaTime = 1f / 30f;
 			OpenedUrls.Clear();
 			QuitRequested = false;

@@ -428,9 +428,23 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public static bool Raycast(Ray ray) { return false; }
+		/// <summary>The collider under the finger (Host.Touched): only the main camera's ray through the mouse position hits it.</summary>
+		internal static Collider touched;
+		static bool Hit(Ray ray, out RaycastHit hit)
+		{
+			hit = new RaycastHit();
+			Camera cam = Camera.main;
+			if (touched == null || !touched.enabled || !touched.gameObject.activeInHierarchy || cam == null) return false;
+			Ray r = cam.ScreenPointToRay(Input.mousePosition);
+			if (r.origin != ray.origin || r.direction != ray.direction) return false;
+			hit.collider = touched;
+			hit.point = touched.transform.position;
+			hit.distance = Vector3.Distance(ray.origin, hit.point);
+			return true;
+		}
+		public static bool Raycast(Ray ray) { RaycastHit h; return Hit(ray, out h); }
 		public static bool Raycast(Ray ray, float distance) { return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Hit(ray, out hitInfo); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
 		public static bool Raycast(Vector3 origin, Vector3 direction) { return false; }
