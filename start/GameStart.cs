@@ -491,7 +491,8 @@ public static class GameStart
 	/// <summary>
 	/// The club's scenery: a 3x3 grid of ground nodes, a runners' loop and two air nodes, and the ClubAnimator
 	/// (under them) that spawns the birds, the coach, the players (the first shows the avatar), the runners
-	/// and the star, whose scene object becomes its prefab; an ambience sound plays at random times.
+	/// and the star, whose scene object becomes its prefab; the guild centre, the sounds of the club's events, its music,
+	/// and an ambience sound at random times.
 	/// </summary>
 	static ClubAnimator ClubScenery(AIR10 r10)
 	{
@@ -529,10 +530,39 @@ public static class GameStart
 		animator.playerMarkerPrefab = Prefab("Prefabs/Club/PlayerMarker", null);
 		Host.RegisterResource("Prefabs/Club/R10", r10.gameObject);
 		animator.r10Prefab = r10.gameObject;
+		GuildCenter(nodes.transform);
+		Make<ClubSoundEvents>("ClubSoundEvents", nodes.transform);
+		foreach (string fx in new[] { "SFX_Achievement_Unlock", "SFX_Structure_Selection1", "SFX_Level_Up", "SFX_Shop", "SFX_Match", "SFX_Click_TrainingCycle", "SFX_XP" })
+			Host.RegisterResource("FX/" + fx, new AudioClip { name = fx });
+		Host.RegisterResource("Music/BGM_Club", new AudioClip { name = "BGM_Club" });
+		var music = Make<SoundPlayOnEvent>("Music", nodes.transform);
+		music.events = new List<SoundPlayOnEvent.EventInformation> { new SoundPlayOnEvent.EventInformation { OnEnable = true, eventType = SoundPlayOnEvent.EventInformation.EventTypeSound.PlayMusic, audioAlias = "BGM_Club", audioAliasList = new List<string>() } };
 		var ambience = Make<AudioSource>("Ambience", nodes.transform).gameObject.AddComponent<SoundRandomTime>();
 		Set(ambience, "soundName", "Sounds/club_ambience");
 		Host.RegisterResource("Sounds/club_ambience", new AudioClip { name = "club_ambience", length = 20f });
 		return animator;
+	}
+
+	/// <summary>
+	/// The guild centre's spawner with the three training grounds' places, and the prefabs it puts there: the centre (a tap opens
+	/// the guild) and the grounds, each locked (with the fame label) until the player's fame reaches them.
+	/// </summary>
+	static void GuildCenter(Transform parent)
+	{
+		Transform spawner = Make<GuildCenterSpawner>("GuildCenterSpawner", parent).transform;
+		spawner.localPosition = new Vector3(-40f, 0f, 20f);
+		Prefab("GuildStructures/GuildCenter", "GuildCenterStructure", delegate(Component c)
+		{
+			c.tag = "GuildCenterStruct";
+			c.gameObject.AddComponent<BoxCollider>();
+		});
+		Prefab("GuildStructures/GuildCenter_Deactivated", "GuildCenterStructure", delegate(Component c) { Make<UILabel>("Label", c.transform); });
+		for (int i = 1; i <= 3; i++)
+		{
+			Child(spawner, "Guild_Training" + i);
+			Prefab("GuildStructures/Guild_Training" + i, null);
+			Prefab("GuildStructures/Guild_Training" + i + "_Deactivated", null, delegate(Component c) { Make<UILabel>("Label", c.transform); });
+		}
 	}
 
 	/// <summary>A club walker's prefab: its AI with a motor, animation clips and times, and a character holding a ball.</summary>
@@ -642,8 +672,13 @@ public static class GameStart
 		{
 			Skins((CharacterBuilder)c);
 			GameObject main = Child(c.transform, "Main");
-			Child(main.transform, "ball1").AddComponent<MeshRenderer>();
+			GameObject ball = Child(main.transform, "ball1");
+			ball.AddComponent<MeshRenderer>();
 			Child(main.transform, "shadow_ball").AddComponent<MeshRenderer>();
+			ball.AddComponent<SphereCollider>().isTrigger = true;
+			ball.AddComponent<MatchPlayerSound.BallSoundTrigger>();
+			Make<MatchPlayerSound.PlayerSoundTrigger>("Body", main.transform).gameObject.AddComponent<BoxCollider>().isTrigger = true;
+			c.gameObject.AddComponent<MatchPlayerSound.MatchPlayerSoundConfig>();
 		});
 		Prefab("Prefabs/Match/PreMatch", null, delegate(Component c) { Make<MatchPlayerSpawner>("Player", c.transform).prefab = character; });
 		Prefab("Prefabs/Match/PosMatch", null);

@@ -227,6 +227,10 @@ namespace Tests
 			Vector3 start = walker.transform.position;
 			Host.RunFrames(300);
 			Assert.NotEqual(start, walker.transform.position);
+			Assert.Equal("GuildCenter_Deactivated(Clone)", ClubController.Instance.guildCenterStructure.name);
+			Assert.NotNull(SoundMusicManager.GetAudioClip("BGM_Club"));
+			UIClubScreen.Instance.SelectSlot(ClubController.Instance.slots[0]);
+			Assert.True(SoundFXManager.IsPlaying("SFX_Structure_Selection1"));
 			Assert.Equal(errors, Host.ErrorCount);
 
 			var nodes = new System.Collections.Generic.List<GroundNode>((DefaultGroundNode[])UnityEngine.Object.FindObjectsOfType(typeof(DefaultGroundNode)));

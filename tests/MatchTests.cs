@@ -99,6 +99,7 @@ namespace Tests
 			Tap(UIMatchPopUp.Instance.transform.Find("RandomMatchButton").gameObject);
 			Assert.True(Game.RunUntil(delegate { return Application.loadedLevelName == "Match"; }));
 			Assert.Equal(MatchType.RandomMatch, UIGameData.MatchType);
+			Assert.True(Game.RunUntil(delegate { return Screen<MatchPlayerSound.MatchPlayerSoundConfig>() != null; }), "no player sounds");
 			PlayToTheResult(1);
 
 			Assert.Equal(MatchData.TotalEvents, Game.ServerSaw("sendChoice") - choices);
