@@ -72,6 +72,7 @@ public class TutorialManager : MonoBehaviour
 		tutorialMatch.GuildBTalentPoints = new TalentPoints(0, 0, 0, 0);
 		tutorialMatch.GuildBMembers = new List<GuildMatch.Member>();
 		tutorialMatch.Date = GameTime.Date;
+		tutorialMatch.MatchEvents = new GuildMatchEventData();
 	}
 
 	void OnDestroy()

@@ -99,7 +99,7 @@ public class UIEnterGuildJoinSearchContent : UIPopUpContent
 			uiGuilds[i].OnClicked += delegate(UIGuild uiGuild) {
                 // Before the tutorial is completed, only the first row, the tutorial team,
                 // responds to clicks.
-                if (UIGameData.TutorialCompleted)
+                if (UIGameData.DreamTeamTutorialCompleted())
                 {
                     (popup as UIEnterGuildPopUp).SetContent(UIEnterGuildPopUp.ContentName.JoinDetails, uiGuild.guildInfo);
                 }

@@ -175,6 +175,10 @@ public class UIGuildMatchTab : UITab {
 			TutorialManager.Instance.tutorialMatch.GuildAMembers.Add(something);
 			TutorialManager.Instance.tutorialMatch.Date = GameTime.Date.AddHours(24);
 			currentMatch = 0;
+			scoutPopUp.gameObject.SetActive(true);
+			scoutPopUp.canHide = false;
+			scoutPopUp.scoutHC = 0;
+			scoutPopUp.Open();
 			DreamTeamTutorial dreamTeamTutorial = TutorialManager.Instance.GetTutorial().GetComponentInChildren<DreamTeamTutorial>();
 			dreamTeamTutorial.NextStep();
 			myGuildInfo = TutorialManager.Instance.r10Guild;
@@ -182,12 +186,6 @@ public class UIGuildMatchTab : UITab {
 		} else {
 			HandleOnMatchesUpdated(GuildData.Matches);
 			myGuildInfo = GuildData.PlayerGuildInfo;
-		}
-		if (!UIGameData.DreamTeamTutorialCompleted()) {
-			scoutPopUp.gameObject.SetActive(true);
-			scoutPopUp.canHide = false;
-			scoutPopUp.scoutHC = 0;
-			scoutPopUp.Open();
 		}
 	}
 	

@@ -36,12 +36,19 @@ public class UIGuildPopUp2 : UIPopUp
 	}
 
 	/// <summary>
-	/// Opens on the overview tab.
+	/// Opens on the overview tab; the dream team tutorial's joining of its team moves it on a step.
 	/// </summary>
 	public override void Open()
 	{
 		base.Open();
 		tabBar.OpenTab("OverviewTab", 0f);
+
+		if (!UIGameData.DreamTeamTutorialCompleted() && TutorialManager.Instance.GetTutorial() != null)
+		{
+			DreamTeamTutorial tutorial = TutorialManager.Instance.GetTutorial().GetComponentInChildren<DreamTeamTutorial>();
+			if (tutorial != null && tutorial.GetStepNumber() == 5)
+				tutorial.NextStep();
+		}
 	}
 
 	/// <summary>

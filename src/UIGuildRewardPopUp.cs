@@ -31,6 +31,21 @@ public class UIGuildRewardPopUp : UIPopUp
 	}
 
 	/// <summary>
+	/// Opens when the tutorial guild match ends, which moves the dream team tutorial on to its collect step.
+	/// </summary>
+	public override void Open()
+	{
+		base.Open();
+
+		if (!UIGameData.DreamTeamTutorialCompleted() && TutorialManager.Instance.GetTutorial() != null)
+		{
+			DreamTeamTutorial tutorial = TutorialManager.Instance.GetTutorial().GetComponentInChildren<DreamTeamTutorial>();
+			if (tutorial != null && tutorial.GetStepNumber() == 9)
+				tutorial.NextStep();
+		}
+	}
+
+	/// <summary>
 	/// Collect button (CollectRewardButton): closes the popup and, during the dream team tutorial,
 	/// moves it on a step.
 	/// </summary>

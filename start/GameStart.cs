@@ -181,6 +181,7 @@ public static class GameStart
 				ClubJobPopups(c);
 				SocialPrefabs(c);
 				GuildPopups(c);
+				ClubTutorials.DreamTeam(c);
 				if (c is UIOptionsPopUp)
 					Options((UIOptionsPopUp)c);
 			});
@@ -484,6 +485,9 @@ public static class GameStart
 		training.tag = "GuildTrainingStruct";
 		training.gameObject.AddComponent<BoxCollider>();
 		Wake(false, rig, tutorials, gui, market, Make<Spawner>("Spawner"), club, training, scenery.transform.parent);
+		// The guild centre is the spawner's to make: the scene leaves this field unset, so Wake's filler is taken back.
+		UnityEngine.Object.DestroyImmediate(club.guildCenterStructure.gameObject);
+		club.guildCenterStructure = null;
 		r10.gameObject.SetActive(true);
 		Wake(false, Make<UISpecialOfferPopUpOpener>("UISpecialOfferPopUpOpener", gui.transform.parent));
 	}

@@ -1,0 +1,67 @@
+// The parts of the club's popups the dream team tutorial looks up, by path or by their marker's Instance.
+using UnityEngine;
+using static SceneKit;
+
+static class ClubTutorials
+{
+	static GameObject Msg(GameObject button, Component target, string function)
+	{
+		if (button.GetComponent<BoxCollider>() == null)
+			button.AddComponent<BoxCollider>();
+		var m = button.GetComponent<UIButtonMessage>() ?? button.AddComponent<UIButtonMessage>();
+		m.target = target.gameObject;
+		m.functionName = function;
+		return button;
+	}
+
+	/// <summary>
+	/// The enter-guild popup's close, create and join buttons, the search's list and back button, the details' join
+	/// button; the guild popup's tab buttons, close, options and ranking; the scout popup's accept and cancel, the
+	/// players' booster markers; the reward popup's collect button.
+	/// </summary>
+	public static void DreamTeam(Component c)
+	{
+		var screen = c as UIClubScreen;
+		if (screen != null)
+		{
+			UIEnterGuildPopUp enter = screen.enterGuildPopUp;
+			Msg(Child(enter.transform, "CloseButton"), enter, "Close").AddComponent<EnterGuildCloseButton>();
+			enter.transform.Find("Initial/CreateButton").gameObject.AddComponent<CreateGuildButton>();
+			enter.transform.Find("Initial/JoinButton").gameObject.AddComponent<JoinGuildButton>();
+			var search = enter.GetComponentsInChildren<UIEnterGuildJoinSearchContent>(true)[0];
+			search.uiGuildsParent = Make<UIDraggablePanel>("Guilds", search.transform).transform;
+			search.uiGuildsParent.gameObject.AddComponent<GuildsParentPanel>();
+			Msg(Child(search.transform, "BackButton"), search, "BackButton").AddComponent<SearchGuildBackButton>();
+			enter.GetComponentsInChildren<UIEnterGuildJoinDetailsContent>(true)[0].joinButton.AddComponent<SearchGuildJoinButton>();
+		}
+		var guild = c as UIGuildPopUp2;
+		if (guild != null)
+		{
+			UITabBar bar = guild.tabBar;
+			string[] buttons = { "Tween_bt1/ButtonOverview", "Tween_bt2/ButtonMatches", "Tween_bt4/ButtonTournamentSignIn" };
+			for (int i = 0; i < bar.tabs.Length; i++)
+				bar.tabs[i].button = Msg(Path(bar.transform, buttons[i]), bar, "TabClicked").AddComponent<UIButton>();
+			Path(bar.transform, "Tween_bt3/ButtonTournamentRanking").AddComponent<BoxCollider>();
+			Msg(Path(c.transform, "Panel/TopLeft/Tween_btClub/CloseButton"), c, "Close");
+			UIGuildOverviewTab overview = guild.GetComponentsInChildren<UIGuildOverviewTab>(true)[0];
+			Path(overview.transform, "Left/Options").AddComponent<UIButtonMessage>();
+			Path(overview.transform, "Left/Ranking").AddComponent<BoxCollider>();
+			Make<UISprite>("Sprite", overview.leaveButton.transform);
+			UIGuildMatchTab matches = guild.GetComponentsInChildren<UIGuildMatchTab>(true)[0];
+			if (matches.scoutPopUp == null)
+				matches.scoutPopUp = Make<UIScoutPopUp>("ScoutPopUp", matches.transform);
+			Msg(Child(matches.scoutPopUp.transform, "Accept"), matches, "BuyScout");
+			Msg(Child(matches.scoutPopUp.transform, "Cancel"), matches.scoutPopUp, "EnableButtonAndClose");
+			foreach (UIGuildMatchMember member in matches.myGuildMembers)
+				Msg(Child(member.transform, "Marker1"), matches, "BoosterClicked0");
+			foreach (string talent in new[] { "Attack", "Defense", "Technique", "Speed" })
+			{
+				var list = (Collider[])typeof(UIGuildMatchTab).GetField(talent.ToLower() + "Buttons").GetValue(matches);
+				for (int i = 0; i < list.Length; i++)
+					Msg(list[i].gameObject, matches, "SelectBooster" + talent + (BoosterType)i);
+			}
+		}
+		if (c is UIGuildRewardPopUp)
+			Msg(Child(c.transform, "CollectButton"), c, "CollectButton").AddComponent<CollectRewardButton>();
+	}
+}

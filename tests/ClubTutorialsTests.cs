@@ -1,0 +1,76 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>Job 15 in the Club: the harvest, marketing and dream-team tutorials, each followed by the taps its arrows point at.</summary>
+	public class ClubTutorialsTests
+	{
+		/// <summary>
+		/// A tap on what the arrow points at (a widget through NGUI, a club object through the club camera's touch; no arrow:
+		/// a touch on the screen), then the frames until the server has answered what it sent.
+		/// </summary>
+		static void TapOn(GameObject target)
+		{
+			if (target != null && target.transform.root.name == "UI Root")
+			{
+				while (target.collider == null)
+					target = target.transform.parent.gameObject;
+				UICamera.Notify(target, "OnPress", true);
+				UICamera.Notify(target, "OnPress", false);
+				UICamera.Notify(target, "OnClick", null);
+			}
+			else
+			{
+				Host.Touched = target == null ? null : target.collider;
+				Host.SetKey(KeyCode.Mouse0, true);
+				Host.RunFrames(1);
+				Host.SetKey(KeyCode.Mouse0, false);
+				Host.RunFrames(1);
+				Host.Touched = null;
+			}
+			var flags = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic;
+			var queue = (System.Collections.ICollection)typeof(Server).GetField("enqueuedRequests", flags).GetValue(null);
+			var busy = typeof(Server).GetField("isProcessing", flags);
+			Game.RunUntil(delegate { return queue.Count == 0 && !(bool)busy.GetValue(null); }, 300);
+			Host.RunFrames(10);
+		}
+
+		/// <summary>Taps what the current step points at until the tutorial ends and the server keeps the step it moved on to.</summary>
+		static void Follow(Func<GameObject> arrow, Func<int> step, int next)
+		{
+			int errors = Host.ErrorCount;
+			Assert.True(Host.RunUntil(delegate { TapOn(arrow()); return Game.ServerPlayer().TutorialStep == next; }, 1000, 20), "stopped at step " + step());
+			Assert.Equal(errors, Host.ErrorCount);
+		}
+
+		/// <summary>The server's player reaches the fame and logs in again; frames of 40 ms, as a device's are never the exact thirtieth the collect's flight overshoots.</summary>
+		static void Fame(string dir, int fame)
+		{
+			var p = Game.ServerPlayer();
+			p.Fame = fame;
+			p.Xp = ParametersData.FameUps[fame - 1].RequiredXP;
+			Game.Boot(dir);
+			Game.Reach("Club");
+			Host.DeltaTime = 0.04f;
+		}
+
+		[Fact]
+		public void HarvestMarketingAndDreamTeamTutorialsRunToTheirEndAndTheServerKeepsTheStep()
+		{
+			string dir = Game.NewClubPlayer(0);
+			Host.DeltaTime = 0.04f;
+			var harvest = TutorialManager.Instance.harvestTutorial.GetComponent<HarvestTutorial>();
+			Follow(() => harvest.tutorialSteps[Math.Min(harvest.GetCurrentTutorial(), 19)].arrowTarget1, harvest.GetCurrentTutorial, 4);
+
+			Fame(dir, 3);
+			var marketing = TutorialManager.Instance.marketingTutorial.GetComponent<MarketingTutorial>();
+			Follow(() => marketing.tutorialSteps[Math.Min(marketing.GetCurrentTutorial(), 4)].arrowTarget, marketing.GetCurrentTutorial, 5);
+
+			Fame(dir, 5);
+			var dreamTeam = TutorialManager.Instance.guildTutorial.GetComponent<DreamTeamTutorial>();
+			Follow(() => dreamTeam.tutorialSteps[Math.Min(dreamTeam.GetStepNumber(), 14)].arrowTarget, dreamTeam.GetStepNumber, 6);
+		}
+	}
+}
