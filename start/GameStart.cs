@@ -134,7 +134,7 @@ public static class GameStart
 	};
 
 	/// <summary>Slot layout of every club level: slot id and slot type.</summary>
-	static readonly int[,] slots = { { 1, 0 }, { 2, 0 }, { 3, 1 }, { 4, 1 }, { 5, 0 }, { 6, 1 }, { 7, 0 }, { 8, 1 } };
+	static readonly int[,] slots = { { 0, 0 }, { 1, 0 }, { 2, 1 }, { 3, 1 }, { 4, 0 }, { 5, 1 }, { 6, 0 }, { 7, 1 } };
 
 	/// <summary>The club's prefabs: slot layouts and club models per level, buildings, popups.</summary>
 	static void ClubPrefabs()
@@ -150,6 +150,8 @@ public static class GameStart
 				{
 					var slot = Make<StructureSlot>("Slot" + slots[i, 0], root.transform);
 					slot.gameObject.AddComponent<MeshRenderer>();
+					slot.gameObject.AddComponent<BoxCollider>();
+					slot.tag = "StructSlot";
 					slot.transform.localPosition = new Vector3(10f * i, 0f, 0f);
 					Set(slot, "id", slots[i, 0]);
 					slot.SlotType = (StructureSlotType)slots[i, 1];
@@ -180,6 +182,7 @@ public static class GameStart
 				ClubJobPopups(c);
 				SocialPrefabs(c);
 				GuildPopups(c);
+				ClubTutorials.DreamTeam(c);
 				if (c is UIOptionsPopUp)
 					Options((UIOptionsPopUp)c);
 			});
@@ -277,20 +280,23 @@ public static class GameStart
 			build.buildingButtons = new UIButton[4];
 			build.nameLabel = new UILabel[4];
 			build.priceLabel = new UILabel[4];
+			Transform page = Path(c.transform, "Panel/Pages/Page1").transform;
 			for (int i = 0; i < 4; i++)
 			{
-				build.buildingButtons[i] = Button<UIButton>("Building" + i, c, "BuildingClicked");
+				build.buildingButtons[i] = Msg(Make<UIButton>("Building" + i, page).gameObject, c, "BuildingClicked").GetComponent<UIButton>();
+				build.buildingButtons[i].gameObject.AddComponent<UIButtonTween>();
 				build.nameLabel[i] = Make<UILabel>("Name", build.buildingButtons[i].transform);
 				build.priceLabel[i] = Make<UILabel>("Price", build.buildingButtons[i].transform);
 			}
+			Msg(Path(c.transform, "Panel/Center/CloseButton"), c, "Close");
 		}
 		var structure = c as UIStructurePopUp;
 		if (structure != null)
 		{
-			Transform cycles = Child(c.transform, "TrainingCycles").transform;
+			Transform cycles = Path(c.transform, "Panel/BottomRight/Offset/Tween/TrainingCycles").transform;
 			structure.cycles = new UICycle[3];
 			for (int i = 0; i < 3; i++)
-				structure.cycles[i] = Button<UICycle>("Cycle" + (i + 1), cycles, null);
+				structure.cycles[i] = Button<UICycle>("Cycle" + (i + 1), cycles, null).gameObject.AddComponent<UIButtonTween>().GetComponent<UICycle>();
 			structure.upgradeCycle = Button<UICycle>("UpgradeCycle", c, null);
 			Button<UIButtonMessage>("MoveButton", c, "MoveButton");
 			Button<UIButtonMessage>("SellButton", c, "SellButton");
@@ -306,10 +312,13 @@ public static class GameStart
 				((UIMarketingCycle)k).popup = market;
 			});
 			market.upgradeCycle = Button<UIMarketingCycle>("UpgradeCycle", c, null);
+			market.cyclesList = Make<UIList>("MarketingCycles", Path(c.transform, "Panel/BottomRight/Offset/Tween").transform);
 		}
 		var screen = c as UIClubScreen;
 		if (screen == null)
 			return;
+		screen.uiCam = Make<Camera>("Camera", c.transform);
+		screen.uiCam.tag = "UICamera";
 		screen.processStatusPopUp = Make<UISingleProcessStatus>("SingleProcessStatusPopUp", c.transform);
 		screen.processStatusPopUp.speedUpButton = Button<FinishNowButton>("FinishNowButton", screen.processStatusPopUp, "SpeedUpButton").gameObject;
 		screen.levelUpPopUp = Make<UILevelUpPopUp>("LevelUpPopUp", c.transform);
@@ -422,13 +431,19 @@ public static class GameStart
 		icon.gameObject.AddComponent<TweenRotation>();
 		b.rewardIcon = icon;
 		b.rewardIconMessage = icon.gameObject.AddComponent<UIButtonMessage>();
+		icon.GetComponent<TweenAlpha>().callWhenFinished = icon.GetComponent<TweenRotation>().callWhenFinished = "ShowGlowEffect";
+		icon.GetComponent<TweenScale>().callWhenFinished = "TrainingCompletedFinished";
 		b.feedback = Make<StructureFeedback>("Feedback", b.transform);
 		foreach (string drop in new[] { "starDropped", "boosterDropped" })
 		{
 			var sprite = Make<UISprite>(drop, b.feedback.transform);
-			sprite.gameObject.AddComponent<UIButtonMessage>();
+			sprite.gameObject.AddComponent<UIButtonMessage>().functionName = drop == "starDropped" ? "CollectStarReward" : "CollectBoosterReward";
 			b.feedback.GetType().GetField(drop).SetValue(b.feedback, sprite.gameObject);
 		}
+		b.feedback.glowScaleTween = Make<TweenScale>("Glow", b.feedback.transform);
+		b.feedback.glowScaleTween.callWhenFinished = "ShowFameStar";
+		b.feedback.fameStar = Make<Animation>("FameStar", b.feedback.transform).gameObject;
+		b.feedback.booster = Make<Animation>("Booster", b.feedback.transform).gameObject;
 		for (int i = 0; i < 4; i++)
 		{
 			if (i < 3)
@@ -460,6 +475,7 @@ public static class GameStart
 		gui.gameObjectPrefabsToInstantiate = prefabs.ToArray();
 		var market = Make<MarketingCenterBehaviour>("MarketingCenter");
 		market.gameObject.AddComponent<BoxCollider>();
+		market.tag = "MarketingCenter";
 		Building(market);
 		var club = Make<ClubController>("ClubController");
 		club.mainCam = cam;
@@ -471,6 +487,9 @@ public static class GameStart
 		training.tag = "GuildTrainingStruct";
 		training.gameObject.AddComponent<BoxCollider>();
 		Wake(false, rig, tutorials, gui, market, Make<Spawner>("Spawner"), club, training, scenery.transform.parent);
+		// The guild centre is the spawner's to make: the scene leaves this field unset, so Wake's filler is taken back.
+		UnityEngine.Object.DestroyImmediate(club.guildCenterStructure.gameObject);
+		club.guildCenterStructure = null;
 		r10.gameObject.SetActive(true);
 		Wake(false, Make<UISpecialOfferPopUpOpener>("UISpecialOfferPopUpOpener", gui.transform.parent));
 	}
@@ -478,7 +497,8 @@ public static class GameStart
 	/// <summary>
 	/// The club's scenery: a 3x3 grid of ground nodes, a runners' loop and two air nodes, and the ClubAnimator
 	/// (under them) that spawns the birds, the coach, the players (the first shows the avatar), the runners
-	/// and the star, whose scene object becomes its prefab; an ambience sound plays at random times.
+	/// and the star, whose scene object becomes its prefab; the guild centre, the sounds of the club's events, its music,
+	/// and an ambience sound at random times.
 	/// </summary>
 	static ClubAnimator ClubScenery(AIR10 r10)
 	{
@@ -516,10 +536,39 @@ public static class GameStart
 		animator.playerMarkerPrefab = Prefab("Prefabs/Club/PlayerMarker", null);
 		Host.RegisterResource("Prefabs/Club/R10", r10.gameObject);
 		animator.r10Prefab = r10.gameObject;
+		GuildCenter(nodes.transform);
+		Make<ClubSoundEvents>("ClubSoundEvents", nodes.transform);
+		foreach (string fx in new[] { "SFX_Achievement_Unlock", "SFX_Structure_Selection1", "SFX_Level_Up", "SFX_Shop", "SFX_Match", "SFX_Click_TrainingCycle", "SFX_XP" })
+			Host.RegisterResource("FX/" + fx, new AudioClip { name = fx });
+		Host.RegisterResource("Music/BGM_Club", new AudioClip { name = "BGM_Club" });
+		var music = Make<SoundPlayOnEvent>("Music", nodes.transform);
+		music.events = new List<SoundPlayOnEvent.EventInformation> { new SoundPlayOnEvent.EventInformation { OnEnable = true, eventType = SoundPlayOnEvent.EventInformation.EventTypeSound.PlayMusic, audioAlias = "BGM_Club", audioAliasList = new List<string>() } };
 		var ambience = Make<AudioSource>("Ambience", nodes.transform).gameObject.AddComponent<SoundRandomTime>();
 		Set(ambience, "soundName", "Sounds/club_ambience");
 		Host.RegisterResource("Sounds/club_ambience", new AudioClip { name = "club_ambience", length = 20f });
 		return animator;
+	}
+
+	/// <summary>
+	/// The guild centre's spawner with the three training grounds' places, and the prefabs it puts there: the centre (a tap opens
+	/// the guild) and the grounds, each locked (with the fame label) until the player's fame reaches them.
+	/// </summary>
+	static void GuildCenter(Transform parent)
+	{
+		Transform spawner = Make<GuildCenterSpawner>("GuildCenterSpawner", parent).transform;
+		spawner.localPosition = new Vector3(-40f, 0f, 20f);
+		Prefab("GuildStructures/GuildCenter", "GuildCenterStructure", delegate(Component c)
+		{
+			c.tag = "GuildCenterStruct";
+			c.gameObject.AddComponent<BoxCollider>();
+		});
+		Prefab("GuildStructures/GuildCenter_Deactivated", "GuildCenterStructure", delegate(Component c) { Make<UILabel>("Label", c.transform); });
+		for (int i = 1; i <= 3; i++)
+		{
+			Child(spawner, "Guild_Training" + i);
+			Prefab("GuildStructures/Guild_Training" + i, null);
+			Prefab("GuildStructures/Guild_Training" + i + "_Deactivated", null, delegate(Component c) { Make<UILabel>("Label", c.transform); });
+		}
 	}
 
 	/// <summary>A club walker's prefab: its AI with a motor, animation clips and times, and a character holding a ball.</summary>
@@ -631,8 +680,13 @@ public static class GameStart
 		{
 			Skins((CharacterBuilder)c);
 			GameObject main = Child(c.transform, "Main");
-			Child(main.transform, "ball1").AddComponent<MeshRenderer>();
+			GameObject ball = Child(main.transform, "ball1");
+			ball.AddComponent<MeshRenderer>();
 			Child(main.transform, "shadow_ball").AddComponent<MeshRenderer>();
+			ball.AddComponent<SphereCollider>().isTrigger = true;
+			ball.AddComponent<MatchPlayerSound.BallSoundTrigger>();
+			Make<MatchPlayerSound.PlayerSoundTrigger>("Body", main.transform).gameObject.AddComponent<BoxCollider>().isTrigger = true;
+			c.gameObject.AddComponent<MatchPlayerSound.MatchPlayerSoundConfig>();
 		});
 		Prefab("Prefabs/Match/PreMatch", null, delegate(Component c) { Make<MatchPlayerSpawner>("Player", c.transform).prefab = character; });
 		Prefab("Prefabs/Match/PosMatch", null);

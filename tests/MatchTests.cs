@@ -93,7 +93,7 @@ namespace Tests
 		public void RandomMatchFromTheClubsPopupRunsToItsResultAndTheServerKeepsTheRewards()
 		{
 			string dir = Game.NewClubPlayer(6);
-			ClubJobsTests.ServerPlayer().Energy = ParametersData.MatchEnergyCost;
+			Game.ServerPlayer().Energy = ParametersData.MatchEnergyCost;
 			Game.Boot(dir);
 			Game.Reach("Club");
 			int xp = PlayerData.XP, sc = PlayerData.SoftCurrency, choices = Game.ServerSaw("sendChoice");
@@ -102,6 +102,7 @@ namespace Tests
 			Tap(UIMatchPopUp.Instance.transform.Find("RandomMatchButton").gameObject);
 			Assert.True(Game.RunUntil(delegate { return Application.loadedLevelName == "Match"; }));
 			Assert.Equal(MatchType.RandomMatch, UIGameData.MatchType);
+			Assert.True(Game.RunUntil(delegate { return Screen<MatchPlayerSound.MatchPlayerSoundConfig>() != null; }), "no player sounds");
 			PlayToTheResult(1);
 
 			Assert.Equal(MatchData.TotalEvents, Game.ServerSaw("sendChoice") - choices);
