@@ -23,6 +23,11 @@ public class ClubCenterController : MonoBehaviour {
 		SetAchievementIcon(AchievementsData.Finished.Count);
 	}
 	
+	// A tap on the badge opens the achievement popup on the first unclaimed achievement.
+	void AchievementIconClicked() {
+		UIAchievementPopup.Instance.Open();
+	}
+	
 	void OnClaimReward(GameData.Achievement achievement) {
 		UpdateIcons();
 	}

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Marks the scene's LeaderboardButton so tutorials can find it through Instance.
+/// Marks the scene's LeaderboardButton so tutorials can find it through Instance; a click opens the leaderboard popup.
 /// </summary>
 public class LeaderboardButton : MonoBehaviour
 {
@@ -10,5 +10,10 @@ public class LeaderboardButton : MonoBehaviour
 	void Awake()
 	{
 		Instance = this;
+	}
+
+	void OnClick()
+	{
+		UILeaderboardPopUp.Instance.Open();
 	}
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Marks the scene's SocialButton so tutorials can find it through Instance.
+/// Marks the scene's SocialButton so tutorials can find it through Instance; a click opens the social popup.
 /// </summary>
 public class SocialButton : MonoBehaviour
 {
@@ -10,5 +10,10 @@ public class SocialButton : MonoBehaviour
 	void Awake()
 	{
 		Instance = this;
+	}
+
+	void OnClick()
+	{
+		UISocialPopUp.Instance.Open();
 	}
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Marks the scene's StoreButton so tutorials can find it through Instance.
+/// Marks the scene's StoreButton so tutorials can find it through Instance; a click opens the store.
 /// </summary>
 public class StoreButton : MonoBehaviour
 {
@@ -10,5 +10,10 @@ public class StoreButton : MonoBehaviour
 	void Awake()
 	{
 		Instance = this;
+	}
+
+	void OnClick()
+	{
+		UIStoreScreen.Instance.Open();
 	}
 }

@@ -7,6 +7,22 @@ using System;
 /// </summary>
 public class UIAchievementPopup : UIPopUp
 {
+	private static UIAchievementPopup instance;
+
+	/// <summary>
+	/// The achievement popup of the scene.
+	/// </summary>
+	public static UIAchievementPopup Instance
+	{
+		get
+		{
+			// A destroyed one reads as false, so the scene is searched again.
+			if (!instance)
+				instance = (UIAchievementPopup)FindObjectOfType(typeof(UIAchievementPopup));
+			return instance;
+		}
+	}
+
 	/// <summary>
 	/// Raised each time the popup shows an achievement.
 	/// </summary>
@@ -29,12 +45,14 @@ public class UIAchievementPopup : UIPopUp
 	/// </summary>
 	protected override void Awake()
 	{
+		instance = this;
 		AchievementsData.OnNewFinished += Show;
 		base.Awake();
 	}
 
 	void OnDestroy()
 	{
+		instance = null;
 		AchievementsData.OnNewFinished -= Show;
 	}
 

@@ -201,6 +201,23 @@ public class UIClubScreen : UIScreen
 	}
 
 	/// <summary>
+	/// Options button: opens the options popup.
+	/// </summary>
+	void OptionsButton()
+	{
+		UIOptionsPopUp.Instance.Open();
+	}
+
+	/// <summary>
+	/// Facebook button: logs in to Facebook; the controller then links the account to the player,
+	/// which pays the Facebook reward the first time.
+	/// </summary>
+	void FacebookButton()
+	{
+		FacebookController.Instance.Login();
+	}
+
+	/// <summary>
 	/// Opens the player stats popup (club centre tap).
 	/// </summary>
 	public void ShowStats()

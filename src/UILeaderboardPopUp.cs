@@ -8,6 +8,22 @@ using GameData;
 /// </summary>
 public class UILeaderboardPopUp : UIPopUp
 {
+	private static UILeaderboardPopUp instance;
+
+	/// <summary>
+	/// The leaderboard popup of the scene.
+	/// </summary>
+	public static UILeaderboardPopUp Instance
+	{
+		get
+		{
+			// A destroyed one reads as false, so the scene is searched again.
+			if (!instance)
+				instance = (UILeaderboardPopUp)FindObjectOfType(typeof(UILeaderboardPopUp));
+			return instance;
+		}
+	}
+
 	/// <summary>
 	/// Row prefab (a UILeaderboardSlot) and the lists the rows are created in.
 	/// </summary>
@@ -20,6 +36,7 @@ public class UILeaderboardPopUp : UIPopUp
 
 	protected override void Awake()
 	{
+		instance = this;
 		LeaderboardData.OnGlobalLeaderboardUpdated += FillGlobal;
 		LeaderboardData.OnFriendLeaderboardUpdated += FillFriends;
 		base.Awake();
@@ -27,6 +44,7 @@ public class UILeaderboardPopUp : UIPopUp
 
 	void OnDestroy()
 	{
+		instance = null;
 		LeaderboardData.OnGlobalLeaderboardUpdated -= FillGlobal;
 		LeaderboardData.OnFriendLeaderboardUpdated -= FillFriends;
 	}

@@ -195,8 +195,14 @@ public class UISocialPopUp : UIPopUp
 		if (SocialData.Instance.UserFriends == null)
 			return;
 
+		// A friend the player knows from Facebook shows as a Facebook friend (with the photo).
 		foreach (SocialData.SearchInfo friend in SocialData.Instance.UserFriends)
-			AddRow(friendsList, friendRows).fillGameFriendItem(friend);
+		{
+			if (FacebookController.Instance.FacebookFriendIDs.Contains(friend.facebookLink))
+				AddRow(friendsList, friendRows).fillFacebookFriendItem(friend);
+			else
+				AddRow(friendsList, friendRows).fillGameFriendItem(friend);
+		}
 	}
 
 	void OnFriendRequestsUpdated(List<DataManager.FriendRequest> requests)

@@ -8,6 +8,22 @@ using System.Collections.Generic;
 /// </summary>
 public class UIStoreScreen : UIScreen
 {
+	private static UIStoreScreen instance;
+
+	/// <summary>
+	/// The store of the scene.
+	/// </summary>
+	public static UIStoreScreen Instance
+	{
+		get
+		{
+			// A destroyed one reads as false, so the scene is searched again.
+			if (!instance)
+				instance = (UIStoreScreen)FindObjectOfType(typeof(UIStoreScreen));
+			return instance;
+		}
+	}
+
 	public UITabBar tabBar;
 	public UIStoreList[] lists;
 
@@ -22,6 +38,18 @@ public class UIStoreScreen : UIScreen
 	/// The Inventory list the rows were made from; a new one means the catalogue changed.
 	/// </summary>
 	List<Item> builtFrom;
+
+	protected override void Awake()
+	{
+		instance = this;
+		base.Awake();
+	}
+
+	void OnDestroy()
+	{
+		if (instance == this)
+			instance = null;
+	}
 
 	/// <summary>
 	/// Shows the store on TabToOpen, with rows for the current catalogue and balances.

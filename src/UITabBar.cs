@@ -42,6 +42,18 @@ public class UITabBar : MonoBehaviour
 		current = null;
 	}
 
+	/// <summary>
+	/// A tab button's tap (UIButtonMessage): opens the tab whose button it is.
+	/// </summary>
+	void TabClicked(GameObject button)
+	{
+		foreach (UITab tab in tabs)
+		{
+			if (tab.button != null && tab.button.gameObject == button)
+				OpenTab(tab.name, 0f);
+		}
+	}
+
 	IEnumerator OpenTabLater(string tabName, float delay)
 	{
 		yield return new WaitForSeconds(delay);

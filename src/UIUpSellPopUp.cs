@@ -165,7 +165,7 @@ public class UIUpSellPopUp : UIPopUp
 		Close();
 
 		if (store == null)
-			store = (UIStoreScreen)FindObjectOfType(typeof(UIStoreScreen));
+			store = UIStoreScreen.Instance;
 
 		if (store == null)
 		{

@@ -73,7 +73,12 @@ public static class GameStart
 		sfx.audioSources = new List<AudioSource> { Make<AudioSource>("fx", sfx.transform) };
 		sfx.loopedAudioSources = new List<AudioSource> { Make<AudioSource>("loop", sfx.transform) };
 		var popups = Make<UIPopupProxy>("UIPopupProxy");
-		popups.popup = Make<UIMessagePopup>("MessagePopup", popups.transform);
+		UIMessagePopup message = popups.popup = Make<UIMessagePopup>("MessagePopup", popups.transform);
+		message.questionFormat = Child(message.transform, "Question");
+		message.messageFormat = Child(message.transform, "Message");
+		Msg(Child(message.questionFormat.transform, "YesButton"), message, "YesClicked");
+		Msg(Child(message.questionFormat.transform, "NoButton"), message, "Close");
+		Msg(Child(message.messageFormat.transform, "OkButton"), message, "Close");
 		var waiting = Make<WaitingServerPopupProxy>("WaitingServerPopupProxy");
 		waiting.waitingServerPopup = Make<UIWaitingServerPopup>("WaitingServerPopup", waiting.transform);
 		var splash = Make<UISplashScreen>("UISplashScreen");
@@ -158,7 +163,12 @@ public static class GameStart
 					slot.fameRequiredLabel = new[] { Make<UILabel>("FameLabel", slot.transform) };
 				}
 			});
-			Prefab("ClubLevel_" + level, "ClubCenterController");
+			Prefab("ClubLevel_" + level, "ClubCenterController", delegate(Component c)
+			{
+				var center = (ClubCenterController)c;
+				center.achievementIcon = Msg(Child(c.transform, "AchievementIcon"), c, "AchievementIconClicked");
+				center.achievementAmount = Make<UILabel>("Amount", center.achievementIcon.transform);
+			});
 		}
 		foreach (string asset in new[] { "struct_attack_1", "struct_defense_1", "struct_technique_1", "struct_speed_1" })
 			Prefab(asset, "BuiltStructureBehaviour", delegate(Component c)
@@ -193,6 +203,7 @@ public static class GameStart
 		var credits = Make<UICreditsTab>("Credits", options.transform);
 		options.tabBar = Make<UITabBar>("TabBar", options.transform);
 		options.tabBar.tabs = new UITab[] { config, support, credits };
+		TabButtons(options.tabBar);
 		Msg(Child(options.transform, "CloseButton"), options, "Close");
 		Msg(Child(config.transform, "MusicButton"), config, "OnMusicButtonClicked");
 		Msg(Child(config.transform, "SoundButton"), config, "OnSoundButtonClicked");
@@ -204,9 +215,20 @@ public static class GameStart
 		credits.rollEndY = 600f;
 	}
 
+	/// <summary>The tab strip's buttons, at the paths given (else TabNameButton) under the bar: a tap opens its tab.</summary>
+	static void TabButtons(UITabBar bar, params string[] paths)
+	{
+		for (int i = 0; i < bar.tabs.Length; i++)
+		{
+			GameObject button = Path(bar.transform, paths.Length > 0 ? paths[i] : bar.tabs[i].name + "Button");
+			bar.tabs[i].button = Msg(button, bar, "TabClicked").AddComponent<UIButton>();
+		}
+	}
+
 	/// <summary>
-	/// The store screen's tabs (one per item category, named as the code opens them), each with its list
-	/// and row prefab, and its restore button; the special offer popup's item layouts (1 to 4 items) and buttons.
+	/// The store screen's tabs (one per item category, named as the code opens them), each with its list,
+	/// row prefab and button, and its restore button; the upsell popup's shortfall groups with their amounts,
+	/// its buy and close buttons; the special offer popup's item layouts (1 to 4 items) and buttons.
 	/// </summary>
 	static void StorePrefabs(Component c)
 	{
@@ -224,7 +246,19 @@ public static class GameStart
 				store.lists[i].category = (Item.Category)i;
 				store.lists[i].prefabs = new List<GameObject> { StoreRow(names[i]) };
 			}
+			TabButtons(store.tabBar);
 			Make<UIStoreRestoreButton>("RestoreButton", c.transform).gameObject.AddComponent<BoxCollider>();
+		}
+		if (c is UIUpSellPopUp)
+		{
+			foreach (string kind in new[] { "hardCurrency", "softCurrency", "booster", "energy" })
+			{
+				GameObject group = Child(c.transform, kind);
+				typeof(UIUpSellPopUp).GetField(kind + "Object").SetValue(c, group);
+				typeof(UIUpSellPopUp).GetField(kind + "Label").SetValue(c, new[] { Make<UILabel>("Amount", group.transform) });
+			}
+			Button<UIButtonMessage>("BuyButton", c, "BuyButton");
+			Button<UIButtonMessage>("CloseButton", c, "Close");
 		}
 		var offer = c as UISpecialOfferPopUp;
 		if (offer == null)
@@ -638,8 +672,9 @@ public static class GameStart
 	}
 
 	/// <summary>
-	/// The stats popup with its tab strip and the visual tab as the saved popup holds them: the character
-	/// and crest, the hair, uniform and crest pickers, the colour swatches and pickers, the name input.
+	/// The stats popup with its tab strip (its buttons where the story hides them) and the visual tab as the
+	/// saved popup holds them: the character and crest, the hair, uniform and crest pickers, the colour
+	/// swatches and pickers, the name input.
 	/// </summary>
 	static void Avatar(Component statsPopUp)
 	{
@@ -647,8 +682,9 @@ public static class GameStart
 		popup.talentsTab = Make<UITalentsTab>("Talents", popup.transform);
 		var tab = Make<UIVisualTab>("Visual", popup.transform);
 		popup.visualTab = tab;
-		popup.tabBar = Make<UITabBar>("TabBar", popup.transform);
+		popup.tabBar = Path(popup.transform, "Panel/Top/TabBar").AddComponent<UITabBar>();
 		popup.tabBar.tabs = new UITab[] { popup.talentsTab, Make<UITab>("Stats", popup.transform), tab, Make<UITab>("Achievements", popup.transform) };
+		TabButtons(popup.tabBar, "Tween_tab1/Button", "Tween_tab2/Button", "Tween_tab3/Button", "Tween_tab4/Button");
 		Msg(Child(popup.transform, "CloseButton"), popup, "Close");
 		tab.characterBuilder = Make<CharacterBuilder>("Character", tab.transform);
 		Skins(tab.characterBuilder);
@@ -839,8 +875,8 @@ public static class GameStart
 
 	/// <summary>
 	/// The guild popups as the saved prefabs hold them: the enter-guild popup (on the club screen) with its
-	/// four pages, the guild popup's tab bar and tabs (overview, matches, tournament sign-up) with their row
-	/// prefabs, and the social training popup.
+	/// four pages, the guild popup's tab bar and tabs (overview, matches, tournament sign-up) with their buttons
+	/// and row prefabs, the match tab's booster list and signature move picker, and the social training popup.
 	/// </summary>
 	static void GuildPopups(Component c)
 	{
@@ -896,14 +932,25 @@ public static class GameStart
 				}
 				if (side == "Mine") matches.myGuildMembers = rows; else matches.opponentGuildMembers = rows;
 			}
-			matches.attackBoosters = Labels(matches.transform, "AttackBooster", 4);
-			matches.defenseBoosters = Labels(matches.transform, "DefenseBooster", 4);
-			matches.techniqueBoosters = Labels(matches.transform, "TechniqueBooster", 4);
-			matches.speedBoosters = Labels(matches.transform, "SpeedBooster", 4);
-			matches.attackButtons = Many<BoxCollider>(matches.transform, "AttackButton", 4);
-			matches.defenseButtons = Many<BoxCollider>(matches.transform, "DefenseButton", 4);
-			matches.techniqueButtons = Many<BoxCollider>(matches.transform, "TechniqueButton", 4);
-			matches.speedButtons = Many<BoxCollider>(matches.transform, "SpeedButton", 4);
+			foreach (string talent in new[] { "Attack", "Defense", "Technique", "Speed" })
+			{
+				typeof(UIGuildMatchTab).GetField(talent.ToLower() + "Boosters").SetValue(matches, Labels(matches.transform, talent + "Booster", 4));
+				var list = Many<BoxCollider>(matches.transform, talent + "Button", 4);
+				for (int i = 0; i < 4; i++)
+					Msg(list[i].gameObject, matches, "SelectBooster" + talent + (BoosterType)i);
+				typeof(UIGuildMatchTab).GetField(talent.ToLower() + "Buttons").SetValue(matches, list);
+			}
+			var moves = matches.signatureMovesPopup = Make<UIGuildSignatureMoves>("SignatureMovesPopup", matches.transform);
+			moves.signatureMoves = new List<UIButton>();
+			for (int i = 1; i <= 8; i++)
+			{
+				var move = Make<UIButton>("SignatureMove" + i.ToString("00"), moves.transform);
+				move.gameObject.AddComponent<UISprite>();
+				Msg(move.gameObject, moves, "SigMoveSelected");
+				moves.signatureMoves.Add(move);
+			}
+			Msg(Child(moves.transform, "BackButton"), moves, "CloseSigMovePopup");
+			matches.scoutPopUp = Make<UIScoutPopUp>("ScoutPopUp", matches.transform);
 			matches.matchEventPrefab = Prefab("Prefabs/_GUI/Club/GuildPopUp/MatchEvent", null, delegate(Component e) { Make<UISprite>("EventIcon", e.transform); });
 			matches.scoutButton = Msg(Child(matches.transform, "ScoutButton"), matches, "OpenScoutPopUp");
 			var signUp = Make<UITournamentSignUp>("TournamentSignInTab", tabs);
@@ -920,6 +967,7 @@ public static class GameStart
 			});
 			popup.tabBar = Make<UITabBar>("TabBar", Path(popup.transform, "Panel/BottomLeft").transform);
 			popup.tabBar.tabs = new UITab[] { overview, matches, signUp };
+			TabButtons(popup.tabBar, "Tween_bt1/ButtonOverview", "Tween_bt2/ButtonMatches", "Tween_bt4/ButtonTournamentSignIn");
 		}
 		if (c is UISocialTrainingPopUp)
 		{

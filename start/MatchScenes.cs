@@ -79,6 +79,9 @@ static class MatchScenes
 		result.nextMatchButton = Button("NextMatchButton", result, result, "NextMatch");
 		result.buttons = new List<GameObject> { Button("ClubButton", result, result, "Club"), result.nextMatchButton };
 		result.skipButtons = new List<GameObject> { Button("SkipButton", result, result, "Skip") };
+		result.resultLabel = new[] { Make<UILabel>("ResultLabel", result.transform) };
+		result.shareButton = Button("ShareButton", result, result, "Share");
+		Button("EnergyButton", result, result, "ShowStore");
 
 		MatchConfig config = field.matchConfig;
 		config.playerGoalCommemorations = config.rivalGoalCommemorations = new List<GameObject> { goal };
@@ -179,7 +182,7 @@ static class MatchScenes
 		return g;
 	}
 
-	/// <summary>The club's match popup (random match, friend match, the cups) and the HUD's buttons (match, store, leaderboard, social, focus).</summary>
+	/// <summary>The club's match popup (random match, friend match, the cups) and the HUD's buttons (match, store, leaderboard, social, focus, options, Facebook).</summary>
 	public static void Popups(Component c)
 	{
 		if (c is UIMatchPopUp)
@@ -192,6 +195,8 @@ static class MatchScenes
 			Make<LeaderboardButton>("LeaderboardButton", c.transform).gameObject.AddComponent<BoxCollider>();
 			Make<SocialButton>("SocialButton", c.transform).gameObject.AddComponent<BoxCollider>();
 			Make<FocusButton>("FocusButton", c.transform).gameObject.AddComponent<BoxCollider>();
+			Button("OptionsButton", c, c, "OptionsButton");
+			((UIClubScreen)c).facebookButton = Button("FacebookButton", c, c, "FacebookButton");
 		}
 	}
 

@@ -89,7 +89,8 @@ static class SceneKit
 	/// For each serialized field left null: a widget or GameObject field gets a fresh child named after
 	/// the field, a string "", an array or list an empty one, a serializable class a filled instance.
 	/// A field of a game class takes the component of that class already in the object tree, else a
-	/// fresh child too.
+	/// fresh child too; but a screen or popup outside the tree stays unset, as a saved prefab cannot
+	/// point into another prefab (the code looks that one up itself).
 	/// </summary>
 	public static void Fill(object target, Transform owner, int depth)
 	{
@@ -120,6 +121,8 @@ static class SceneKit
 				foreach (Component k in owner.root.GetComponentsInChildren(ft, true))
 					if (!made.Contains(k.gameObject))
 						return k;
+			if (typeof(UIPopUp).IsAssignableFrom(ft) || typeof(UIScreen).IsAssignableFrom(ft))
+				return null;
 			GameObject g = Child(owner, name);
 			made.Add(g);
 			Component c = ft == typeof(Transform) ? g.transform : g.AddComponent(ft);

@@ -24,14 +24,14 @@ namespace Tests
 			Host.RunFrames(3);
 		}
 
-		/// <summary>The club's stats popup opened on its visual tab.</summary>
+		/// <summary>The club's stats popup (the club centre's tap) opened on its visual tab by its button.</summary>
 		static UIVisualTab OpenVisualTab()
 		{
 			UIStatsPopUp popup = UIClubScreen.Instance.statsPopUp;
-			popup.Open();
+			UIClubScreen.Instance.ShowStats();
 			Host.RunFrames(3);
-			popup.tabBar.OpenTab("Visual", 0f);
-			Host.RunFrames(3);
+			Tap(popup.tabBar.transform, "Tween_tab3/Button");
+			Assert.Equal("Visual", popup.tabBar.CurrentTab);
 			return popup.visualTab;
 		}
 
@@ -82,13 +82,14 @@ namespace Tests
 			Assert.Equal(0.3f, after.skinColor.r, 2);
 			Assert.Equal(SolriMex.ToHex(before.uniformColor1), SolriMex.ToHex(after.uniformColor1));
 		}
-			static UIOptionsPopUp OpenOptions(string tab)
+		/// <summary>The options popup opened by the HUD's button, on the tab its button opens.</summary>
+		static UIOptionsPopUp OpenOptions(string tab)
 		{
+			Tap(UIClubScreen.Instance.transform, "OptionsButton");
 			UIOptionsPopUp options = UIOptionsPopUp.Instance;
-			options.Open();
-			Host.RunFrames(3);
-			options.tabBar.OpenTab(tab, 0f);
-			Host.RunFrames(3);
+			Assert.True(options.IsOpen);
+			Tap(options.tabBar.transform, tab + "Button");
+			Assert.Equal(tab, options.tabBar.CurrentTab);
 			return options;
 		}
 

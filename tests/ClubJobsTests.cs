@@ -1,4 +1,3 @@
-extern alias server;
 using System;
 using System.Linq;
 using System.Reflection;
@@ -57,19 +56,13 @@ namespace Tests
 		static string Player(int sc, int hc, int fame)
 		{
 			string dir = Game.NewClubPlayer(6);
-			var p = ServerPlayer();
+			var p = Game.ServerPlayer();
 			p.SC = sc;
 			p.HC = hc;
 			p.Fame = fame;
 			p.Xp = fame == 0 ? 0 : ParametersData.FameUps[fame - 1].RequiredXP;
 			Relog(dir);
 			return dir;
-		}
-
-		static server::GameServer.Player ServerPlayer()
-		{
-			var players = (System.Collections.IDictionary)typeof(server::GameServer.StandInServer).GetField("players", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Game.Server);
-			return (server::GameServer.Player)players[SessionManager.PlayerID];
 		}
 
 		static void Relog(string dir)
@@ -210,7 +203,7 @@ namespace Tests
 			int sc = PlayerData.SoftCurrency;
 			UIClubScreen.Instance.SelectStructure(FindBehaviour(2));
 			Tap(UIStructurePopUp.Instance.transform.Find("SellButton"));
-			UIPopupProxy.Instance.Popup.SendMessage("YesClicked");
+			Game.Answer("YesButton");
 			Game.AwaitServer("sellStructure", sent);
 			Assert.Equal(sc + 50, PlayerData.SoftCurrency);
 			Relog(dir);
@@ -325,7 +318,14 @@ namespace Tests
 			Tap(UIBuildPopUp.Instance.buildingButtons[0]);
 			Assert.True(UIUpSellPopUp.Instance.IsOpen);
 			Assert.True(UIUpSellPopUp.Instance.softCurrencyObject.activeSelf);
-			UIUpSellPopUp.Instance.Close();
+			int missing = (int)ClubData.BuildStructurePending(shooting, 2).Single().val - PlayerData.SoftCurrency;
+			Assert.Equal(missing.ToString(), UIUpSellPopUp.Instance.softCurrencyLabel[0].text);
+			// Buy opens the Club's store on the coins.
+			Tap(UIUpSellPopUp.Instance.transform.Find("BuyButton"));
+			Assert.False(UIUpSellPopUp.Instance.IsOpen);
+			var store = UIStoreScreen.Instance;
+			Assert.Equal("SoftCurrency", store.tabBar.CurrentTab);
+			Assert.Contains(store.GetComponentsInChildren<UIStoreItem>(), r => r.Item != null && r.Item.ID == "coins_for_gems");
 			Later(15);
 			Collect(b, "upgradingDone");
 
@@ -346,7 +346,7 @@ namespace Tests
 		{
 			string dir = Game.NewClubPlayer(6);
 			Assert.Equal(new[] { 1, 2, 5, 10 }, new[] { 59, 60, 3599, 3600 }.Select(t => ParametersData.GetSpeedUp(t).HardCurrencyCost).ToArray());
-			var p = ServerPlayer();
+			var p = Game.ServerPlayer();
 			p.Fame = 5;
 			p.Xp = 240;
 			p.HC = 10;

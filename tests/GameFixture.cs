@@ -86,6 +86,24 @@ namespace Tests
 			Host.RunFrames(10);
 		}
 
+		/// <summary>The logged-in player's account as the server keeps it.</summary>
+		public static server::GameServer.Player ServerPlayer()
+		{
+			var players = (System.Collections.IDictionary)typeof(server::GameServer.StandInServer).GetField("players", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Server);
+			return (server::GameServer.Player)players[SessionManager.PlayerID];
+		}
+
+		/// <summary>A tap on the message popup's YesButton, NoButton (a question) or OkButton (a message).</summary>
+		public static void Answer(string button)
+		{
+			UIMessagePopup popup = UIPopupProxy.Instance.Popup;
+			Assert.True(popup.IsOpen, "no message to answer");
+			GameObject g = (button == "OkButton" ? popup.messageFormat : popup.questionFormat).transform.Find(button).gameObject;
+			Assert.True(g.activeInHierarchy, button + " is hidden");
+			UICamera.Notify(g, "OnClick", null);
+			Host.RunFrames(3);
+		}
+
 		/// <summary>A new account whose tutorial step is set as the game sets it, started again: it reaches Club.</summary>
 		public static string NewClubPlayer(int tutorialStep)
 		{

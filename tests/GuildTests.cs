@@ -101,7 +101,7 @@ namespace Tests
 
 			int left = Game.ServerSaw("/leaveGuild [" + joinerId);
 			Tap(UIGuildOverviewTab.Instance.leaveButton);
-			UIPopupProxy.Instance.Popup.SendMessage("YesClicked");
+			Game.Answer("YesButton");
 			Game.AwaitServer("/leaveGuild [" + joinerId, left);
 			Assert.False(GuildData.BelongsToAGuild);
 			Assert.False(UIGuildPopUp2.Instance.IsOpen);
@@ -171,9 +171,13 @@ namespace Tests
 			string name = NewName();
 			string dir = Founder(name, false);
 			string me = SessionManager.PlayerID;
+			// Attack points for the Power Shot and an attack C booster to equip.
+			Game.ServerPlayer().Talents = new[] { 3, 0, 0, 0 };
+			Game.ServerPlayer().Boosters[0, 0] = 1;
+			Login(dir);
 			UIClubScreen.Instance.Guild(true);
 			UIGuildPopUp2 popup = UIGuildPopUp2.Instance;
-			popup.tabBar.OpenTab("TournamentSignInTab", 0f);
+			Tap(Button(popup.tabBar, "Tween_bt4/ButtonTournamentSignIn"));
 			UITournamentSignUpSlot slot = null;
 			Assert.True(Game.RunUntil(delegate
 			{
@@ -199,11 +203,21 @@ namespace Tests
 			GuildData.RefreshGuildMatches();
 			Game.AwaitServer("/listGuildMatches [", listed);
 			Assert.Equal(3, GuildData.Matches.Count(m => m.tournamentID == cup.ID));
-			popup.tabBar.OpenTab("MatchesTab", 0f);
+			Tap(Button(popup.tabBar, "Tween_bt2/ButtonMatches"));
 			var tab = popup.GetComponentInChildren<UIGuildMatchTab>();
+			Assert.Equal("MatchesTab", popup.tabBar.CurrentTab);
+			UIGuildMatchMember row = tab.myGuildMembers.Single(m => m.gameObject.activeSelf && m.playerMarker.activeSelf);
 			int set = Game.ServerSaw("/setGuildMatchSignatureMove [" + me);
-			tab.SelectSignatureMove(ParametersData.GetSignatureMoveByID(1));
+			Tap(row.signatureMoveObject);
+			Assert.True(tab.signatureMovesPopup.IsOpen);
+			Tap(Button(tab.signatureMovesPopup, "SignatureMove01"));
+			Tap(Button(tab.signatureMovesPopup, "BackButton"));
 			Game.AwaitServer("/setGuildMatchSignatureMove [" + me, set);
+			set = Game.ServerSaw("/setGuildMatchBooster [" + me);
+			Tap(row.boosterObjects[0]);
+			Assert.True(Game.RunUntil(delegate { return !tab.boosterScreenTween.enabled; }));
+			Tap(tab.attackButtons[0].gameObject);
+			Game.AwaitServer("/setGuildMatchBooster [" + me, set);
 
 			// Past the first match: its events, the goals in the next login's data.
 			Game.Server.ClockOffset += TimeSpan.FromMinutes(9);
@@ -211,6 +225,7 @@ namespace Tests
 			Assert.True(Game.RunUntil(delegate { return GuildData.MatchesResults != null && GuildData.MatchesResults.Count > 0; }), "no match results");
 			GuildMatch first = GuildData.Matches.Where(m => m.tournamentID == cup.ID).OrderBy(m => m.Date).First();
 			Assert.Equal(1, first.GuildAMembers.Single(m => m.ID == me).SignatureMove.ID);
+			Assert.Same(ParametersData.GetBooster(Talent.Attack, BoosterType.C), first.GuildAMembers.Single(m => m.ID == me).Boosters[0]);
 			var events = first.MatchEvents.Events;
 			Assert.Equal(10, events.Count);
 			Assert.All(events.Where(e => e.GuildAGoal), e => Assert.Equal(SessionManager.PlayerName, e.GoalMaker));

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using GameData;
+using Prime31;
 using UnityEngine;
 using Xunit;
 
@@ -64,6 +65,11 @@ namespace Tests
 			Assert.Equal(0, UIGameData.CurrentTutorial);
 			Assert.Same(TutorialManager.Instance.harvestTutorial, TutorialManager.Instance.GetTutorial());
 			Assert.True(TutorialManager.Instance.harvestTutorial.activeSelf);
+			// The tutorial hides the HUD's buttons until it ends.
+			Host.RunFrames(5);
+			foreach (MonoBehaviour hud in new MonoBehaviour[] { StoreButton.Instance, MatchButton.Instance, LeaderboardButton.Instance, SocialButton.Instance, FocusButton.Instance })
+				Assert.False(hud.gameObject.activeSelf, hud.name + " shown");
+			Assert.False(UIClubScreen.Instance.facebookButton.activeSelf);
 		}
 
 		/// <summary>The screens of the Match scene.</summary>
@@ -106,9 +112,32 @@ namespace Tests
 			Assert.Equal(xp + MatchData.XPGained, PlayerData.XP);
 			Assert.True(PlayerData.SoftCurrency >= sc + MatchData.CurrencyGained);
 			Assert.Equal(MatchData.PlayerGoals > MatchData.RivalGoals ? 1 : 0, PlayerData.Victories);
+			UIResultScreen result = Screen<UIResultScreen>();
+			Assert.Equal(MatchData.PlayerGoals > MatchData.RivalGoals ? "matchResultsWin" : MatchData.PlayerGoals < MatchData.RivalGoals ? "matchResultsLose" : "matchResultsDraw", result.resultLabel[0].text);
+
+			// Share: signed in to Facebook, the publish permission is asked for and the post waits for the next frame drawn.
+			try
+			{
+				FacebookAndroid.StandInSignIn("fb" + SessionManager.PlayerID, "Sam", "Post", null);
+				Tap(result.shareButton);
+				Assert.True(FacebookController.Instance.PublishPermitted());
+				Assert.False(result.shareButton.activeSelf);
+			}
+			finally { FacebookAndroid.StandInSignIn(null, null, null, null); }
+
+			// The energy shortcut opens the store on energy; a refill is bought there.
+			int hc = PlayerData.HardCurrency, bought = Game.ServerSaw("buyStoreItemGoogle");
+			Tap(result.transform.Find("EnergyButton").gameObject);
+			UIStoreScreen store = Screen<UIStoreScreen>();
+			Assert.Equal("Energy", store.tabBar.CurrentTab);
+			Tap(System.Array.Find(store.GetComponentsInChildren<UIStoreItem>(), r => r.Item != null && r.Item.ID == "energy_refill").gameObject);
+			Assert.True(Game.RunUntil(delegate { return PlayerData.HardCurrency == hc - 2; }));
+			Assert.Equal(bought + 1, Game.ServerSaw("buyStoreItemGoogle"));
+			Game.Answer("OkButton");
+
 			xp = PlayerData.XP;
 			sc = PlayerData.SoftCurrency;
-			GameObject club = Screen<UIResultScreen>().transform.Find("ClubButton").gameObject;
+			GameObject club = result.transform.Find("ClubButton").gameObject;
 			Assert.True(Game.RunUntil(delegate { return club.activeInHierarchy; }));
 			Tap(club);
 			Assert.True(Game.RunUntil(delegate { return Application.loadedLevelName == "Club"; }));

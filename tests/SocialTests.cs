@@ -1,4 +1,3 @@
-extern alias server;
 using System.Collections.Generic;
 using GameData;
 using Prime31;
@@ -44,15 +43,25 @@ namespace Tests
 				}
 		}
 
-		/// <summary>The social popup open (as the HUD's social button opens it), with the lists it asked for in.</summary>
+		/// <summary>The social popup opened by the HUD's social button, with the lists it asked for in.</summary>
 		static UISocialPopUp OpenSocial()
 		{
 			int friends = Game.ServerSaw("listFriends ["), requests = Game.ServerSaw("listFriendRequests");
+			Tap(SocialButton.Instance.gameObject);
 			UISocialPopUp social = Popup<UISocialPopUp>();
-			social.Open();
+			Assert.True(social.IsOpen);
 			Game.AwaitServer("listFriends [", friends);
 			Game.AwaitServer("listFriendRequests", requests);
 			return social;
+		}
+
+		/// <summary>The leaderboard popup opened by the HUD's leaderboard button.</summary>
+		static UILeaderboardPopUp OpenLeaderboard()
+		{
+			Tap(LeaderboardButton.Instance.gameObject);
+			UILeaderboardPopUp board = Popup<UILeaderboardPopUp>();
+			Assert.True(board.IsOpen);
+			return board;
 		}
 
 		static List<UISocialItem> Rows(UIList list)
@@ -128,8 +137,7 @@ namespace Tests
 		public void FacebookLinkPaysOnceSyncsFriendsAndScorePostsOpenTheirPages()
 		{
 			Game.NewClubPlayer(6);
-			UILeaderboardPopUp board = Popup<UILeaderboardPopUp>();
-			board.Open();
+			UILeaderboardPopUp board = OpenLeaderboard();
 			Host.OpenedUrls.Clear();
 			Tap(board, "PostScoreButton");
 			// Not signed in to Facebook: only the tweet page opens.
@@ -141,7 +149,7 @@ namespace Tests
 			{
 				FacebookAndroid.StandInSignIn(fbOther, "Ann", "Lee", null);
 				int linked = Game.ServerSaw("updateFacebookId");
-				FacebookController.Instance.Login();
+				Tap(UIClubScreen.Instance.facebookButton);
 				Game.AwaitServer("updateFacebookId", linked);
 				Assert.Equal(fbOther, SessionManager.FacebookID);
 
@@ -150,15 +158,15 @@ namespace Tests
 				Assert.True(reward > 0);
 				string fb = "fb" + SessionManager.PlayerID;
 				FacebookAndroid.StandInSignIn(fb, "Bob", "Ray", new List<string> { fbOther, "fbStranger" });
-				FacebookController.Instance.Initialize();
 				linked = Game.ServerSaw("updateFacebookId");
-				FacebookController.Instance.Login();
+				Tap(UIClubScreen.Instance.facebookButton);
 				Game.AwaitServer("updateFacebookId", linked);
 				Assert.Equal(sc + reward, PlayerData.SoftCurrency);
-				FacebookController.Instance.Login();
+				Tap(UIClubScreen.Instance.facebookButton);
 				Host.RunFrames(10);
 				Assert.Equal(sc + reward, PlayerData.SoftCurrency);
 
+				// The Facebook friends who play, once synced, are in the friends list as Facebook friends.
 				int synced = Game.ServerSaw("updateFacebookFriends");
 				FacebookController.Instance.UpdateMyFriends();
 				Game.AwaitServer("updateFacebookFriends", synced);
@@ -166,9 +174,14 @@ namespace Tests
 				Assert.True(Game.RunUntil(delegate { return pictures.Count == 2; }));
 				Assert.Equal(fbOther, pictures[1].facebookLink);
 				Assert.Equal(other, pictures[1].deviceID);
+				UISocialPopUp social = OpenSocial();
+				UISocialItem friend = null;
+				Assert.True(Game.RunUntil(delegate { friend = Rows(social.friendsList).Find(delegate(UISocialItem r) { return r.friendID == other; }); return friend != null; }));
+				Assert.True(friend.itemFacebookFriend.activeSelf);
+				Assert.Equal(fbOther, friend.fbID);
+				social.Close();
 
-				board = Popup<UILeaderboardPopUp>();
-				board.Open();
+				board = OpenLeaderboard();
 				Host.OpenedUrls.Clear();
 				Tap(board, "PostScoreButton");
 				// Signed in: the tweet page and Facebook's feed dialog.
@@ -196,7 +209,7 @@ namespace Tests
 			LeaderboardData.OnFriendLeaderboardUpdated += f;
 			try
 			{
-				board.Open();
+				board = OpenLeaderboard();
 				Assert.True(Game.RunUntil(delegate { return global.Count > 0 && friends.Count > 0; }));
 				Host.RunFrames(5);
 			}
@@ -230,8 +243,7 @@ namespace Tests
 		{
 			// An account at fame 3 (club level 1, set on the server): the club level achievement is complete at load.
 			string dir = Game.NewClubPlayer(6);
-			var players = (System.Collections.IDictionary)typeof(server::GameServer.StandInServer).GetField("players", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Game.Server);
-			var account = (server::GameServer.Player)players[SessionManager.PlayerID];
+			var account = Game.ServerPlayer();
 			account.Fame = 3;
 			account.Talents = new[] { 30, 30, 30, 30 };
 			account.Xp = ParametersData.FameUps[2].RequiredXP;
@@ -243,11 +255,14 @@ namespace Tests
 			Assert.True(goals.Progress < 1f);
 			Assert.Contains(goals, AchievementsData.CurrentAchievements);
 
+			// The club centre's badge counts the unclaimed achievements; a tap on it opens them.
 			UIAchievementPopup popup = Popup<UIAchievementPopup>();
+			var center = (ClubCenterController)Object.FindObjectOfType(typeof(ClubCenterController));
+			Assert.Equal(AchievementsData.Finished.Count.ToString(), center.achievementAmount.text);
 			bool shown = false;
 			System.Action onShow = delegate { shown = true; };
 			UIAchievementPopup.OnShow += onShow;
-			popup.Open();
+			Tap(center.achievementIcon);
 			UIAchievementPopup.OnShow -= onShow;
 			Assert.True(shown);
 			Assert.Equal(clubLevel.Name, popup.titleLabel[0].text);

@@ -36,7 +36,7 @@ namespace Tests
 			Server.Request(RequestType.SpeedUp, 99u, 0u);
 			Assert.True(Game.RunUntil(delegate { return popup.IsOpen; }));
 			Assert.Contains("speedUp", popup.descLabel.text);
-			popup.SendMessage("YesClicked");
+			Game.Answer("OkButton");
 			Assert.True(Game.RunUntil(delegate { return Application.loadedLevelName == "Login"; }));
 
 			Game.Reach("Club");
@@ -44,14 +44,14 @@ namespace Tests
 			Server.Request(RequestType.SpeedUp, 99u, 0u);
 			Assert.True(Game.RunUntil(delegate { return popup.IsOpen; }));
 			Assert.Contains("InvalidSession", popup.descLabel.text);
-			popup.SendMessage("YesClicked");
+			Game.Answer("OkButton");
 			Assert.True(Game.RunUntil(delegate { return Application.loadedLevelName == "Login"; }));
 
 			Game.Reach("Club");
 			((SessionManager)Object.FindObjectOfType(typeof(SessionManager))).secondsToExpire = 1;
 			Assert.True(Game.RunUntil(delegate { return UIPopupProxy.Instance.Popup.IsOpen; }));
 			Assert.False(SessionManager.IsLogged);
-			UIPopupProxy.Instance.Popup.SendMessage("YesClicked");
+			Game.Answer("OkButton");
 			Assert.True(Game.RunUntil(delegate { return Application.loadedLevelName == "Login"; }));
 		}
 	}

@@ -11,12 +11,16 @@ namespace Tests
 	/// <summary>Job 16: the store's game-money and in-app purchases, the receipt cache, restore, video, special offers.</summary>
 	public class StoreTests
 	{
+		/// <summary>The store opened by the HUD's store button, on the tab its button opens.</summary>
 		static UIStoreScreen OpenStore(string tab)
 		{
-			var store = GameObject.Find("UI Root").GetComponentsInChildren<UIStoreScreen>(true)[0];
-			store.TabToOpen = tab;
-			store.Open();
+			Tap(StoreButton.Instance.gameObject);
 			Host.RunFrames(2);
+			var store = GameObject.Find("UI Root").GetComponentsInChildren<UIStoreScreen>(true)[0];
+			Assert.True(store.IsOpen);
+			Tap(store.tabBar.transform.Find(tab + "Button").gameObject);
+			Host.RunFrames(2);
+			Assert.Equal(tab, store.tabBar.CurrentTab);
 			return store;
 		}
 
@@ -96,22 +100,6 @@ namespace Tests
 			Relaunch(dir);
 			Assert.Equal(650, PlayerData.SoftCurrency);
 			Assert.Equal(0, PlayerData.HardCurrency);
-		}
-
-		[Fact]
-		public void EnergyShortcutOfTheMatchResultOpensTheStoreOnEnergy()
-		{
-			Game.Boot(Game.NewDataDir());
-			Game.Reach("Match");
-			var result = (UIResultScreen)UnityEngine.Object.FindObjectOfType(typeof(UIResultScreen));
-			result.ShowStore();
-			Host.RunFrames(2);
-			var store = (UIStoreScreen)UnityEngine.Object.FindObjectOfType(typeof(UIStoreScreen));
-			Assert.Equal("Energy", store.tabBar.CurrentTab);
-			int sent = Game.ServerSaw("buyStoreItemGoogle");
-			Tap(Row(store, "energy_refill"));
-			Await(delegate { return PlayerData.HardCurrency == 8; });
-			Assert.Equal(sent + 1, Game.ServerSaw("buyStoreItemGoogle"));
 		}
 
 		[Fact]

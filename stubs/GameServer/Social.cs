@@ -68,7 +68,8 @@ namespace GameServer
 				var ids = a.Skip(1).OfType<object[]>().Select(x => Str(x[0])).Where(x => x.Length > 0).ToList();
 				var found = players.Values.Where(x => x != p && ids.Contains(x.FacebookId)).ToList();
 				var v = new Vals().U(found.Count);
-				foreach (var q in found) v.S(q.Id, 64).S(q.FacebookId, 64);
+				// Facebook friends who play are friends in the game too (listFriends holds them).
+				foreach (var q in found) { MakeFriends(p, q); v.S(q.Id, 64).S(q.FacebookId, 64); }
 				return Ok("<A 64s 64s", v);
 			});
 		}
