@@ -203,7 +203,7 @@ namespace Tests
 			int sc = PlayerData.SoftCurrency;
 			UIClubScreen.Instance.SelectStructure(FindBehaviour(1));
 			Tap(UIStructurePopUp.Instance.transform.Find("SellButton"));
-			UIPopupProxy.Instance.Popup.SendMessage("YesClicked");
+			Game.Answer("YesButton");
 			Game.AwaitServer("sellStructure", sent);
 			Assert.Equal(sc + 50, PlayerData.SoftCurrency);
 			Relog(dir);
@@ -324,7 +324,14 @@ namespace Tests
 			Tap(UIBuildPopUp.Instance.buildingButtons[0]);
 			Assert.True(UIUpSellPopUp.Instance.IsOpen);
 			Assert.True(UIUpSellPopUp.Instance.softCurrencyObject.activeSelf);
-			UIUpSellPopUp.Instance.Close();
+			int missing = (int)ClubData.BuildStructurePending(shooting, 2).Single().val - PlayerData.SoftCurrency;
+			Assert.Equal(missing.ToString(), UIUpSellPopUp.Instance.softCurrencyLabel[0].text);
+			// Buy opens the Club's store on the coins.
+			Tap(UIUpSellPopUp.Instance.transform.Find("BuyButton"));
+			Assert.False(UIUpSellPopUp.Instance.IsOpen);
+			var store = UIStoreScreen.Instance;
+			Assert.Equal("SoftCurrency", store.tabBar.CurrentTab);
+			Assert.Contains(store.GetComponentsInChildren<UIStoreItem>(), r => r.Item != null && r.Item.ID == "coins_for_gems");
 			Later(15);
 			Collect(b, "upgradingDone");
 
