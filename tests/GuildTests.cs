@@ -87,6 +87,8 @@ namespace Tests
 			Tap(Button(enter.contents[0], "JoinButton"));
 			Game.AwaitServer("/searchGuildByName [", searched);
 			var search = (UIEnterGuildJoinSearchContent)enter.contents[1];
+			// The first page of all guilds is shown before the player searches by name.
+			Assert.True(Game.RunUntil(delegate { return !search.loadingParent.activeSelf; }), "no guild list");
 			search.guildName.text = name;
 			searched = Game.ServerSaw("/searchGuildByName [");
 			Tap(Button(search, "SearchButton"));
