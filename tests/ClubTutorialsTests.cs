@@ -30,10 +30,7 @@ namespace Tests
 				Host.RunFrames(1);
 				Host.Touched = null;
 			}
-			var flags = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic;
-			var queue = (System.Collections.ICollection)typeof(Server).GetField("enqueuedRequests", flags).GetValue(null);
-			var busy = typeof(Server).GetField("isProcessing", flags);
-			Game.RunUntil(delegate { return queue.Count == 0 && !(bool)busy.GetValue(null); }, 300);
+			Game.RunUntil(Game.Idle, 300);
 			Host.RunFrames(10);
 		}
 

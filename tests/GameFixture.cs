@@ -37,13 +37,14 @@ namespace Tests
 			return dir;
 		}
 
-		/// <summary>A fresh engine on the data folder, then the program's start.</summary>
+		/// <summary>A fresh engine on the data folder (no level-up pending, as in a new process), then the program's start.</summary>
 		public static void Boot(string dataDir)
 		{
 			Ensure();
 			if (SessionManager.IsLogged) SessionManager.FinishSession();
 			Host.Reset();
 			DropDeadHandlers();
+			UIGameData.LevelUp = UIGameData.LevelUpOnMatch = false;
 			Host.DataPath = dataDir;
 			GameStart.Boot(Url);
 		}
@@ -79,11 +80,22 @@ namespace Tests
 			Host.RunFrames(30);
 		}
 
-		/// <summary>Runs until the server has answered one more request whose log line contains the text.</summary>
+		/// <summary>Runs until the server has answered one more request whose log line contains the text, and the game has read the answers.</summary>
 		public static void AwaitServer(string text, int before)
 		{
 			Assert.True(RunUntil(delegate { return ServerSaw(text) > before; }), text + " not answered");
+			Assert.True(RunUntil(Idle), "answers not read");
 			Host.RunFrames(10);
+		}
+
+		/// <summary>The game's Server has no request queued or on the wire and no answer waiting for the main thread.</summary>
+		public static bool Idle()
+		{
+			var flags = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic;
+			foreach (string queue in new[] { "enqueuedRequests", "callbackList", "actionList" })
+				if (((System.Collections.ICollection)typeof(global::Server).GetField(queue, flags).GetValue(null)).Count > 0)
+					return false;
+			return !(bool)typeof(global::Server).GetField("isProcessing", flags).GetValue(null);
 		}
 
 		/// <summary>The logged-in player's account as the server keeps it.</summary>

@@ -99,7 +99,11 @@ namespace Tests
 		public void RandomMatchFromTheClubsPopupRunsToItsResultAndTheServerKeepsTheRewards()
 		{
 			string dir = Game.NewClubPlayer(6);
-			Game.ServerPlayer().Energy = ParametersData.MatchEnergyCost;
+			// Energy for one match, at a fame that one match can't raise (a level-up hides the next-match button).
+			var account = Game.ServerPlayer();
+			account.Energy = ParametersData.MatchEnergyCost;
+			account.Fame = 2;
+			account.Xp = ParametersData.FameUps[1].RequiredXP;
 			Game.Boot(dir);
 			Game.Reach("Club");
 			int xp = PlayerData.XP, sc = PlayerData.SoftCurrency, choices = Game.ServerSaw("sendChoice");
@@ -187,9 +191,11 @@ namespace Tests
 			Assert.True(UISocialPopUp.Instance.IsOpen);
 			Game.AwaitServer("listFriends [", listed);
 			UISocialItem row = null;
-			foreach (UISocialItem r in UISocialPopUp.Instance.friendsList.GetComponentsInChildren<UISocialItem>())
-				if (r.friendID == idB)
-					row = r;
+			Assert.True(Game.RunUntil(delegate
+			{
+				row = System.Array.Find(UISocialPopUp.Instance.friendsList.GetComponentsInChildren<UISocialItem>(), r => r.friendID == idB);
+				return row != null;
+			}), "no friend row");
 			int opponent = Game.ServerSaw("setFriendOpponent");
 			Tap(row.itemBtn.gameObject);
 			Tap(row.callMatchBtn.gameObject);
