@@ -89,6 +89,18 @@ public class TutorialManager : MonoBehaviour
 		return current;
 	}
 
+	/// <summary>
+	/// While the dream team tutorial runs, moves it on from the given step (from any step when step is negative).
+	/// </summary>
+	public void DreamTeamStepDone(int step)
+	{
+		if (UIGameData.DreamTeamTutorialCompleted() || current == null)
+			return;
+		DreamTeamTutorial tutorial = current.GetComponentInChildren<DreamTeamTutorial>();
+		if (tutorial != null && (step < 0 || tutorial.GetStepNumber() == step))
+			tutorial.NextStep();
+	}
+
 	public void StartMatchTutorial()
 	{
 		Begin(matchTutorial);

@@ -42,13 +42,7 @@ public class UIGuildPopUp2 : UIPopUp
 	{
 		base.Open();
 		tabBar.OpenTab("OverviewTab", 0f);
-
-		if (!UIGameData.DreamTeamTutorialCompleted() && TutorialManager.Instance.GetTutorial() != null)
-		{
-			DreamTeamTutorial tutorial = TutorialManager.Instance.GetTutorial().GetComponentInChildren<DreamTeamTutorial>();
-			if (tutorial != null && tutorial.GetStepNumber() == 5)
-				tutorial.NextStep();
-		}
+		TutorialManager.Instance.DreamTeamStepDone(5);
 	}
 
 	/// <summary>

@@ -36,13 +36,7 @@ public class UIGuildRewardPopUp : UIPopUp
 	public override void Open()
 	{
 		base.Open();
-
-		if (!UIGameData.DreamTeamTutorialCompleted() && TutorialManager.Instance.GetTutorial() != null)
-		{
-			DreamTeamTutorial tutorial = TutorialManager.Instance.GetTutorial().GetComponentInChildren<DreamTeamTutorial>();
-			if (tutorial != null && tutorial.GetStepNumber() == 9)
-				tutorial.NextStep();
-		}
+		TutorialManager.Instance.DreamTeamStepDone(9);
 	}
 
 	/// <summary>
@@ -52,12 +46,6 @@ public class UIGuildRewardPopUp : UIPopUp
 	void CollectButton()
 	{
 		Close();
-
-		if (!UIGameData.DreamTeamTutorialCompleted() && TutorialManager.Instance.GetTutorial() != null)
-		{
-			DreamTeamTutorial tutorial = TutorialManager.Instance.GetTutorial().GetComponentInChildren<DreamTeamTutorial>();
-			if (tutorial != null)
-				tutorial.NextStep();
-		}
+		TutorialManager.Instance.DreamTeamStepDone(-1);
 	}
 }

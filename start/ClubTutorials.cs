@@ -1,19 +1,10 @@
 // The parts of the club's popups the dream team tutorial looks up, by path or by their marker's Instance.
 using UnityEngine;
 using static SceneKit;
+using static GameStart;
 
 static class ClubTutorials
 {
-	static GameObject Msg(GameObject button, Component target, string function)
-	{
-		if (button.GetComponent<BoxCollider>() == null)
-			button.AddComponent<BoxCollider>();
-		var m = button.GetComponent<UIButtonMessage>() ?? button.AddComponent<UIButtonMessage>();
-		m.target = target.gameObject;
-		m.functionName = function;
-		return button;
-	}
-
 	/// <summary>
 	/// The enter-guild popup's close, create and join buttons, the search's list and back button, the details' join
 	/// button; the guild popup's ranking tab button, its close, options and ranking buttons; the scout popup's accept and cancel, the

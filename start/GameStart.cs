@@ -792,7 +792,7 @@ public static class GameStart
 	}
 
 	/// <summary>A button: a collider and a UIButtonMessage sending function to target on click.</summary>
-	static GameObject Msg(GameObject button, Component target, string function)
+	internal static GameObject Msg(GameObject button, Component target, string function)
 	{
 		if (button.GetComponent<BoxCollider>() == null)
 			button.AddComponent<BoxCollider>();
