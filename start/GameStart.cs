@@ -169,6 +169,8 @@ public static class GameStart
 			Prefab("ClubLevel_" + level, "ClubCenterController", delegate(Component c)
 			{
 				var center = (ClubCenterController)c;
+				c.tag = "ClubCenter";
+				c.gameObject.AddComponent<BoxCollider>();
 				center.achievementIcon = Msg(Child(c.transform, "AchievementIcon"), c, "AchievementIconClicked");
 				center.achievementAmount = Make<UILabel>("Amount", center.achievementIcon.transform);
 			});
@@ -195,6 +197,9 @@ public static class GameStart
 				ClubTutorials.DreamTeam(c);
 				if (c is UIOptionsPopUp)
 					Options((UIOptionsPopUp)c);
+				if (c is UIStoreScreen || c is UILeaderboardPopUp || c is UISocialPopUp || c is UIAchievementPopup || c is UIStructurePopUp || c is UIMarketingCenterPopUp
+					|| c is UIUnlockSlotPopUp || c is UISocialTrainingPopUp || c is UIMatchPopUp || c is UIGuildTournamentResultPopUp)
+					Button<UIButtonMessage>("CloseButton", c, "Close");
 			});
 		Prefab("Prefabs/_GUI/Club/PlayerStatsPopUp", "UIStatsPopUp", Avatar);
 	}
@@ -355,6 +360,7 @@ public static class GameStart
 		screen.uiCam.tag = "UICamera";
 		screen.processStatusPopUp = Make<UISingleProcessStatus>("SingleProcessStatusPopUp", c.transform);
 		screen.processStatusPopUp.speedUpButton = Button<FinishNowButton>("FinishNowButton", screen.processStatusPopUp, "SpeedUpButton").gameObject;
+		Button<UIButtonMessage>("CloseButton", screen.processStatusPopUp, "Close");
 		screen.levelUpPopUp = Make<UILevelUpPopUp>("LevelUpPopUp", c.transform);
 		Button<UIButtonMessage>("CloseButton", screen.levelUpPopUp, "Close");
 		UITalentsTab talents = screen.statsPopUp.talentsTab;
@@ -909,7 +915,7 @@ public static class GameStart
 		}
 		var loading = Make<UILoadingScreen>("LoadingScreen", manager.transform);
 		loading.gameSceneName = "Match";
-		MatchScenes.OfflineCup(manager, selection, cup);
+		MatchScenes.OfflineCup(manager, selection, cup, matches);
 		Wake(false, manager);
 	}
 
@@ -961,6 +967,7 @@ public static class GameStart
 			details.joinButton = Msg(Child(details.transform, "JoinButton"), details, "JoinButton");
 			Msg(Child(details.transform, "BackButton"), details, "BackButton");
 			Msg(Child(create.transform, "CreateButton"), create, "CreateButton");
+			Msg(Child(create.transform, "BackButton"), create, "BackButton");
 		}
 		if (c is UIGuildPopUp2)
 		{

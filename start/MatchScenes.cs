@@ -200,8 +200,8 @@ static class MatchScenes
 		}
 	}
 
-	/// <summary>The cups' buttons: a cup button chooses its cup, the bracket's play button opens the match map.</summary>
-	public static void OfflineCup(UIOfflineCupManager manager, UICupSelectionScreen selection, UIOfflineCupMatches cup)
+	/// <summary>The cups' buttons: a cup button chooses its cup, the bracket's play button opens the match map; the back buttons lead to the club and to the cups.</summary>
+	public static void OfflineCup(UIOfflineCupManager manager, UICupSelectionScreen selection, UIOfflineCupMatches cup, UIOfflineScreen matches)
 	{
 		foreach (UICupSelectionButton b in selection.cupButtons)
 		{
@@ -211,5 +211,7 @@ static class MatchScenes
 			b.gameObject.AddComponent<BoxCollider>();
 		}
 		Button("PlayButton", cup, manager, "OpenMatches");
+		Button("BackButton", selection, selection, "BackToClub");
+		Button("BackButton", matches, matches, "ReturnToCup");
 	}
 }

@@ -24,12 +24,17 @@ namespace Tests
 			Host.RunFrames(3);
 		}
 
-		/// <summary>The club's stats popup (the club centre's tap) opened on its visual tab by its button.</summary>
+		/// <summary>The club's stats popup, opened by a touch on the club centre through the club camera, on its visual tab by its button.</summary>
 		static UIVisualTab OpenVisualTab()
 		{
 			UIStatsPopUp popup = UIClubScreen.Instance.statsPopUp;
-			UIClubScreen.Instance.ShowStats();
+			Host.Touched = ((ClubCenterController)UnityEngine.Object.FindObjectOfType(typeof(ClubCenterController))).gameObject.collider;
+			Host.SetKey(KeyCode.Mouse0, true);
+			Host.RunFrames(1);
+			Host.SetKey(KeyCode.Mouse0, false);
 			Host.RunFrames(3);
+			Host.Touched = null;
+			Assert.True(popup.IsOpen);
 			Tap(popup.tabBar.transform, "Tween_tab3/Button");
 			Assert.Equal("Visual", popup.tabBar.CurrentTab);
 			return popup.visualTab;

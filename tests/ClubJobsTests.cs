@@ -121,6 +121,9 @@ namespace Tests
 			int sent = Game.ServerSaw("upgradeStructure");
 			UIClubScreen.Instance.SelectStructure(b);
 			Assert.True(UIStructurePopUp.Instance.IsOpen);
+			Tap(UIStructurePopUp.Instance.transform.Find("CloseButton"));
+			Assert.False(UIStructurePopUp.Instance.IsOpen);
+			UIClubScreen.Instance.SelectStructure(b);
 			Tap(UIStructurePopUp.Instance.upgradeCycle);
 			Game.AwaitServer("upgradeStructure", sent);
 			Assert.Equal(1000 - 100 - 300, PlayerData.SoftCurrency);
@@ -169,6 +172,9 @@ namespace Tests
 			int sent = Game.ServerSaw("speedUp ");
 			UIClubScreen.Instance.SingleBuiltProcessStatus(b, true);
 			Assert.True(UIClubScreen.Instance.processStatusPopUp.IsOpen);
+			Tap(UIClubScreen.Instance.processStatusPopUp.transform.Find("CloseButton"));
+			Assert.False(UIClubScreen.Instance.processStatusPopUp.IsOpen);
+			UIClubScreen.Instance.SingleBuiltProcessStatus(b, true);
 			Tap(FinishNowButton.Instance);
 			Game.AwaitServer("speedUp ", sent);
 			Assert.Equal(49, PlayerData.HardCurrency);
@@ -218,6 +224,9 @@ namespace Tests
 			int errors = Host.ErrorCount, sent = Game.ServerSaw("buySlot");
 			TapSlot(4);
 			Assert.True(UIUnlockSlotPopUp.Instance.IsOpen);
+			Tap(UIUnlockSlotPopUp.Instance.transform.Find("CloseButton"));
+			Assert.False(UIUnlockSlotPopUp.Instance.IsOpen);
+			TapSlot(4);
 			Tap(UIUnlockSlotPopUp.Instance.transform.Find("BuyButton"));
 			Game.AwaitServer("buySlot", sent);
 			Assert.True(ClubController.Instance.slots[4].Unlocked);
@@ -241,6 +250,9 @@ namespace Tests
 			int sent = Game.ServerSaw("startMarketingCycle");
 			UIClubScreen.Instance.SelectMarketCenter(mc);
 			Assert.True(UIMarketingCenterPopUp.Instance.IsOpen);
+			Tap(UIMarketingCenterPopUp.Instance.transform.Find("CloseButton"));
+			Assert.False(UIMarketingCenterPopUp.Instance.IsOpen);
+			UIClubScreen.Instance.SelectMarketCenter(mc);
 			Tap(UIMarketingCenterPopUp.Instance.cyclesList.transform.GetChild(0));
 			Game.AwaitServer("startMarketingCycle", sent);
 			Assert.Equal(StructureState.Cycle, center.State);

@@ -66,6 +66,9 @@ namespace Tests
 			UIEnterGuildPopUp enter = UIClubScreen.Instance.enterGuildPopUp;
 			Tap(Button(enter.contents[0], "CreateButton"));
 			var create = (UIEnterGuildCreateContent)enter.contents[3];
+			Tap(Button(create, "BackButton"));
+			Assert.True(enter.contents[0].gameObject.activeSelf && !create.gameObject.activeSelf);
+			Tap(Button(enter.contents[0], "CreateButton"));
 			int sent = Game.ServerSaw("/createGuild [");
 			create.nameInput.text = "";
 			Tap(Button(create, "CreateButton"));
@@ -274,6 +277,8 @@ namespace Tests
 			Assert.Equal(sc - sprint.SoftCurrencyCost, PlayerData.SoftCurrency);
 			Assert.Equal(GuildTrainingStructure.TrainingState.TRAINING, ground.CurrentState);
 			Assert.False(popup.joinButton.activeSelf);
+			Tap(Button(popup, "CloseButton"));
+			Assert.False(popup.IsOpen);
 
 			Game.Server.ClockOffset += TimeSpan.FromSeconds(sprint.WaitTime + 30);
 			Login(dir);

@@ -109,6 +109,9 @@ namespace Tests
 			int xp = PlayerData.XP, sc = PlayerData.SoftCurrency, choices = Game.ServerSaw("sendChoice");
 			Tap(MatchButton.Instance.gameObject);
 			Assert.True(UIMatchPopUp.Instance.IsOpen);
+			Tap(UIMatchPopUp.Instance.transform.Find("CloseButton").gameObject);
+			Assert.False(UIMatchPopUp.Instance.IsOpen);
+			Tap(MatchButton.Instance.gameObject);
 			Tap(UIMatchPopUp.Instance.transform.Find("RandomMatchButton").gameObject);
 			Assert.True(Game.RunUntil(delegate { return Application.loadedLevelName == "Match"; }));
 			Assert.Equal(MatchType.RandomMatch, UIGameData.MatchType);
@@ -149,6 +152,8 @@ namespace Tests
 			Assert.True(Game.RunUntil(delegate { return PlayerData.HardCurrency == hc - 2; }));
 			Assert.Equal(bought + 1, Game.ServerSaw("buyStoreItemGoogle"));
 			Game.Answer("OkButton");
+			Tap(store.transform.Find("CloseButton").gameObject);
+			Assert.False(store.IsOpen);
 
 			xp = PlayerData.XP;
 			sc = PlayerData.SoftCurrency;
@@ -219,15 +224,31 @@ namespace Tests
 			Choose("OfflineCup");
 			Assert.True(Game.RunUntil(delegate { return Application.loadedLevelName == "OfflineCup"; }));
 			Host.RunFrames(5);
-			var selection = Screen<UICupSelectionScreen>();
-			Assert.True(selection.IsOpen);
-			Tap(selection.cupButtons[0].gameObject);
-			var cup = Screen<UIOfflineCupMatches>();
-			Assert.True(cup.IsOpen);
-			Assert.Equal(SessionManager.PlayerName, cup.firstRoundTeams[0].text);
-			Tap(cup.transform.Find("PlayButton").gameObject);
-			var map = Screen<UIOfflineScreen>();
-			Assert.True(map.IsOpen);
+			// Back leads from the cups to the club, and from the match map to the cups.
+			Tap(Screen<UICupSelectionScreen>().transform.Find("BackButton").gameObject);
+			Assert.True(Game.RunUntil(delegate { return Application.loadedLevelName == "Club"; }));
+			Host.RunFrames(30);
+			Choose("OfflineCup");
+			Assert.True(Game.RunUntil(delegate { return Application.loadedLevelName == "OfflineCup"; }));
+			Host.RunFrames(5);
+			UIOfflineScreen OpenMap()
+			{
+				var selection = Screen<UICupSelectionScreen>();
+				Assert.True(selection.IsOpen);
+				Tap(selection.cupButtons[0].gameObject);
+				var cup = Screen<UIOfflineCupMatches>();
+				Assert.True(cup.IsOpen);
+				Assert.Equal(SessionManager.PlayerName, cup.firstRoundTeams[0].text);
+				Tap(cup.transform.Find("PlayButton").gameObject);
+				var opened = Screen<UIOfflineScreen>();
+				Assert.True(opened.IsOpen);
+				return opened;
+			}
+			var first = OpenMap();
+			Tap(first.transform.Find("BackButton").gameObject);
+			Assert.True(Game.RunUntil(delegate { return Application.loadedLevelName == "OfflineCup" && !first; }));
+			Host.RunFrames(5);
+			var map = OpenMap();
 			Assert.False(map.matches[1].colliderButton.enabled);
 			Tap(map.matches[0].gameObject);
 			Assert.True(Game.RunUntil(delegate { return Application.loadedLevelName == "Match"; }));

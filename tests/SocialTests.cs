@@ -183,7 +183,8 @@ namespace Tests
 				Assert.True(Game.RunUntil(delegate { friend = Rows(social.friendsList).Find(delegate(UISocialItem r) { return r.friendID == other; }); return friend != null; }));
 				Assert.True(friend.itemFacebookFriend.activeSelf);
 				Assert.Equal(fbOther, friend.fbID);
-				social.Close();
+				Tap(social, "CloseButton");
+				Assert.False(social.IsOpen);
 
 				board = OpenLeaderboard();
 				Host.OpenedUrls.Clear();
@@ -247,6 +248,8 @@ namespace Tests
 			Assert.Single(friends);
 			Assert.Equal(SessionManager.PlayerID, friends[0].playerID);
 			Assert.Equal(0, friends[0].position);
+			Tap(board, "CloseButton");
+			Assert.False(board.IsOpen);
 		}
 
 		[Fact]
@@ -277,6 +280,9 @@ namespace Tests
 			UIAchievementPopup.OnShow -= onShow;
 			Assert.True(shown);
 			Assert.Equal(clubLevel.Name, popup.titleLabel[0].text);
+			Tap(popup, "CloseButton");
+			Assert.False(popup.IsOpen);
+			Tap(center.achievementIcon);
 			int sc = PlayerData.SoftCurrency, hc = PlayerData.HardCurrency, claimed = Game.ServerSaw("claimAchievement");
 			Tap(popup, "ClaimButton");
 			Game.AwaitServer("claimAchievement", claimed);

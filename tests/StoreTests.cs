@@ -96,6 +96,8 @@ namespace Tests
 			Assert.True(UIUpSellPopUp.Instance.IsOpen);
 			Assert.Equal(sent + 2, Game.ServerSaw("buyStoreItemGoogle"));
 			Assert.Equal(0, PlayerData.HardCurrency);
+			Tap(store.transform.Find("CloseButton").gameObject);
+			Assert.False(store.IsOpen);
 
 			Relaunch(dir);
 			Assert.Equal(650, PlayerData.SoftCurrency);
