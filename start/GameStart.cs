@@ -146,7 +146,7 @@ public static class GameStart
 	{
 		GameObject sign = Prefab("Prefabs/Club/SlotSign", null);
 		GameObject signFeedback = Prefab("Prefabs/Club/SlotSignFeedback", null, delegate(Component c) { Make<ParticleSystem>("newSlotSparkles", c.transform).duration = 2f; });
-		GameObject feedback = Prefab("Prefabs/Club/SlotFeedback", "StructureFeedback");
+		GameObject feedback = Prefab("Prefabs/Club/SlotFeedback", "StructureFeedback", delegate(Component c) { FeedbackIcon((StructureFeedback)c, "scCostFeedbackIcon", "OnSlotCostFeedbackFinished"); });
 		for (int level = 1; level <= 3; level++)
 		{
 			Prefab("Slots_" + level, null, delegate(Component root)
@@ -212,6 +212,7 @@ public static class GameStart
 		Msg(Child(config.transform, "MusicButton"), config, "OnMusicButtonClicked");
 		Msg(Child(config.transform, "SoundButton"), config, "OnSoundButtonClicked");
 		Msg(Child(config.transform, "NotificationsButton"), config, "OnNotificationsButtonClicked");
+		Msg(Child(config.transform, "GoButton"), config, "OnGoButtonClicked");
 		support.subjectPopupList = Make<UIPopupList>("Subject", support.transform);
 		support.subjectPopupList.items.AddRange(new[] { "options_sup_subject_bug", "options_sup_subject_purchase", "options_sup_subject_other" });
 		Msg(Child(support.transform, "SendButton"), support, "OnSendButtonClicked");
@@ -468,6 +469,10 @@ public static class GameStart
 		icon.GetComponent<TweenAlpha>().callWhenFinished = icon.GetComponent<TweenRotation>().callWhenFinished = "ShowGlowEffect";
 		icon.GetComponent<TweenScale>().callWhenFinished = "TrainingCompletedFinished";
 		b.feedback = Make<StructureFeedback>("Feedback", b.transform);
+		FeedbackIcon(b.feedback, "scCostFeedbackIcon", "OnCostFeedbackFinished");
+		FeedbackIcon(b.feedback, "energyCostFeedbackIcon", "OnCostFeedbackFinished");
+		FeedbackIcon(b.feedback, "rewardFeedbackIcon", "OnRewardFeedbackFinished");
+		FeedbackIcon(b.feedback, "rewardBoosterFeedbackIcon", "OnRewardBoosterFeedbackFinished");
 		foreach (string drop in new[] { "starDropped", "boosterDropped" })
 		{
 			var sprite = Make<UISprite>(drop, b.feedback.transform);
@@ -486,6 +491,19 @@ public static class GameStart
 			Child(site.transform, "CFXM_GroundSmokeExplosionAlt");
 			b.constructionSiteMeshes.Add(site);
 		}
+	}
+
+	/// <summary>A feedback's icon (hidden until played) with its fade, which the feedback plays with it and which tells the feedback when it ends.</summary>
+	static void FeedbackIcon(StructureFeedback feedback, string field, string finished)
+	{
+		var icon = Make<UISprite>(field, feedback.transform);
+		icon.enabled = false;
+		var fade = icon.gameObject.AddComponent<TweenAlpha>();
+		fade.enabled = false;
+		fade.to = 0f;
+		fade.eventReceiver = feedback.gameObject;
+		fade.callWhenFinished = finished;
+		typeof(StructureFeedback).GetField(field).SetValue(feedback, icon);
 	}
 
 	/// <summary>The club: camera rig, tutorials, the HUD and popups (ClubGUICreator), marketing centre, spawner, controller.</summary>
@@ -960,6 +978,10 @@ public static class GameStart
 			Msg(Child(search.transform, "SearchButton"), search, "SearchButton");
 			details.joinButton = Msg(Child(details.transform, "JoinButton"), details, "JoinButton");
 			Msg(Child(details.transform, "BackButton"), details, "BackButton");
+			create.typeLabel = Make<UILabel>("TypeLabel", create.transform);
+			create.typeLabel.text = "Public";
+			Msg(Child(create.transform, "TypeLeftButton"), create, "TypeLeftButton");
+			Msg(Child(create.transform, "TypeRightButton"), create, "TypeRightButton");
 			Msg(Child(create.transform, "CreateButton"), create, "CreateButton");
 		}
 		if (c is UIGuildPopUp2)
@@ -1009,9 +1031,13 @@ public static class GameStart
 				moves.signatureMoves.Add(move);
 			}
 			Msg(Child(moves.transform, "BackButton"), moves, "CloseSigMovePopup");
+			foreach (UIGuildMatchMember row in matches.myGuildMembers)
+				Msg(row.signatureMoveObject, moves, "UnselectSignatureMove");
 			matches.scoutPopUp = Make<UIScoutPopUp>("ScoutPopUp", matches.transform);
 			matches.matchEventPrefab = Prefab("Prefabs/_GUI/Club/GuildPopUp/MatchEvent", null, delegate(Component e) { Make<UISprite>("EventIcon", e.transform); });
 			matches.scoutButton = Msg(Child(matches.transform, "ScoutButton"), matches, "OpenScoutPopUp");
+			matches.prevMatchButton = Msg(Child(matches.transform, "PrevMatchButton"), matches, "GoToPrevMatch");
+			matches.nextMatchButton = Msg(Child(matches.transform, "NextMatchButton"), matches, "GoToNextMatch");
 			var signUp = Make<UITournamentSignUp>("TournamentSignInTab", tabs);
 			signUp.tournamentListParent = Make<UIDraggablePanel>("List", signUp.transform).transform;
 			signUp.tournamentSignUpSlotPrefab = Prefab("Prefabs/_GUI/Club/GuildPopUp/TournamentSlot", "UITournamentSignUpSlot", delegate(Component s)

@@ -120,6 +120,8 @@ namespace Tests
 			Assert.True(SoundMusicManager.Mute && SoundFXManager.Mute);
 			Assert.Equal("options_iconMusicOff", tab.musicSprite.spriteName);
 			Assert.Equal("options_iconSoundOff", tab.soundSprite.spriteName);
+			Tap(config, "GoButton");
+			Assert.Equal("http://www.facebook.com/examplegamepage", Host.OpenedUrls[Host.OpenedUrls.Count - 1]);
 
 			GameNotification.Instance.RefreshR10ArrivedLocalNotification(86400);
 			Assert.Contains(ALNManager.Scheduled, delegate(ALNManager.Notification n) { return n.id == 7; });

@@ -118,6 +118,8 @@ namespace Tests
 			Later(15);
 			Collect(b, "upgradingDone");
 			Assert.Equal(0, b.builtStructure.Level);
+			Host.RunFrames(30);
+			Assert.False(b.feedback.rewardFeedbackIcon.enabled);
 			int sent = Game.ServerSaw("upgradeStructure");
 			UIClubScreen.Instance.SelectStructure(b);
 			Assert.True(UIStructurePopUp.Instance.IsOpen);
@@ -127,6 +129,7 @@ namespace Tests
 			Later(65);
 			Collect(b, "upgradingDone");
 			Assert.Equal(1, b.builtStructure.Level);
+			Assert.False(b.feedback.scCostFeedbackIcon.enabled);
 			Assert.Equal(1, ClubData.Level);
 			Tap(UIClubScreen.Instance.levelUpPopUp.transform.Find("CloseButton"));
 			Host.RunFrames(300);
@@ -154,6 +157,8 @@ namespace Tests
 			Assert.Equal(energy - 1, PlayerData.Energy);
 			Later(15);
 			Collect(b, "collectHarvest");
+			Host.RunFrames(30);
+			Assert.False(b.feedback.rewardBoosterFeedbackIcon.enabled);
 			Booster made = b.builtStructure.Structure.TrainingCycles[0].BoosterGenerated;
 			Assert.Equal(1, made.Amount);
 			Relog(dir);
@@ -227,6 +232,7 @@ namespace Tests
 			Assert.True(ClubController.Instance.CanInteract);
 			Host.RunFrames(300);
 			Assert.Equal(errors, Host.ErrorCount);
+			Assert.True(ClubController.Instance.slots[4].GetComponentInChildren<StructureFeedback>() == null);
 			Relog(dir);
 			Assert.Contains(4, ClubData.OwnedSlotsIds);
 			Assert.Equal(50, PlayerData.SoftCurrency);

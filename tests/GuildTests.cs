@@ -71,8 +71,13 @@ namespace Tests
 			Tap(Button(create, "CreateButton"));
 			Assert.Equal(sent, Game.ServerSaw("/createGuild ["));
 			create.nameInput.text = name;
+			Tap(Button(create, "TypeRightButton"));
+			Assert.Equal("Private", create.typeLabel.text);
 			Tap(Button(create, "CreateButton"));
 			Game.AwaitServer("/createGuild [", sent);
+			Assert.Equal(1, Game.ServerPlayer().Guild.Approval);
+			// Opened on the server, so the next player joins without the owner's approval.
+			Game.ServerPlayer().Guild.Approval = 0;
 			Assert.True(UIGuildPopUp2.Instance.IsOpen);
 			Assert.Equal(name, GuildData.PlayerGuildInfo.Name);
 			Assert.True(GuildData.IsGuildOwner);
@@ -216,10 +221,20 @@ namespace Tests
 			Tap(Button(popup.tabBar, "Tween_bt2/ButtonMatches"));
 			var tab = popup.GetComponentInChildren<UIGuildMatchTab>();
 			Assert.Equal("MatchesTab", popup.tabBar.CurrentTab);
+			// The next of the cup's three matches, then back to the first (the previous button shows only past it).
+			Tap(tab.nextMatchButton);
+			Tap(tab.prevMatchButton);
+			Assert.False(tab.prevMatchButton.activeSelf);
 			UIGuildMatchMember row = tab.myGuildMembers.Single(m => m.gameObject.activeSelf && m.playerMarker.activeSelf);
 			int set = Game.ServerSaw("/setGuildMatchSignatureMove [" + me);
 			Tap(row.signatureMoveObject);
 			Assert.True(tab.signatureMovesPopup.IsOpen);
+			Tap(Button(tab.signatureMovesPopup, "SignatureMove01"));
+			Tap(Button(tab.signatureMovesPopup, "BackButton"));
+			// A tap on the set move takes it off: the picker opens again with none marked.
+			Tap(row.signatureMoveObject);
+			Tap(row.signatureMoveObject);
+			Assert.False(tab.signatureMovesPopup.selectedSigMoveMark.enabled);
 			Tap(Button(tab.signatureMovesPopup, "SignatureMove01"));
 			Tap(Button(tab.signatureMovesPopup, "BackButton"));
 			Game.AwaitServer("/setGuildMatchSignatureMove [" + me, set);
