@@ -53,6 +53,26 @@ static class MatchScenes
 		manager.uiCamera.gameObject.AddComponent<Camera>().tag = "UICamera";
 		Make<Camera>("Main Camera", field.transform).tag = "MainCamera";
 		kickOff.kickOffButton = Button("KickOffButton", kickOff, kickOff, "KickOff");
+		// The move slots: the start's one and one per fame-up of the content that unlocks one; each sends itself to SigMoveClicked.
+		kickOff.sigMoves = new List<UISprite>();
+		kickOff.icons = new List<UISprite>();
+		kickOff.unlockLevels = new List<UILabel>();
+		for (int i = 1; i <= 4; i++)
+		{
+			GameObject slot = Button("SigMove" + i, kickOff, kickOff, "SigMoveClicked");
+			kickOff.sigMoves.Add(slot.AddComponent<UISprite>());
+			kickOff.icons.Add(Make<UISprite>("Icon", slot.transform));
+			kickOff.unlockLevels.Add(Make<UILabel>("UnlockLevel", slot.transform));
+		}
+		// The moves' picker: a card per move, whose selection button sends SigMoveCardClicked.
+		var picker = Make<UISignatureMovePopup>("SignatureMovesPopup", Path(kickOff.transform, "Panel").transform);
+		kickOff.signatureMovesPopup = picker.gameObject.AddComponent<TweenScale>();
+		picker.cards = new UISignatureMove[ParametersData.SignatureMoves.Count];
+		for (int i = 0; i < picker.cards.Length; i++)
+		{
+			picker.cards[i] = Make<UISignatureMove>("Card" + i, picker.transform);
+			picker.cards[i].SelectionButton = Button("SelectionButton", picker.cards[i], picker, "SigMoveCardClicked").AddComponent<UIButton>();
+		}
 
 		screen.eventTime = 5f;
 		screen.eventAnimation = Make<Animation>("EventAnimation", screen.transform);
@@ -62,9 +82,23 @@ static class MatchScenes
 		foreach (string points in new[] { "playerPoints", "playerPointsStroke", "rivalPoints", "rivalPointsStroke", "cross" })
 		{
 			UILabel label = Make<UILabel>(points, screen.tpComparison.animation.transform);
-			label.gameObject.AddComponent<RaltazoTweenAlpha>();
+			RaltazoTweenAlpha fade = label.gameObject.AddComponent<RaltazoTweenAlpha>();
+			fade.from = 1;
+			fade.to = 0;
 			typeof(UIMatchScreen.TalentPointsComparison).GetField(points).SetValue(screen.tpComparison, label.gameObject);
 		}
+		// The end of the player's points' fade-out hides the comparison.
+		RaltazoTweenAlpha pointsFade = screen.tpComparison.playerPoints.GetComponent<RaltazoTweenAlpha>();
+		pointsFade.eventReceiver = screen.gameObject;
+		pointsFade.callWhenFinished = "OnTalentComparisonFinished";
+		// The fade between events: in, then out, whose end hides it.
+		GameObject between = Make<UISprite>("Fade", screen.transform).gameObject;
+		screen.fadeIn = between.AddComponent<RaltazoTweenAlpha>();
+		screen.fadeOut = between.AddComponent<RaltazoTweenAlpha>();
+		screen.fadeOut.from = 1;
+		screen.fadeOut.to = 0;
+		screen.fadeOut.eventReceiver = screen.gameObject;
+		screen.fadeOut.callWhenFinished = "FadeOutFinished";
 		screen.boosterPlusLabel = new[] { Make<UILabel>("BoosterPlus", screen.transform) };
 		screen.boosterPlusLabel[0].gameObject.AddComponent<RaltazoTweenAlpha>();
 		screen.talentA = Talent(screen, "TalentA");
@@ -144,11 +178,20 @@ static class MatchScenes
 		return list;
 	}
 
-	/// <summary>An action button (pressed: the talent; released: the action) and its four boosters (C, B, A, S), each sending to the screen.</summary>
+	/// <summary>
+	/// An action button (pressed: the talent; released: the action) and its four boosters (C, B, A, S), each sending to the screen;
+	/// its sprite's fade-out, played when the action is taken, hides both actions when it ends.
+	/// </summary>
 	static UIMatchScreen.Buttons Talent(UIMatchScreen screen, string name)
 	{
 		var b = new UIMatchScreen.Buttons { root = Child(Path(screen.transform, "Panel/Actions").transform, name + "Root") };
 		b.root.SetActive(false);
+		b.talentSprite = Make<UISprite>("talentSprite", b.root.transform);
+		TweenAlpha fade = b.talentSprite.gameObject.AddComponent<TweenAlpha>();
+		fade.to = 0;
+		fade.enabled = false;
+		fade.eventReceiver = screen.gameObject;
+		fade.callWhenFinished = "OnTalentButtonFadeOutFinished";
 		b.talent = Make<UIButton>(name, b.root.transform);
 		Send(b.talent.gameObject, screen, "OnTalentPressDown").trigger = UIButtonMessage.Trigger.OnPress;
 		Send(b.talent.gameObject, screen, "OnTalentPressUp").trigger = UIButtonMessage.Trigger.OnRelease;

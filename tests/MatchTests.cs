@@ -89,8 +89,11 @@ namespace Tests
 			{
 				Assert.True(Game.RunUntil(delegate { return screen.talentB.root.activeInHierarchy && screen.talentB.talent.isEnabled; }));
 				MatchEvent shown = MatchData.MatchEvent;
+				Assert.Equal(MatchData.SignatureMoves.ConvertAll(s => s.ID), Game.ServerPlayer().Match.Moves);
 				Tap(screen.talentB.talent.gameObject);
 				Assert.Same(shown.OptionB, MatchData.GetController().LastOptionChoosed);
+				// The comparison and the spent actions go once their fades end.
+				Assert.True(Game.RunUntil(delegate { return !screen.tpComparison.animation.gameObject.activeSelf && !screen.talentA.root.activeSelf && !screen.talentB.root.activeSelf; }), "comparison or actions still shown");
 			}
 			Assert.True(Game.RunUntil(delegate { UIResultScreen r = Screen<UIResultScreen>(); return r != null && r.IsOpen; }, 20000), "no result");
 		}
@@ -113,7 +116,16 @@ namespace Tests
 			Assert.True(Game.RunUntil(delegate { return Application.loadedLevelName == "Match"; }));
 			Assert.Equal(MatchType.RandomMatch, UIGameData.MatchType);
 			Assert.True(Game.RunUntil(delegate { return Screen<MatchPlayerSound.MatchPlayerSoundConfig>() != null; }), "no player sounds");
+			// The first move slot opens the picker; its first card goes into the slot and into the match.
+			UIKickOffScreen kickOff = null;
+			Assert.True(Game.RunUntil(delegate { kickOff = Screen<UIKickOffScreen>(); return kickOff != null && kickOff.IsOpen; }), "no kick-off");
+			Tap(kickOff.transform.Find("SigMove1").gameObject);
+			UISignatureMovePopup picker = kickOff.GetComponentInChildren<UISignatureMovePopup>();
+			Tap(picker.cards[0].SelectionButton.gameObject);
+			Assert.False(picker.IsOpen);
+			Assert.Equal(PlayerData.SignatureMoves[0].IconName, kickOff.sigMoves[0].spriteName);
 			PlayToTheResult(1);
+			Assert.Equal(new List<SignatureMove> { PlayerData.SignatureMoves[0] }, MatchData.SignatureMoves);
 
 			Assert.Equal(MatchData.TotalEvents, Game.ServerSaw("sendChoice") - choices);
 			Assert.True(MatchData.XPGained > 0 && MatchData.CurrencyGained > 0);
