@@ -197,7 +197,8 @@ public static class GameStart
 				ClubTutorials.DreamTeam(c);
 				if (c is UIOptionsPopUp)
 					Options((UIOptionsPopUp)c);
-				if (c is UIStoreScreen || c is UILeaderboardPopUp || c is UISocialPopUp || c is UIAchievementPopup || c is UIStructurePopUp || c is UIMarketingCenterPopUp
+				// The popups and screens whose prefab holds a close button.
+				if (c is UIOptionsPopUp || c is UIUpSellPopUp || c is UIStoreScreen || c is UILeaderboardPopUp || c is UISocialPopUp || c is UIAchievementPopup || c is UIStructurePopUp || c is UIMarketingCenterPopUp
 					|| c is UIUnlockSlotPopUp || c is UISocialTrainingPopUp || c is UIMatchPopUp || c is UIGuildTournamentResultPopUp)
 					Button<UIButtonMessage>("CloseButton", c, "Close");
 			});
@@ -213,7 +214,6 @@ public static class GameStart
 		options.tabBar = Make<UITabBar>("TabBar", options.transform);
 		options.tabBar.tabs = new UITab[] { config, support, credits };
 		TabButtons(options.tabBar);
-		Msg(Child(options.transform, "CloseButton"), options, "Close");
 		Msg(Child(config.transform, "MusicButton"), config, "OnMusicButtonClicked");
 		Msg(Child(config.transform, "SoundButton"), config, "OnSoundButtonClicked");
 		Msg(Child(config.transform, "NotificationsButton"), config, "OnNotificationsButtonClicked");
@@ -238,7 +238,7 @@ public static class GameStart
 	/// <summary>
 	/// The store screen's tabs (one per item category, named as the code opens them), each with its list,
 	/// row prefab and button, and its restore button; the upsell popup's shortfall groups with their amounts,
-	/// its buy and close buttons; the special offer popup's item layouts (1 to 4 items) and buttons.
+	/// its buy button; the special offer popup's item layouts (1 to 4 items) and buttons.
 	/// </summary>
 	static void StorePrefabs(Component c)
 	{
@@ -268,7 +268,6 @@ public static class GameStart
 				typeof(UIUpSellPopUp).GetField(kind + "Label").SetValue(c, new[] { Make<UILabel>("Amount", group.transform) });
 			}
 			Button<UIButtonMessage>("BuyButton", c, "BuyButton");
-			Button<UIButtonMessage>("CloseButton", c, "Close");
 		}
 		var offer = c as UISpecialOfferPopUp;
 		if (offer == null)
@@ -504,11 +503,7 @@ public static class GameStart
 	{
 		var icon = Make<UISprite>(field, feedback.transform);
 		icon.enabled = false;
-		var fade = icon.gameObject.AddComponent<TweenAlpha>();
-		fade.enabled = false;
-		fade.to = 0f;
-		fade.eventReceiver = feedback.gameObject;
-		fade.callWhenFinished = finished;
+		FadeOut(icon.gameObject, feedback, finished);
 		typeof(StructureFeedback).GetField(field).SetValue(feedback, icon);
 	}
 

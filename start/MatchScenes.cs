@@ -187,11 +187,7 @@ static class MatchScenes
 		var b = new UIMatchScreen.Buttons { root = Child(Path(screen.transform, "Panel/Actions").transform, name + "Root") };
 		b.root.SetActive(false);
 		b.talentSprite = Make<UISprite>("talentSprite", b.root.transform);
-		TweenAlpha fade = b.talentSprite.gameObject.AddComponent<TweenAlpha>();
-		fade.to = 0;
-		fade.enabled = false;
-		fade.eventReceiver = screen.gameObject;
-		fade.callWhenFinished = "OnTalentButtonFadeOutFinished";
+		FadeOut(b.talentSprite.gameObject, screen, "OnTalentButtonFadeOutFinished");
 		b.talent = Make<UIButton>(name, b.root.transform);
 		Send(b.talent.gameObject, screen, "OnTalentPressDown").trigger = UIButtonMessage.Trigger.OnPress;
 		Send(b.talent.gameObject, screen, "OnTalentPressUp").trigger = UIButtonMessage.Trigger.OnRelease;

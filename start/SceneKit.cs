@@ -47,6 +47,17 @@ static class SceneKit
 		return parent.gameObject;
 	}
 
+	/// <summary>A fade-out on the object, off until the code plays it, that calls finished on receiver when it ends.</summary>
+	public static TweenAlpha FadeOut(GameObject g, Component receiver, string finished)
+	{
+		var fade = g.AddComponent<TweenAlpha>();
+		fade.enabled = false;
+		fade.to = 0f;
+		fade.eventReceiver = receiver.gameObject;
+		fade.callWhenFinished = finished;
+		return fade;
+	}
+
 	/// <summary>
 	/// A prefab that Resources.Load(path) returns: an object holding the given component (by class name;
 	/// a plain object when the class is not there), set up by setup and filled, kept out of the scene.

@@ -28,12 +28,7 @@ namespace Tests
 		static UIVisualTab OpenVisualTab()
 		{
 			UIStatsPopUp popup = UIClubScreen.Instance.statsPopUp;
-			Host.Touched = ((ClubCenterController)UnityEngine.Object.FindObjectOfType(typeof(ClubCenterController))).gameObject.collider;
-			Host.SetKey(KeyCode.Mouse0, true);
-			Host.RunFrames(1);
-			Host.SetKey(KeyCode.Mouse0, false);
-			Host.RunFrames(3);
-			Host.Touched = null;
+			Game.Touch(((ClubCenterController)UnityEngine.Object.FindObjectOfType(typeof(ClubCenterController))).gameObject);
 			Assert.True(popup.IsOpen);
 			Tap(popup.tabBar.transform, "Tween_tab3/Button");
 			Assert.Equal("Visual", popup.tabBar.CurrentTab);

@@ -22,14 +22,7 @@ namespace Tests
 				UICamera.Notify(target, "OnClick", null);
 			}
 			else
-			{
-				Host.Touched = target == null ? null : target.collider;
-				Host.SetKey(KeyCode.Mouse0, true);
-				Host.RunFrames(1);
-				Host.SetKey(KeyCode.Mouse0, false);
-				Host.RunFrames(1);
-				Host.Touched = null;
-			}
+				Game.Touch(target);
 			Game.RunUntil(Game.Idle, 300);
 			Host.RunFrames(10);
 		}

@@ -105,6 +105,17 @@ namespace Tests
 			return (server::GameServer.Player)players[SessionManager.PlayerID];
 		}
 
+		/// <summary>A touch on the screen, through the main camera on the target's collider (null: on nothing): pressed for a frame, then released.</summary>
+		public static void Touch(GameObject target)
+		{
+			Host.Touched = target == null ? null : target.collider;
+			Host.SetKey(KeyCode.Mouse0, true);
+			Host.RunFrames(1);
+			Host.SetKey(KeyCode.Mouse0, false);
+			Host.RunFrames(1);
+			Host.Touched = null;
+		}
+
 		/// <summary>A tap on the message popup's YesButton, NoButton (a question) or OkButton (a message).</summary>
 		public static void Answer(string button)
 		{

@@ -18,15 +18,6 @@ namespace Tests
 			Host.RunFrames(2);
 		}
 
-		/// <summary>A touch anywhere on the screen (the story and the tutorial's texts wait for one).</summary>
-		static void Touch()
-		{
-			Host.SetKey(KeyCode.Mouse0, true);
-			Host.RunFrames(1);
-			Host.SetKey(KeyCode.Mouse0, false);
-			Host.RunFrames(1);
-		}
-
 		[Fact]
 		public void NewPlayerPlaysTheTutorialMatchAndReachesTheClubWithTheStepSaved()
 		{
@@ -54,7 +45,7 @@ namespace Tests
 					else if (s != null && s.talentB.root.activeInHierarchy && s.talentB.talent.isEnabled)
 						Tap(s.talentB.talent.gameObject);
 					else
-						Touch();
+						Game.Touch(null);
 				}
 				return Application.loadedLevelName == "Club";
 			}, 20000);
