@@ -498,13 +498,18 @@ public static class GameStart
 		}
 	}
 
-	/// <summary>A feedback's icon (hidden until played) with its fade, which the feedback plays with it and which tells the feedback when it ends.</summary>
+	/// <summary>A feedback's icon (hidden until played) with its fade, which the feedback plays with it and which tells the feedback when it ends, and the amount's label beside it.</summary>
 	static void FeedbackIcon(StructureFeedback feedback, string field, string finished)
 	{
 		var icon = Make<UISprite>(field, feedback.transform);
 		icon.enabled = false;
 		FadeOut(icon.gameObject, feedback, finished);
 		typeof(StructureFeedback).GetField(field).SetValue(feedback, icon);
+		string labels = field.Replace("Icon", "Label");
+		var label = Make<UILabel>(labels, feedback.transform);
+		label.enabled = false;
+		label.transform.localPosition = icon.transform.localPosition + Vector3.right;
+		typeof(StructureFeedback).GetField(labels).SetValue(feedback, new[] { label });
 	}
 
 	/// <summary>The club: camera rig, tutorials, the HUD and popups (ClubGUICreator), marketing centre, spawner, controller.</summary>
@@ -795,7 +800,7 @@ public static class GameStart
 		tab.skinColorPopup = Child(tab.transform, "SkinColorPopup");
 		Msg(Child(tab.hairColorPopup.transform, "Confirm"), tab, "ConfirmHairColor");
 		Msg(Child(tab.skinColorPopup.transform, "Confirm"), tab, "ConfirmSkinColor");
-		tab.hairColorsCheckbox = Swatches(tab, tab.hairColorPopup, "ChangeHairColor", new Color(0.255f, 0.165f, 0.102f), new Color(0.996f, 0.820f, 0.420f), new Color(0f, 0.027f, 0.180f), new Color(0.961f, 0.424f, 0.078f));
+		tab.hairColorsCheckbox = Swatches(tab, tab.hairColorPopup, "ChangeHairColor", new Color(65 / 255f, 42 / 255f, 26 / 255f), new Color(254 / 255f, 209 / 255f, 107 / 255f), new Color(0f, 7 / 255f, 46 / 255f), new Color(245 / 255f, 108 / 255f, 20 / 255f));
 		tab.skinColorsCheckbox = Swatches(tab, tab.skinColorPopup, "ChangeSkinColor", new Color(0.965f, 0.843f, 0.663f), new Color(0.749f, 0.576f, 0.388f), new Color(0.576f, 0.396f, 0.243f));
 		tab.randomizeButton = Msg(Msg(Child(tab.transform, "RandomizeButton"), c, "Randomize"), tab, "AvatarRandomlyUpdated");
 		tab.saveButton = Msg(Child(tab.transform, "SaveButton"), popup, "SaveButton");

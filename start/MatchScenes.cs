@@ -91,6 +91,7 @@ static class MatchScenes
 		RaltazoTweenAlpha pointsFade = screen.tpComparison.playerPoints.GetComponent<RaltazoTweenAlpha>();
 		pointsFade.eventReceiver = screen.gameObject;
 		pointsFade.callWhenFinished = "OnTalentComparisonFinished";
+		screen.tpComparison.animation.gameObject.SetActive(false);
 		// The fade between events: in, then out, whose end hides it.
 		GameObject between = Make<UISprite>("Fade", screen.transform).gameObject;
 		screen.fadeIn = between.AddComponent<RaltazoTweenAlpha>();
@@ -100,7 +101,9 @@ static class MatchScenes
 		screen.fadeOut.eventReceiver = screen.gameObject;
 		screen.fadeOut.callWhenFinished = "FadeOutFinished";
 		screen.boosterPlusLabel = new[] { Make<UILabel>("BoosterPlus", screen.transform) };
-		screen.boosterPlusLabel[0].gameObject.AddComponent<RaltazoTweenAlpha>();
+		RaltazoTweenAlpha plusFade = screen.boosterPlusLabel[0].gameObject.AddComponent<RaltazoTweenAlpha>();
+		plusFade.eventReceiver = screen.gameObject;
+		plusFade.callWhenFinished = "BoosterPlusLabelFinished";
 		screen.talentA = Talent(screen, "TalentA");
 		screen.talentB = Talent(screen, "TalentB");
 

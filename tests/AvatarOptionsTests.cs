@@ -78,7 +78,8 @@ namespace Tests
 			Assert.Equal(uniform, after.uniform);
 			Assert.Equal(crest, after.shieldShape);
 			Assert.Equal(beard, after.beard);
-			Assert.Equal(SolriMex.ToHex(new Color(0.961f, 0.424f, 0.078f)), SolriMex.ToHex(after.hairColor1));
+			Assert.Equal(SolriMex.ToHex(new Color(245 / 255f, 108 / 255f, 20 / 255f)), SolriMex.ToHex(after.hairColor1));
+			Assert.True(OpenVisualTab().hairColorsCheckbox[3].isChecked);
 			Assert.Equal(0.3f, after.skinColor.r, 2);
 			Assert.Equal(SolriMex.ToHex(before.uniformColor1), SolriMex.ToHex(after.uniformColor1));
 		}

@@ -127,12 +127,13 @@ namespace Tests
 			Assert.False(UIStructurePopUp.Instance.IsOpen);
 			UIClubScreen.Instance.SelectStructure(b);
 			Tap(UIStructurePopUp.Instance.upgradeCycle);
+			Assert.Equal("- 300", b.feedback.scCostFeedbackLabel[0].text);
 			Game.AwaitServer("upgradeStructure", sent);
 			Assert.Equal(1000 - 100 - 300, PlayerData.SoftCurrency);
 			Later(65);
 			Collect(b, "upgradingDone");
 			Assert.Equal(1, b.builtStructure.Level);
-			Assert.False(b.feedback.scCostFeedbackIcon.enabled);
+			Assert.False(b.feedback.scCostFeedbackIcon.enabled || b.feedback.scCostFeedbackLabel[0].enabled);
 			Assert.Equal(1, ClubData.Level);
 			Tap(UIClubScreen.Instance.levelUpPopUp.transform.Find("CloseButton"));
 			Host.RunFrames(300);

@@ -39,7 +39,11 @@ namespace Tests
 						Tap(stats.visualTab.saveButton);
 					}
 					else if (s != null && s.talentA.boosters[3].gameObject.activeInHierarchy && s.talentA.boosters[3].isEnabled)
+					{
 						Tap(s.talentA.boosters[3].gameObject);
+						Host.RunFrames(40);
+						Assert.False(s.boosterPlusLabel[0].gameObject.activeSelf);
+					}
 					else if (s != null && s.talentA.root.activeInHierarchy && s.talentA.talent.isEnabled)
 						Tap(s.talentA.talent.gameObject);
 					else if (s != null && s.talentB.root.activeInHierarchy && s.talentB.talent.isEnabled)
