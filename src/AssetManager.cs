@@ -61,7 +61,7 @@ public class AssetManager : MonoBehaviour
 	{
 		get
 		{
-			return Instance.downloadWWW.progress;
+			return Instance.downloadWWW != null ? Instance.downloadWWW.progress : 0f;
 		}
 	}
 
