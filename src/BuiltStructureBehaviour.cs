@@ -551,7 +551,7 @@ public class BuiltStructureBehaviour : IBehaviour
 
     void CollectStarReward()
     {
-        if (!droppedReward)
+        if (!droppedReward || tweeningStar || tStar >= 1)
             return;
 
         // Collecting is finished only when the other reward is already flying or has landed; until
@@ -598,7 +598,7 @@ public class BuiltStructureBehaviour : IBehaviour
 
     void CollectBoosterReward()
     {
-        if (!droppedReward)
+        if (!droppedReward || tweeningBooster || tBooster >= 1)
             return;
 
         if (tweeningStar || tStar >= 1)
