@@ -911,9 +911,9 @@ public class ClubController : MonoBehaviour
             {
                 StructureSlot slot = raycastHit.collider.gameObject.GetComponent<StructureSlot>();
                 // Recorded before the tutorial check, so the id changes even when the tap is then
-                // rejected. While the tutorial runs, only slot 0 is accepted.
+                // rejected. While the harvest tutorial runs, only slot 0 is accepted.
                 this.clickedSlotID = slot.Id;
-                if (!UIGameData.TutorialCompleted)
+                if (!UIGameData.HarvestTutorialCompleted())
                 {
                     HarvestTutorial harvestTutorial = TutorialManager.Instance.GetTutorial().GetComponentInChildren<HarvestTutorial>();
                     if (!harvestTutorial.CanSelectSlot() || this.clickedSlotID != 0)
@@ -949,7 +949,7 @@ public class ClubController : MonoBehaviour
                     UIClubScreen.Instance.SelectSlot(slot);
                     this.InstantiateStructHighlight(slot.transform, Vector3.zero, Vector3.one);
                 }
-                if (!UIGameData.TutorialCompleted)
+                if (!UIGameData.HarvestTutorialCompleted())
                 {
                     HarvestTutorial harvestTutorial = TutorialManager.Instance.GetTutorial().GetComponentInChildren<HarvestTutorial>();
                     harvestTutorial.NextStep();
