@@ -220,12 +220,13 @@ public class ClubData : MonoBehaviour
 	
 	void SaveInCache()
 	{
+		// Nothing is cached until structures and a marketing center have been loaded or downloaded.
+		if (builtStructures == null || marketingCenter == null) return;
 		Data cD = new Data();
 		foreach (BuiltStructure builtStructure in builtStructures)
 			cD.builtStructures.Add(builtStructure.Data);
 
-		// Throws if no marketing center has been loaded or downloaded.
-		cD.marketingCenter = MarketingCenter.Data;
+		cD.marketingCenter = marketingCenter.Data;
 		cD.clubLevel = Level;
 		cD.Save();
 	}
