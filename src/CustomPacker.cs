@@ -102,13 +102,11 @@ public class CustomPacker {
 			else if (format[i] == 's') {
 				string str = data[dataPos++].ToString();
 
-				int strlen = str.Length;
 				int bytelen = System.Text.Encoding.UTF8.GetBytes(str).Length;
-				// The padding width is reduced by the extra UTF-8 bytes, so "é" with 4s pads to 3
-				// chars, giving 4 bytes.
-				int fix = bytelen - strlen;
-
-				byte[] arr = System.Text.Encoding.UTF8.GetBytes(str.PadRight(numChars - fix, '\0'));
+				// The UTF-8 bytes are copied into a zero-filled field of exactly numChars bytes, so
+				// "é" with 4s gives 4 bytes.
+				byte[] arr = new byte[numChars];
+				Array.Copy(System.Text.Encoding.UTF8.GetBytes(str), arr, Math.Min(bytelen, numChars));
 				bytes.AddRange(arr);
 
                 i++;
@@ -237,8 +235,8 @@ public class CustomPacker {
 					list.Add(obj);
 				}
 
-				// Steps back so the loop's own increment lands on the char after the closing
-				// marker.
+				// Steps back so the loop's own increment lands on the closing marker, which then
+				// starts the next list.
 				i--;
 			}
 		}

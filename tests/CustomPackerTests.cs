@@ -16,6 +16,7 @@ namespace Tests
 			object[] back = CustomPacker.Unpack("<64s64s", body);
 			Assert.Equal("player", ((string)back[0]).Replace("\0", ""));
 			Assert.Equal("secret", ((string)back[1]).Replace("\0", ""));
+			Assert.Equal("secret", ((string)CustomPacker.Unpack("<64s64s", CustomPacker.Pack(new object[] { new string('x', 70), "secret" }, "<64s64s"))[1]).Replace("\0", ""));
 
 			byte[] reply = CustomPacker.Pack(new object[] { "abcdefghijklmnopqrstuv", 2026u, 12u, 13u, 23u, 59u, 1u }, "<22s 6I");
 			object[] created = CustomPacker.Unpack("<22s 6I", reply);
