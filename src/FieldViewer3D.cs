@@ -342,7 +342,7 @@ public abstract class FieldViewer3D : MonoBehaviour
             ball.gameObject.SetActive(false);
         }
                         
-        // Restarts animations and paths across the whole root spot, not only the new groups, so
+        // Restarts animations and paths across the whole scene, not only the new groups, so
         // everything starts in sync.
         ResetChildren();
 
@@ -599,7 +599,7 @@ public abstract class FieldViewer3D : MonoBehaviour
         }
 
         // The placeholder's local transform is copied so the real marker takes its place. For a
-        // talent with no marker, GetMarker returns null.
+        // talent with no marker of its own, GetMarker returns the neutral marker.
         InstantiatePrefab(markerObject.parent, GetMarker(talent), markerObject.localPosition, markerObject.localRotation, markerObject.localScale);
 
         // Deferred Destroy, so the placeholder stays around until the end of the frame.
@@ -620,14 +620,14 @@ public abstract class FieldViewer3D : MonoBehaviour
                 return speedMarker;
         }
 
-        // Talents with no case of their own get no marker.
-        return null;
+        // Talents with no case of their own get the neutral marker.
+        return neutralMarker;
     }
 
     private void ResetChildren()
     {
-        lastSpot.GetComponentsInChildren<MatchPlayerAnimation>().ToList().ForEach((p) => { p.Reset(); });
-        lastSpot.GetComponentsInChildren<PathController>().ToList().ForEach((p) => { p.Reset(); });
+        playersParent.GetComponentsInChildren<MatchPlayerAnimation>().ToList().ForEach((p) => { p.Reset(); });
+        playersParent.GetComponentsInChildren<PathController>().ToList().ForEach((p) => { p.Reset(); });
     }
 
     private void HideEventKeepers()
