@@ -134,7 +134,7 @@ namespace GameData
 
 			Dictionary<string, object> segmones = new Dictionary<string, object>();
 			segmones.Add("GuildName", GuildData.PlayerGuildInfo.Name);
-			segmones.Add("SocialTrainingID", socialTraining.ID);
+			if (socialTraining != null) segmones.Add("SocialTrainingID", socialTraining.ID);
 			AnalyticsManager.SocialTrainingStarted(segmones);
 		}
 		
