@@ -211,6 +211,16 @@ namespace Tests
 			Assert.Equal(GameTime.Date.Date, SessionManager.loginData.lastUsedR10);
 			Assert.False(AIR10.Instance != null && AIR10.Instance.gameObject.activeSelf);
 
+			// A paid finish tapped before the server has confirmed the cycle's start stays finished.
+			sent = Game.ServerSaw("startHarvest");
+			UIClubScreen.Instance.SelectStructure(FindBehaviour(1));
+			UICamera.Notify(UIStructurePopUp.Instance.cycles[0].gameObject, "OnClick", null);
+			UIClubScreen.Instance.SingleBuiltProcessStatus(FindBehaviour(1), true);
+			Tap(FinishNowButton.Instance);
+			Game.AwaitServer("startHarvest", sent);
+			Assert.True(FindBehaviour(1).builtStructure.HarvestIsDone);
+			Collect(FindBehaviour(1), "collectHarvest");
+
 			sent = Game.ServerSaw("sellStructure");
 			int sc = PlayerData.SoftCurrency;
 			UIClubScreen.Instance.SelectStructure(FindBehaviour(1));

@@ -41,8 +41,7 @@ namespace GameData
 				double elapsed = (GameTime.Date - ProcessStartTime).TotalSeconds;
 				if(State == StructureState.Cycle)
 				{
-					// speedUpActive is only ever set to false here, so this branch is not reached
-					// from the shown code.
+					// speedUpActive is set by SpeedUp and cleared when the process is done.
 					if(speedUpActive) return 1.0f;
 					return (float)(elapsed / CurrTrainingCycle.WaitTime);
 				}
@@ -293,7 +292,7 @@ namespace GameData
 			PlayerData.SoftCurrency -= speedUp.SoftCurrencyCost;
 			PlayerData.HardCurrency -= speedUp.HardCurrencyCost;
 
-			speedUpActive = false;
+			speedUpActive = true;
 			// A start time far in the past makes ProcessProgress at least 1, which finishes the
 			// process straight away.
 			ProcessStartTime = new DateTime(1800, 1, 1);
@@ -400,6 +399,7 @@ namespace GameData
 		public void UpgradeDone()
 		{
 			State = StructureState.Idle;
+			speedUpActive = false;
 			// Level is raised before the XP lookup, so the reward comes from the level just
 			// reached.
 			Level ++;
