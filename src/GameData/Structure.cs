@@ -42,8 +42,9 @@ namespace GameData
                 foreach (var tc in TrainingCycles)
                 {
                     var b = tc.BoosterGenerated;
-                    // A cycle with AmountBoosterGenerated of 0 yields null here, which throws on
-                    // b.Type.
+                    // A cycle with AmountBoosterGenerated of 0 yields null here and is skipped.
+                    if (b == null)
+                        continue;
                     if(lastBooster == null || b.Type != lastBooster.Type)
                     {
                         result.Add(b);
