@@ -83,6 +83,7 @@ public class GameNotification : MonoBehaviour
 
 	#region external methods
 	private Action<bool> callback;
+	private bool changePending;
 	/// <summary>
 	/// Only one change may be in flight: while a callback is pending, a new request is answered
 	/// false at once and changes nothing.
@@ -110,6 +111,7 @@ public class GameNotification : MonoBehaviour
 		// Activated flips before the server confirms; OnSetNotificationToken flips it back if the
 		// token request fails.
 		this.Activated = activated;
+		this.changePending = true;
 		this.callback = callback;		
 		
 		this.ClearCounters();
@@ -163,17 +165,18 @@ public class GameNotification : MonoBehaviour
 
 	#region server responses
 	/// <summary>
-	/// Any non-OK response undoes the optimistic flip made in SetActivated, and the pending
+	/// A non-OK response undoes the optimistic flip made in SetActivated while that change is pending, and the pending
 	/// callback is always cleared so the next SetActivated call is accepted.
 	/// </summary>
 	private void OnSetNotificationToken(Server.RequestResponse response)
 	{
-		if(response.type != RequestResponseType.OK)
+		if(response.type != RequestResponseType.OK && this.changePending)
 			this.Activated = !this.Activated;
 
 		if(callback != null)
 			callback(response.type == RequestResponseType.OK);
 		this.callback = null;
+		this.changePending = false;
 	}
 	#endregion
 
