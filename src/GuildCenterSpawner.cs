@@ -20,7 +20,10 @@ public class GuildCenterSpawner : MonoBehaviour
 		// A guild center left on ClubController is destroyed first, so CreateStructures starts
 		// from a fresh scene state.
 		if(ClubController.Instance.guildCenterStructure != null)
+		{
 			Destroy(ClubController.Instance.guildCenterStructure.gameObject);
+			ClubController.Instance.guildCenterStructure = null;
+		}
 		
 		CreateStructures();
 		
