@@ -174,7 +174,7 @@ public class MatchPlayerSpawner : MonoBehaviour {
 		// Keeper must be set on the builder before the setters below, because UniformPattern,
 		// SkinColor and uniform colours return early for keepers.
 		if (avatarId == "keeper") {
-			b.Keeper = true;
+			if (b != null) b.Keeper = true;
 
 			Renderer[] rends = instantiatedPrefab.GetComponentsInChildren<Renderer>();
 
