@@ -56,16 +56,15 @@ public class MaterialAnimation : MonoBehaviour
 
 		if (runTime < nextStepTime)
 		{
-			runTime = 0;
 			return;
 		}
 		nextStepTime += materialTime;
 
 		if (animatedMaterials.Count > 0)
 		{
-			// Precedence makes this ((current + 1) % rows) * columns; with 4 rows and 2 columns
-			// the values run 0, 2, 4, 6, 0.
-			currentAnimation = ((currentAnimation + 1) % rows * columns);
+			// Steps to the next material in the list and wraps back to the first.
+			currentAnimation = (currentAnimation + 1) % animatedMaterials.Count;
+			myMesh.sharedMaterial = animatedMaterials[currentAnimation];
 		}
 	}
 
