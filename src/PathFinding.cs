@@ -56,6 +56,11 @@ public class PathFinding {
         // while destino não encontrado
         while (currentNode != toNode) 
         {
+            if (opened.Count == 0)
+            {
+                return path;
+            }
+
             // Pega o melhor nó adjascênte ao atual
             currentNode = BestNode();
 
