@@ -75,6 +75,8 @@ public class RaltazoLog : MonoBehaviour
 		
 		System.DateTime date = System.DateTime.Now;
 		string fileName = "C:\\SocceR10_Logs\\" + date.Year + "-" + date.Month + "-" + date.Day + "-" + date.Minute + "-" + date.Second + ".html";
+		System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(fileName));
+		System.IO.File.WriteAllText(fileName, log.ToString());
 		Application.OpenURL(fileName);
 	}
 }
