@@ -415,8 +415,9 @@ public class Server : MonoBehaviour {
 
         lock (actionList) {
             if (actionList.Count > 0) {
-                actionList[0].Invoke();
+                var action = actionList[0];
                 actionList.RemoveAt(0);
+                action.Invoke();
             }
         }
     }
@@ -458,7 +459,7 @@ public class Server : MonoBehaviour {
                 (request as HttpWebRequest).KeepAlive = false;//no keep alive
             }
 
-            request.Timeout = -1;
+            request.Timeout = timeoutMS;
             request.Method = "POST";
 
             var byteArray = postData;
@@ -532,15 +533,17 @@ public class Server : MonoBehaviour {
                     enqueuedRequests.Clear();
                 }
 
-                if (!requestPost.silentFail) {
-                    actionList.Add(() => {
-                        HandleFail(requestPost, response);
-                    });
-                }
-                else {
-                    actionList.Add(() => {
-                        HandleSilentFail(requestPost, response);
-                    });
+                lock (actionList) {
+                    if (!requestPost.silentFail) {
+                        actionList.Add(() => {
+                            HandleFail(requestPost, response);
+                        });
+                    }
+                    else {
+                        actionList.Add(() => {
+                            HandleSilentFail(requestPost, response);
+                        });
+                    }
                 }
             }
             else if (response.type == RequestResponseType.InvalidSession) {
@@ -550,9 +553,11 @@ public class Server : MonoBehaviour {
                 lock (enqueuedRequests) {
                     enqueuedRequests.Clear();
                 }
-                actionList.Add(() => {
-                    HandleInvalidSession();
-                });
+                lock (actionList) {
+                    actionList.Add(() => {
+                        HandleInvalidSession();
+                    });
+                }
             }
             else if (requestStatus == HttpStatusCode.RequestTimeout) {
                 lock (callbackList) {
@@ -561,9 +566,11 @@ public class Server : MonoBehaviour {
                 lock (enqueuedRequests) {
                     enqueuedRequests.Clear();
                 }
-                actionList.Add(() => {
-                    HandleTimeout();
-                });
+                lock (actionList) {
+                    actionList.Add(() => {
+                        HandleTimeout();
+                    });
+                }
             }
             else if (callback != null) {
                 if (runCallbackInMainThread) {
@@ -586,9 +593,11 @@ public class Server : MonoBehaviour {
             lock (enqueuedRequests) {
                 enqueuedRequests.Clear();
             }
-            actionList.Add(() => {
-                HandleRequestError(requestPost, requestStatus);
-            });
+            lock (actionList) {
+                actionList.Add(() => {
+                    HandleRequestError(requestPost, requestStatus);
+                });
+            }
         }
 
         isProcessing = false;
