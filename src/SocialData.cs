@@ -320,12 +320,13 @@ public class SocialData : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Parses data without checking response.type, so a failed reply must still carry a count at
-	/// index 0. Entries are ID, name, fame.
+	/// Parses data only for an OK reply; other replies are logged and ignored. Entries are ID,
+	/// name, fame.
 	/// </summary>
 	private static void OnListFriendInvitations(Server.RequestResponse response)
 	{
 		Debug.Log("OnListFriendInvitations: " + response.type);
+		if (response.type != RequestResponseType.OK) return;
 
 		var requests = new List<DataManager.FriendRequest>();
 
