@@ -62,6 +62,7 @@ public class SoundMusicManager : MonoBehaviour {
 
         Instance.musicDictionary.Clear();
         Instance.audioSource.clip = null;
+        Instance.activeMusic = GameConst.INVALIDSTRING;
     }
 
     static public bool IsOn()
