@@ -34,8 +34,15 @@ public class UIContentStack : MonoBehaviour
 		// current.
 		if (!remember)
 		{
+			foreach (UIContentController s in stack)
+				if (s != null && s != mainScreen && s.gameObject.activeSelf)
+					s.Deactivate();
+
 			stack = new Stack();
 			Push(mainScreen);
+
+			if (!mainScreen.gameObject.activeSelf)
+				mainScreen.Activate();
 		}
 
 		if (stack.Count > 1)
