@@ -101,9 +101,9 @@ public class UILoginProgress : MonoBehaviour {
 
     private IEnumerator LoadScene(string scene) {
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
-        // With the defaults 30+45+25 = 100, scene loading starts from the full bar and adds
-        // nothing beyond it.
-        totalLoaded = assetBundlesPercent + loginPercent + startDataPercent;
+        // With the defaults 30+45+25 = 100, so the start is held at 99, just below the full bar
+        // that destroys the root.
+        totalLoaded = Mathf.Min(assetBundlesPercent + loginPercent + startDataPercent, 99.0f);
         isLoading = true;
         asyncOp = Application.LoadLevelAsync(scene);
 
