@@ -65,19 +65,23 @@ public class UIMessagePopup : UIPopUp
 	{
 		base.Close();
 
-		if (messageCallback != null)
-			messageCallback();
-
-		if (yesNoCallback != null)
-			yesNoCallback(false);
+		Action onMessage = messageCallback;
+		Action<bool> onAnswer = yesNoCallback;
+		bool wasQuestion = isQuestion;
 
 		// Cleared so that a later Close cannot report the same answer twice.
 		messageCallback = null;
 		yesNoCallback = null;
 
+		if (onMessage != null)
+			onMessage();
+
+		if (onAnswer != null)
+			onAnswer(false);
+
 		// Any close of an open question that was not answered yes, including a plain dismissal,
 		// counts as declined.
-		if(isQuestion && OnNoClicked != null)
+		if(wasQuestion && OnNoClicked != null)
 			OnNoClicked();
 
 	}
@@ -118,14 +122,16 @@ public class UIMessagePopup : UIPopUp
 	/// </summary>
 	void YesClicked()
 	{
-		if (yesNoCallback != null)
-			yesNoCallback(true);
+		Action<bool> onAnswer = yesNoCallback;
 		// Clearing the callback and the question flag before Close keeps Close from also reporting
 		// false and raising OnNoClicked after a yes.
 		yesNoCallback = null;
 		isQuestion = false;
 		
 		Close();
+
+		if (onAnswer != null)
+			onAnswer(true);
 	}
 	#endregion
 }
