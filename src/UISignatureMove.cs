@@ -26,7 +26,8 @@ public class UISignatureMove : MonoBehaviour
 		{ 
 			sigMove = value; 
 			SelectionButton.isEnabled = (sigMove != null);
-			sigMoveSprite.spriteName = sigMove.IconName;
+			if (sigMove != null)
+				sigMoveSprite.spriteName = sigMove.IconName;
 
 			this.gameObject.SetActive(true);
 		}
