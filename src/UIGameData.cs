@@ -9,10 +9,10 @@ using System.Collections.Generic;
 /// </summary>
 public static class UIGameData
 {
-	const int HarvestTutorialStart = 0;
-	const int MarketingTutorialStart = 4;
-	const int GuildTutorialStart = 5;
-	const int TutorialsDone = 6;
+	public const int HarvestTutorialStart = 0;
+	public const int MarketingTutorialStart = 4;
+	public const int GuildTutorialStart = 5;
+	public const int TutorialsDone = 6;
 
 	static int tutorialStep = -1;
 	static List<GameData.SignatureMove> selectedSignatureMoves = new List<GameData.SignatureMove>();
