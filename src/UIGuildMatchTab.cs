@@ -169,10 +169,10 @@ public class UIGuildMatchTab : UITab {
 			GuildMatch match = TutorialManager.Instance.tutorialMatch;
 			guildMatches = new List<GuildMatch>();
 			guildMatches.Add(match);
-			GameData.GuildMatch.Member something = new GameData.GuildMatch.Member();
-			something.ID = SessionManager.PlayerID;
-			something.Name = SessionManager.PlayerName;
-			TutorialManager.Instance.tutorialMatch.GuildAMembers.Add(something);
+			GameData.GuildMatch.Member playerMember = new GameData.GuildMatch.Member();
+			playerMember.ID = SessionManager.PlayerID;
+			playerMember.Name = SessionManager.PlayerName;
+			TutorialManager.Instance.tutorialMatch.GuildAMembers.Add(playerMember);
 			TutorialManager.Instance.tutorialMatch.Date = GameTime.Date.AddHours(24);
 			currentMatch = 0;
 			scoutPopUp.gameObject.SetActive(true);

@@ -83,9 +83,9 @@ public class UIGuildSignatureMoves : MonoBehaviour {
         selectedSigMoveMark.enabled = true;
         selectedSigMoveMark.transform.localPosition = selected.transform.localPosition;
 
-        foreach (UILabel i in sigMoveNameLabel)
+        foreach (UILabel label in sigMoveNameLabel)
         {
-            i.text = Localization.Localize(selectedSigMove.Name);
+            label.text = Localization.Localize(selectedSigMove.Name);
         }
        
         ReplaceDescriptionTags();
@@ -102,9 +102,9 @@ public class UIGuildSignatureMoves : MonoBehaviour {
     {
         IsOpen = true;
 
-        foreach (UILabel i in sigMoveNameLabel)
+        foreach (UILabel label in sigMoveNameLabel)
         {
-            i.text = string.Empty;
+            label.text = string.Empty;
         }
 
         sigMoveDescLabel.text = string.Empty;
@@ -130,9 +130,9 @@ public class UIGuildSignatureMoves : MonoBehaviour {
 
         selectedSigMoveMark.enabled = false;
 
-        foreach (UILabel i in sigMoveNameLabel)
+        foreach (UILabel label in sigMoveNameLabel)
         {
-            i.text = string.Empty;
+            label.text = string.Empty;
         }
 
         sigMoveDescLabel.text = string.Empty;

@@ -1064,27 +1064,27 @@ public class UIMatchScreen : UIScreen
 
     private string GetBoosterAnimation(int booster)
     {
-        string folder = string.Empty;
+        string animationName = string.Empty;
 
         // Booster index to animation name: 0 gives C, 1 B, 2 A, 3 S. Any other index gives the
         // empty name.
         switch (booster)
         {
             case 0:
-                folder = "C";
+                animationName = "C";
                 break;
             case 1:
-                folder = "B";
+                animationName = "B";
                 break;
             case 2:
-                folder = "A";
+                animationName = "A";
                 break;
             case 3:
-                folder = "S";
+                animationName = "S";
                 break;
         }
 
-        return folder;
+        return animationName;
     }
 
     private Color GetSpriteColor(Talent talent)

@@ -82,14 +82,14 @@ public class UIResultScreen : UIScreen
 
 		GameObject storeGameObject = Instantiate(storeGameObjectPrefab) as GameObject;
 
-		Vector3 rescale = storeGameObject.transform.localPosition;
+		Vector3 position = storeGameObject.transform.localPosition;
 		Vector3 newScale = storeGameObject.transform.localScale;
 		Quaternion newRotation = storeGameObject.transform.localRotation;
 
 		storeGameObject.transform.parent = this.transform.parent;
 		// Pushes the store back on z so it renders behind this screen until it is opened.
-		rescale.z = 1450f;
-		storeGameObject.transform.localPosition = rescale;
+		position.z = 1450f;
+		storeGameObject.transform.localPosition = position;
 		storeGameObject.transform.localScale = newScale;
 		storeGameObject.transform.localRotation = newRotation;
 
@@ -563,13 +563,13 @@ public class UIResultScreen : UIScreen
 		{
 			GameObject storeGameObject = Instantiate(storeGameObjectPrefab) as GameObject;
 			
-			Vector3 rescale = storeGameObject.transform.localPosition;
+			Vector3 position = storeGameObject.transform.localPosition;
 			Vector3 newScale = storeGameObject.transform.localScale;
 			Quaternion newRotation = storeGameObject.transform.localRotation;
 			
 			storeGameObject.transform.parent = this.transform.parent;
-			rescale.z = -100f;
-			storeGameObject.transform.localPosition = rescale;
+			position.z = -100f;
+			storeGameObject.transform.localPosition = position;
 			storeGameObject.transform.localScale = newScale;
 			storeGameObject.transform.localRotation = newRotation;
 			

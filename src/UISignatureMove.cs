@@ -49,14 +49,14 @@ public class UISignatureMove : MonoBehaviour
 		if (isPressed)
 		{
 			//convert to world before we drag, we don't want to change the parent
-			Vector3 localPos = this.transform.position;
+			Vector3 worldPos = this.transform.position;
 			
 			//get this scene camera unproject mouse pos to get point (x, y, z pos)
-			screenPoint = nguiCam.WorldToScreenPoint(localPos);
+			screenPoint = nguiCam.WorldToScreenPoint(worldPos);
 			
 			//mouse pos which is climb(x-y), sets as z = screenpoint.z --> is in east west space get object position (flat on x-y )
 			//Unproject what ever the camera sees based off shere the mouse point is  - adjusts object to fit with screen magic
-			offset = localPos - nguiCam.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenPoint.z));
+			offset = worldPos - nguiCam.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenPoint.z));
 			
 		}
 		else 

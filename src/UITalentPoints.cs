@@ -118,20 +118,20 @@ public class UITalentPoints : MonoBehaviour
         SortSignatureMovesInList(ref sigMoves);
 
         // Searching the index where we jump in levels
-        GameData.SignatureMove sigAux = null;
+        GameData.SignatureMove firstLockedMove = null;
         int jumpLevelIndex = -1;
         // Stops at the first move the player cannot reach yet; that needs the list sorted
         // ascending.
-        for (int i = 0; i < sigMoves.Count && sigAux == null; ++i)
+        for (int i = 0; i < sigMoves.Count && firstLockedMove == null; ++i)
         {
             if (points < sigMoves[i].RequiredTalentPoints)
             {
                 jumpLevelIndex = i;
-                sigAux = sigMoves[i];
+                firstLockedMove = sigMoves[i];
             }
         }
 
-        if (sigAux != null && jumpLevelIndex != -1)
+        if (firstLockedMove != null && jumpLevelIndex != -1)
         {
             for (int i = 0; i < moveInfo.Count; ++i)
             {
@@ -141,7 +141,7 @@ public class UITalentPoints : MonoBehaviour
                     if (i == jumpLevelIndex)
                     {
                         moveInfo.levels[i].enabled = true;
-                        moveInfo.levels[i].text = sigAux.RequiredTalentPoints.ToString();
+                        moveInfo.levels[i].text = firstLockedMove.RequiredTalentPoints.ToString();
                     }
                     else
                     {

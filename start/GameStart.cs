@@ -191,7 +191,7 @@ public static class GameStart
 					Avatar(((UIClubScreen)c).statsPopUp = Make<UIStatsPopUp>("PlayerStatsPopUp", c.transform));
 				MatchScenes.Popups(c);
 				StorePrefabs(c);
-				ClubJobPopups(c);
+				ClubPopups(c);
 				SocialPrefabs(c);
 				GuildPopups(c);
 				ClubTutorials.DreamTeam(c);
@@ -308,10 +308,10 @@ public static class GameStart
 	}
 
 	/// <summary>
-	/// The club jobs' popup widgets: buttons sending their messages, the structure and marketing cycle
+	/// The club popups' widgets: buttons sending their messages, the structure and marketing cycle
 	/// slots, the process status with its speed-up, the level-up popup's close, the stats popup's tabs.
 	/// </summary>
-	static void ClubJobPopups(Component c)
+	static void ClubPopups(Component c)
 	{
 		var build = c as UIBuildPopUp;
 		if (build != null)
