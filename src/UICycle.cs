@@ -156,7 +156,7 @@ public class UICycle : MonoBehaviour {
 
         foreach (var element in this.upgradeTitleLabel) {
             // LevelIndex is zero-based. Index 2 shows as level 3 in place of "#value".
-            element.text = Localization.Localize("marketingUpgrade").Replace("#value", (level.LevelIndex + 1).ToString().ToString());
+            element.text = Localization.Localize("marketingUpgrade").Replace("#value", (level.LevelIndex + 1).ToString());
         }
 
         // This reuses the cost icon from enabled mode, so upgrade mode also sets whether that icon

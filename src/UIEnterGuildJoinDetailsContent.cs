@@ -52,7 +52,7 @@ public class UIEnterGuildJoinDetailsContent : UIPopUpContent
         // path.
         if (!UIGameData.DreamTeamTutorialCompleted())
         {
-            ((GameObject)transform.FindChild("BackButton").gameObject).SetActive(false);
+            transform.FindChild("BackButton").gameObject.SetActive(false);
         }
     }
 	

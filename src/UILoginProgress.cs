@@ -123,7 +123,7 @@ public class UILoginProgress : MonoBehaviour {
         if (isLoading && asyncOp.progress >= lastProgress) {
             // Scene progress fills the span from totalLoaded to 99; e.g. totalLoaded 70, progress
             // 0.5 gives 70 + 29*0.5 = 84.5.
-            Progress = totalLoaded + ((100.0f - totalLoaded - 1.0f) * (((float)asyncOp.progress) * 100.0f) / 100.0f);
+            Progress = totalLoaded + ((100.0f - totalLoaded - 1.0f) * (asyncOp.progress * 100.0f) / 100.0f);
             lastProgress = asyncOp.progress;
         }
     }

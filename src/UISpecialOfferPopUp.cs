@@ -128,7 +128,7 @@ public class UISpecialOfferPopUp : UIPopUp
 	private void SetDiscount() {
 		// OffPercent is a fraction, so 0.25 is shown as 25.
 		var sPercent = (offer.OffPercent * 100).ToString();
-		var finalTextLocalized = Localization.Localize("upsellOffsale").Replace("#value", sPercent.ToString());
+		var finalTextLocalized = Localization.Localize("upsellOffsale").Replace("#value", sPercent);
 		discountLabel.ForEach(label => label.text = finalTextLocalized);
 	}
 
