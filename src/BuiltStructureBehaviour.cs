@@ -326,9 +326,9 @@ public class BuiltStructureBehaviour : IBehaviour
                     // the intro.
                     if (i == (currentLevel + 1) && processProgress > 0)
                     {
-                        var siper = constructionSiteMeshes[i].transform.FindChild("Feedback_Construction");
-                        if (siper != null)
-                            siper.animation["Construction"].time = 10;                        
+                        var constructionFeedback = constructionSiteMeshes[i].transform.FindChild("Feedback_Construction");
+                        if (constructionFeedback != null)
+                            constructionFeedback.animation["Construction"].time = 10;                        
 
                         constructionSiteMeshes[i].transform.FindChild("CFXM_GroundSmokeExplosionAlt").gameObject.SetActive(false);
 

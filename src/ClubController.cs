@@ -499,23 +499,23 @@ public class ClubController : MonoBehaviour
         // While fame is below the opening level, the marketing centre shows a sign with that level
         // and its collider is off, so it cannot be tapped. Once the level is reached the sign is
         // removed and the collider enabled.
-        Transform transform = MarketingCenterBehaviour.Instance.transform.FindChild("sign_lvl(Clone)");
+        Transform sign = MarketingCenterBehaviour.Instance.transform.FindChild("sign_lvl(Clone)");
         if (PlayerData.Fame >= ParametersData.LevelToMarketingCenter)
         {
             MarketingCenterBehaviour.Instance.UpdateMCVisual();
             MarketingCenterBehaviour.Instance.collider.enabled = true;
-            if (transform != null)
+            if (sign != null)
             {
-                UnityEngine.Object.Destroy(transform.gameObject);
+                UnityEngine.Object.Destroy(sign.gameObject);
             }
         }
         else
         {
-            if (transform == null)
+            if (sign == null)
             {
-                transform = SolriMex.InstantiateAsChild(MarketingCenterBehaviour.Instance.transform, this.signLvlPrefab, new Vector3(-4f, 0f, -4f), Quaternion.Euler(0f, 180f, 0f), Vector3.one).transform;
+                sign = SolriMex.InstantiateAsChild(MarketingCenterBehaviour.Instance.transform, this.signLvlPrefab, new Vector3(-4f, 0f, -4f), Quaternion.Euler(0f, 180f, 0f), Vector3.one).transform;
             }
-            transform.GetComponentInChildren<UILabel>().text = ParametersData.LevelToMarketingCenter.ToString();
+            sign.GetComponentInChildren<UILabel>().text = ParametersData.LevelToMarketingCenter.ToString();
             MarketingCenterBehaviour.Instance.collider.enabled = false;
         }
     }
@@ -1178,21 +1178,21 @@ public class ClubController : MonoBehaviour
     /// </summary>
     private void MoveStructure(GameObject original, GameObject target)
     {
-        BuiltStructureBehaviour component = original.GetComponent<BuiltStructureBehaviour>();
-        BuiltStructureBehaviour component2 = target.GetComponent<BuiltStructureBehaviour>();
-        if (component.builtStructure.Structure.SlotType != component2.builtStructure.Structure.SlotType)
+        BuiltStructureBehaviour originalStructure = original.GetComponent<BuiltStructureBehaviour>();
+        BuiltStructureBehaviour targetStructure = target.GetComponent<BuiltStructureBehaviour>();
+        if (originalStructure.builtStructure.Structure.SlotType != targetStructure.builtStructure.Structure.SlotType)
         {
             return;
         }
         this.changeStructPosition = false;
-        Vector3 position = component.transform.position;
-        component.transform.position = component2.transform.position;
-        component2.transform.position = position;
-        this.builtStructuresDictionary[component.builtStructure.SlotPosition] = component2;
-        this.builtStructuresDictionary[component2.builtStructure.SlotPosition] = component;
-        int slotPosition = component.builtStructure.SlotPosition;
-        component.builtStructure.Move(component2.builtStructure.SlotPosition, true);
-        component2.builtStructure.Move(slotPosition, false);
+        Vector3 position = originalStructure.transform.position;
+        originalStructure.transform.position = targetStructure.transform.position;
+        targetStructure.transform.position = position;
+        this.builtStructuresDictionary[originalStructure.builtStructure.SlotPosition] = targetStructure;
+        this.builtStructuresDictionary[targetStructure.builtStructure.SlotPosition] = originalStructure;
+        int slotPosition = originalStructure.builtStructure.SlotPosition;
+        originalStructure.builtStructure.Move(targetStructure.builtStructure.SlotPosition, true);
+        targetStructure.builtStructure.Move(slotPosition, false);
     }
 
     /// <summary>
@@ -1219,16 +1219,16 @@ public class ClubController : MonoBehaviour
         Transform panTransform = cameraControl.panTransform;
         Vector3 vector = panTransform.forward;
         Plane plane = new Plane(new Vector3(0f, 1f, 0f), 0f);
-        float num = 0f;
-        // num receives the distance along the forward ray to the ground, which scales the forward
-        // vector to reach the ground point.
-        plane.Raycast(new Ray(panTransform.position, vector), out num);
-        vector.Scale(new Vector3(num, num, num));
-        Vector3 b = panTransform.position + vector;
-        Vector3 b2 = transform.position - b;
+        float groundDistance = 0f;
+        // groundDistance receives the distance along the forward ray to the ground, which scales
+        // the forward vector to reach the ground point.
+        plane.Raycast(new Ray(panTransform.position, vector), out groundDistance);
+        vector.Scale(new Vector3(groundDistance, groundDistance, groundDistance));
+        Vector3 viewGroundPoint = panTransform.position + vector;
+        Vector3 offset = transform.position - viewGroundPoint;
         // Only horizontal movement is applied, so the rig keeps its height.
-        b2.y = 0f;
-        Vector3 position = panTransform.position + b2;
+        offset.y = 0f;
+        Vector3 position = panTransform.position + offset;
         position.z = Mathf.Clamp(position.z, cameraControl.limitZMin[ClubData.Level], cameraControl.limitZMax[ClubData.Level]);
         position.x = Mathf.Clamp(position.x, cameraControl.limitXMin[ClubData.Level], cameraControl.limitXMax[ClubData.Level]);
         iTween.MoveTo(panTransform.gameObject, position, 0.5f);

@@ -174,7 +174,7 @@ public class Constants : MonoBehaviour
 				continue;
 		
 			string type, value;
-			GetComponents(line, out type, out value);
+			SplitConfigLine(line, out type, out value);
 		
 			// Unknown names are ignored, and a repeated name overwrites the earlier value.
 			if(type.Equals("STORE_LINK")) 
@@ -256,7 +256,7 @@ public class Constants : MonoBehaviour
 	/// A value may not contain '=' because the line must split into exactly two parts. For example,
 	/// "A = b=c" throws. Both sides are trimmed and must be non-empty.
 	/// </summary>
-	private void GetComponents(string line, out string type, out string value)
+	private void SplitConfigLine(string line, out string type, out string value)
 	{
 		string exceptionMessage = "ERROR in Build_Config.txt file in line \"" + line + "\"";
 		if (!line.Contains("=")) 

@@ -727,9 +727,9 @@ public class DataManager : MonoBehaviour
         uint cupsCount = (uint)unpackedResponse[i++];
         for (int k = 0; k < cupsCount; ++k)
         {
-            object[] fixedStructureLevelInfo = (object[])unpackedResponse[i++];
+            object[] cupInfo = (object[])unpackedResponse[i++];
 
-            list.Add(new GameData.OfflineCup(fixedStructureLevelInfo));
+            list.Add(new GameData.OfflineCup(cupInfo));
 
         }
 
@@ -965,8 +965,8 @@ public class DataManager : MonoBehaviour
         {
             object[] level = (object[])unpackedResponse[i++];
             // The name is at position 2 even though it is passed last to the constructor.
-            string clubName = (string)GameUtils.RemoveWhiteSpaces((string)level[2]);
-            clubLevelStructs.Add(new ClubData.ClubLevelStruct((int)(uint)level[0], (int)(uint)level[1], clubName));
+            string upgradeId = (string)GameUtils.RemoveWhiteSpaces((string)level[2]);
+            clubLevelStructs.Add(new ClubData.ClubLevelStruct((int)(uint)level[0], (int)(uint)level[1], upgradeId));
 
 
         }

@@ -132,10 +132,10 @@ namespace GameData
 			Started = true;
 			ProcessStartTime = GameTime.Date;
 
-			Dictionary<string, object> segmones = new Dictionary<string, object>();
-			segmones.Add("GuildName", GuildData.PlayerGuildInfo.Name);
-			if (socialTraining != null) segmones.Add("SocialTrainingID", socialTraining.ID);
-			AnalyticsManager.SocialTrainingStarted(segmones);
+			Dictionary<string, object> parameters = new Dictionary<string, object>();
+			parameters.Add("GuildName", GuildData.PlayerGuildInfo.Name);
+			if (socialTraining != null) parameters.Add("SocialTrainingID", socialTraining.ID);
+			AnalyticsManager.SocialTrainingStarted(parameters);
 		}
 		
 		public void Collected()

@@ -344,14 +344,14 @@ namespace GameData {
                 WaitTime = (int)(uint)data[index++];
 				XPReward = (int)(uint)data[index++];
 				SoftCurrencyReward = (int)(uint)data[index++];
-				Dictionary<int, string> speiteForId = new Dictionary<int, string>();
-				speiteForId.Add(1, "marketing_icon_radio");
-				speiteForId.Add(2, "marketing_icon_jersey");
-				speiteForId.Add(3, "marketing_icon_magazine");
-				speiteForId.Add(4, "marketing_icon_tv");
-				speiteForId.Add(5, "marketing_icon_videogame");
+				Dictionary<int, string> spriteForId = new Dictionary<int, string>();
+				spriteForId.Add(1, "marketing_icon_radio");
+				spriteForId.Add(2, "marketing_icon_jersey");
+				spriteForId.Add(3, "marketing_icon_magazine");
+				spriteForId.Add(4, "marketing_icon_tv");
+				spriteForId.Add(5, "marketing_icon_videogame");
 				// Only IDs 1 to 5 have a sprite; any other ID throws KeyNotFoundException.
-				SpriteName = speiteForId[ID];
+				SpriteName = spriteForId[ID];
             }
             
             public int ID { get; private set; }
