@@ -1043,8 +1043,7 @@ public class UIGuildMatchTab : UITab {
 	}
 	
 	public void OpenScoutPopUp () {
-		int hc = guildMatches[currentMatch].Tournament.ScoutHCPrice;
-		scoutPopUp.scoutHC = hc;
+		scoutPopUp.scoutHC = guildMatches[currentMatch].Tournament.ScoutHCPrice;
 		if (!scoutPopUp.IsOpen) {
 			scoutPopUp.Open();
 		}

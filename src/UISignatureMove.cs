@@ -81,10 +81,6 @@ public class UISignatureMove : MonoBehaviour
 
 	bool DraggedToEmptySlot()
 	{
-		bool inside = false;
-
-		Vector2 slotPosition = this.transform.position;
-
-		return inside;
+		return false;
 	}
 }

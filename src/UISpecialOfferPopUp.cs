@@ -155,7 +155,7 @@ public class UISpecialOfferPopUp : UIPopUp
         		{ "ItemID", offer.InventoryItem.ShopItem.itemID },
     	};
 		AnalyticsManager.SelectedSpecialOffer(dict);
-        var status = Store.BuyItem(offer.InventoryItem);
+        Store.BuyItem(offer.InventoryItem);
     }
 
     private void OnCloseButtonClicked()

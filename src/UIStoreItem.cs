@@ -186,8 +186,7 @@ public class UIStoreItem : MonoBehaviour {
 
 	public static void NotifyBuy(Item itemToBuy)
 	{
-		Store.Status status = Store.BuyItem(itemToBuy);
-		string msg = string.Empty;
+		Store.BuyItem(itemToBuy);
 
 		if(itemToBuy.ShopItem.isNotIAP)
 		{

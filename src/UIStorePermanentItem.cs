@@ -62,7 +62,5 @@ public class UIStorePermanentItem : UIStoreItem
 		// Reassigning the same item reruns the setter, so a purchase made elsewhere turns this
 		// entry unbuyable.
 		Item = Item;
-
-		var pItem = (PermanentItem)Item;
 	}
 }

@@ -69,9 +69,7 @@ public class UISupportTab : UITab
     }
 
     private string PrepareMessage() {
-        Dictionary<string, string> infos = GetInfos();
-        string msgString = BuildMessageString(infos);
-        return msgString;
+        return BuildMessageString(GetInfos());
     }
 
     /// <summary>
