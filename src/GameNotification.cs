@@ -236,8 +236,8 @@ public class GameNotification : MonoBehaviour
 			{
 				// Start time is shifted by the server clock offset to local time, then compared
 				// with DateTime.Now; e.g. a 600 s wait started 100 s ago leaves 500 s.
-				DateTime serverTime = GuildData.BuiltSocialTrainings[i].ProcessStartTime.Subtract(GameTime.ServerDateDiff);
-				DateTime endProcessTime = serverTime.AddSeconds(GuildData.BuiltSocialTrainings[i].getSocialTraining().WaitTime);
+				DateTime localStartTime = GuildData.BuiltSocialTrainings[i].ProcessStartTime.Subtract(GameTime.ServerDateDiff);
+				DateTime endProcessTime = localStartTime.AddSeconds(GuildData.BuiltSocialTrainings[i].getSocialTraining().WaitTime);
 					
 				TimeSpan timeRemaining = endProcessTime.Subtract(System.DateTime.Now);
 				if(timeRemaining.TotalSeconds > greatestTimeRemaining)		
@@ -270,8 +270,8 @@ public class GameNotification : MonoBehaviour
 		{
 			if(ClubData.BuiltStructures[i].CurrTrainingCycle != null && ClubData.BuiltStructures[i].State == StructureState.Cycle)
 			{
-				DateTime serverTime = ClubData.BuiltStructures[i].ProcessStartTime.Subtract(GameTime.ServerDateDiff);
-				DateTime endProcessTime = serverTime.AddSeconds(ClubData.BuiltStructures[i].CurrTrainingCycle.WaitTime);
+				DateTime localStartTime = ClubData.BuiltStructures[i].ProcessStartTime.Subtract(GameTime.ServerDateDiff);
+				DateTime endProcessTime = localStartTime.AddSeconds(ClubData.BuiltStructures[i].CurrTrainingCycle.WaitTime);
 					
 				TimeSpan timeRemaining = endProcessTime.Subtract(System.DateTime.Now);
 				if(timeRemaining.TotalSeconds > greatestTimeRemaining)		
@@ -297,8 +297,8 @@ public class GameNotification : MonoBehaviour
 		{
 			if(ClubData.BuiltStructures[i].State == StructureState.Upgrading)
 			{
-				DateTime serverTime = ClubData.BuiltStructures[i].ProcessStartTime.Subtract(GameTime.ServerDateDiff);
-				DateTime endProcessTime = serverTime.AddSeconds(ClubData.BuiltStructures[i].Structure.Levels[ClubData.BuiltStructures[i].Level + 1].WaitTime);
+				DateTime localStartTime = ClubData.BuiltStructures[i].ProcessStartTime.Subtract(GameTime.ServerDateDiff);
+				DateTime endProcessTime = localStartTime.AddSeconds(ClubData.BuiltStructures[i].Structure.Levels[ClubData.BuiltStructures[i].Level + 1].WaitTime);
 					
 				TimeSpan timeRemaining = endProcessTime.Subtract(System.DateTime.Now);
 				if(timeRemaining.TotalSeconds > greatestTimeRemaining)		
@@ -351,8 +351,8 @@ public class GameNotification : MonoBehaviour
 			if(startDate <= GameTime.Date)
 				continue;
 
-			DateTime serverTime = startDate.Subtract(GameTime.ServerDateDiff);
-			int timeRemaining = (int)(serverTime - DateTime.Now).TotalSeconds;
+			DateTime localStartDate = startDate.Subtract(GameTime.ServerDateDiff);
+			int timeRemaining = (int)(localStartDate - DateTime.Now).TotalSeconds;
 			if(soonest < 0 || timeRemaining < soonest)
 				soonest = timeRemaining;
 		}

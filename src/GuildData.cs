@@ -1508,9 +1508,9 @@ public class GuildData : MonoBehaviour
         packedData = CustomPacker.Unpack ("<I", response.bytes, ref start);
         // When the flag is anything other than 1, the guild block is not read and PlayerGuildInfo
         // is cleared, so the player counts as guildless.
-        bool guildOwner = (uint)packedData [0] == 1;
+        bool inGuild = (uint)packedData [0] == 1;
 
-        if (guildOwner)
+        if (inGuild)
         {
             string format = "<256s 64s II 6s 6s 6s II 256s 5I A 64s 64s 64s 9I 6s 6s 6s 6s 6s 6s";
             packedData = CustomPacker.Unpack (format, response.bytes, ref start);
@@ -1580,9 +1580,9 @@ public class GuildData : MonoBehaviour
 		
 		
         packedData = CustomPacker.Unpack ("<I", response.bytes, ref start);
-        bool guildOwner = (uint)packedData [0] == 1;
+        bool inGuild = (uint)packedData [0] == 1;
 		
-        if (guildOwner)
+        if (inGuild)
         {
             string format = "<256s 64s II 6s 6s 6s II 256s 5I A 64s 64s 64s 9I 6s 6s 6s 6s 6s 6s";
             packedData = CustomPacker.Unpack (format, response.bytes, ref start);

@@ -110,9 +110,9 @@ public class MatchPlayerSpawner : MonoBehaviour {
 
 	void AddCharacterFollower(GameObject marker) {
 		
-		CharacterFollower j = marker.AddComponent<CharacterFollower>();
+		CharacterFollower follower = marker.AddComponent<CharacterFollower>();
 		// Zero scale factor keeps the marker from scaling with the character.
-		j.scaleFactor = 0f;
+		follower.scaleFactor = 0f;
 
 		//modificação realizada para pegar o root_M independente da ordem nos filhos do prefab		
 		List<Transform> childList = SolriMex.FindAllChilds(instantiatedPrefab.transform, "Root_M");
@@ -122,7 +122,7 @@ public class MatchPlayerSpawner : MonoBehaviour {
 			return;
 		}
 
-		j.target = childList[0];
+		follower.target = childList[0];
 	}
 
 	GameObject UpdatePrefab() {
@@ -169,12 +169,12 @@ public class MatchPlayerSpawner : MonoBehaviour {
 			}
 		}
 		
-		CharacterBuilder b = instantiatedPrefab.GetComponentInChildren<CharacterBuilder>();	
+		CharacterBuilder builder = instantiatedPrefab.GetComponentInChildren<CharacterBuilder>();	
 
 		// Keeper must be set on the builder before the setters below, because UniformPattern,
 		// SkinColor and uniform colours return early for keepers.
 		if (avatarId == "keeper") {
-			if (b != null) b.Keeper = true;
+			if (builder != null) builder.Keeper = true;
 
 			Renderer[] rends = instantiatedPrefab.GetComponentsInChildren<Renderer>();
 
@@ -210,16 +210,16 @@ public class MatchPlayerSpawner : MonoBehaviour {
 			}
 		}
 
-		if (b != null) {
-			b.Beard = avatar.beard;
-			b.UniformPattern = avatar.uniform;
-			b.UniformColor1 = avatar.uniformColor1;
-			b.UniformColor2 = avatar.uniformColor2;
-			b.UniformColor3 = avatar.uniformColor3;
-			b.SkinColor = avatar.skinColor;
-			b.Hair = avatar.hair;
-			b.HairColor = avatar.hairColor1;
-			b.BandanaColor = avatar.hairColor2;
+		if (builder != null) {
+			builder.Beard = avatar.beard;
+			builder.UniformPattern = avatar.uniform;
+			builder.UniformColor1 = avatar.uniformColor1;
+			builder.UniformColor2 = avatar.uniformColor2;
+			builder.UniformColor3 = avatar.uniformColor3;
+			builder.SkinColor = avatar.skinColor;
+			builder.Hair = avatar.hair;
+			builder.HairColor = avatar.hairColor1;
+			builder.BandanaColor = avatar.hairColor2;
 
 			if (withBall) {
 

@@ -40,7 +40,7 @@ public class MatchTutorial : MonoBehaviour
 	private MatchEventResult rightResult;
 
 	private bool firstTouch = true;
-	private bool firstTalentEnded = true;
+	private bool awaitingFirstTalentEnd = true;
 	private bool canResumeR10Event = false;
 	
 	/// <summary>
@@ -82,7 +82,7 @@ public class MatchTutorial : MonoBehaviour
 			{
 				case 0:
 					// Step 0 advances on a tap only once the first talent animation has ended.
-					if(firstTalentEnded)
+					if(awaitingFirstTalentEnd)
 					{
 						
 					}
@@ -252,9 +252,9 @@ public class MatchTutorial : MonoBehaviour
 	private void OnTalentAnimationEnded()
 	{
 		// The first animation end is ignored; only later ones may advance steps 1 and 3 to 6.
-		if(firstTalentEnded)
+		if(awaitingFirstTalentEnd)
 		{
-			firstTalentEnded = false;
+			awaitingFirstTalentEnd = false;
 		}
 		else
 		{

@@ -319,13 +319,13 @@ public class OnlineMatchController : MatchController
 		if (matchFinished)
 		{
 			unpack = CustomPacker.Unpack("<II", response.bytes, ref readBytes);
-			int XP = (int)(uint)unpack[0];
-			int SOFT = (int)(uint)unpack[1];
+			int totalXp = (int)(uint)unpack[0];
+			int totalSoftCurrency = (int)(uint)unpack[1];
 
 			// The server returns totals, so the gains are the differences from the player's
 			// current values.
-			XpGained = XP - PlayerData.XP;
-			CurrencyGained = SOFT - PlayerData.SoftCurrency;
+			XpGained = totalXp - PlayerData.XP;
+			CurrencyGained = totalSoftCurrency - PlayerData.SoftCurrency;
 
 			MatchFinished();
 		}

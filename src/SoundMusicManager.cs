@@ -190,15 +190,15 @@ public class SoundMusicManager : MonoBehaviour {
         return Instance.audioSource.isPlaying;
     }
     
-    private static void LoadIfNecessary(string fx)
+    private static void LoadIfNecessary(string music)
     {
-        if (!Instance.musicDictionary.ContainsKey(fx))
+        if (!Instance.musicDictionary.ContainsKey(music))
         {
-            Instance.musicDictionary.Add(fx, Resources.Load("Music/" + fx) as AudioClip);
+            Instance.musicDictionary.Add(music, Resources.Load("Music/" + music) as AudioClip);
         }
-        else if (Instance.musicDictionary[fx] == null)     // reloaded only if it has been cleared from memory
+        else if (Instance.musicDictionary[music] == null)     // reloaded only if it has been cleared from memory
         {
-            Instance.musicDictionary[fx] = Resources.Load("Music/" + fx) as AudioClip;
+            Instance.musicDictionary[music] = Resources.Load("Music/" + music) as AudioClip;
         }
     }
 }

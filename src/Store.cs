@@ -77,8 +77,8 @@ public class Store : MonoBehaviour
         InAppPurchase.OnGooglePurchaseCompleted += OnGooglePurchaseCompleted;
         InAppPurchase.OnAmazonPurchaseCompleted += OnAmazonPurchaseCompleted;
         InAppPurchase.OnPlayPhonePurchaseCompleted += OnPlayPhonePurchaseCompleted;
-        InAppPurchase.OnPurchaseCancelled += OnPuchaseCancelled;
-        InAppPurchase.OnPurchaseFailed += OnPuchaseFailed;
+        InAppPurchase.OnPurchaseCancelled += OnPurchaseCancelled;
+        InAppPurchase.OnPurchaseFailed += OnPurchaseFailed;
 
         // Pending receipts are resent once the store items of the login are in (a reply of their
         // own), because Inventory.Items must be filled before the item can be looked up by ID.
@@ -95,8 +95,8 @@ public class Store : MonoBehaviour
         InAppPurchase.OnGooglePurchaseCompleted -= OnGooglePurchaseCompleted;
         InAppPurchase.OnAmazonPurchaseCompleted -= OnAmazonPurchaseCompleted;
         InAppPurchase.OnPlayPhonePurchaseCompleted -= OnPlayPhonePurchaseCompleted;
-        InAppPurchase.OnPurchaseCancelled -= OnPuchaseCancelled;
-        InAppPurchase.OnPurchaseFailed -= OnPuchaseFailed;
+        InAppPurchase.OnPurchaseCancelled -= OnPurchaseCancelled;
+        InAppPurchase.OnPurchaseFailed -= OnPurchaseFailed;
 
         ShopData.OnShopItemsUpdated -= OnShopItemsUpdated;
     }
@@ -258,7 +258,7 @@ public class Store : MonoBehaviour
         }
     }
 
-    void OnPuchaseCancelled(string error)
+    void OnPurchaseCancelled(string error)
     {
         UIClubManager.BlockUICamera(false);
         UIMatchManager.BlockUICamera(false);
@@ -266,7 +266,7 @@ public class Store : MonoBehaviour
         Debug.Log("Purchase Cancelled " + error);
     }
 
-    void OnPuchaseFailed(string error)
+    void OnPurchaseFailed(string error)
     {
         UIClubManager.BlockUICamera(false);
         UIMatchManager.BlockUICamera(false);
