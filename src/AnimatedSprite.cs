@@ -38,7 +38,7 @@ public class AnimatedSprite : MonoBehaviour {
 		float colFrame = animFrame % columnSize;
 		// Example: 4 columns, animFrame 5 gives column 1, row 1; rows count down from the top
 		// since UV y starts at the bottom.
-		float rowFrame = (int) (animFrame) / columnSize;
+		float rowFrame = animFrame / columnSize;
 
 		//calcula respectivamente os valores dos offsets em x e y
 		Vector2 texOffset = new Vector2((colFrame + colFrameStart) * widthOfFrames.x, 1.0f - widthOfFrames.y - (rowFrame + rowFrameStart) * widthOfFrames.y);

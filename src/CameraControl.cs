@@ -77,8 +77,8 @@ public class CameraControl : MonoBehaviour
 		//setting initial zomm
 		this.zoom = (float)cameraStartPosition / (float)(cameraPositions.Length - 1);
 	
-		((GestureRecognizer<DragGesture>)GetComponent<DragRecognizer>()).OnGesture += OnDrag;
-		((GestureRecognizer<PinchGesture>)GetComponent<PinchRecognizer>()).OnGesture += OnPinch;
+		GetComponent<DragRecognizer>().OnGesture += OnDrag;
+		GetComponent<PinchRecognizer>().OnGesture += OnPinch;
 
 		UILoadingPopup.OnLoadingStarted += this.OnLoadingStarted;
 		UILoadingPopup.OnLoadingFinished += this.OnLoadingFinished;
@@ -88,8 +88,8 @@ public class CameraControl : MonoBehaviour
 	{
 		instance = null;
 
-		((GestureRecognizer<DragGesture>)GetComponent<DragRecognizer>()).OnGesture -= OnDrag;
-		((GestureRecognizer<PinchGesture>)GetComponent<PinchRecognizer>()).OnGesture -= OnPinch;
+		GetComponent<DragRecognizer>().OnGesture -= OnDrag;
+		GetComponent<PinchRecognizer>().OnGesture -= OnPinch;
 
 		UILoadingPopup.OnLoadingStarted -= this.OnLoadingStarted;
 		UILoadingPopup.OnLoadingFinished -= this.OnLoadingFinished;

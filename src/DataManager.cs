@@ -965,7 +965,7 @@ public class DataManager : MonoBehaviour
         {
             object[] level = (object[])unpackedResponse[i++];
             // The name is at position 2 even though it is passed last to the constructor.
-            string upgradeId = (string)GameUtils.RemoveWhiteSpaces((string)level[2]);
+            string upgradeId = (string)GameUtils.RemoveWhiteSpaces(level[2]);
             clubLevelStructs.Add(new ClubData.ClubLevelStruct((int)(uint)level[0], (int)(uint)level[1], upgradeId));
 
 

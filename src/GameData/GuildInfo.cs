@@ -458,16 +458,16 @@ namespace GameData
 			
 			uint index = 0;
 			
-			result.Name = (string)GameUtils.RemoveWhiteSpaces((object)data[index++]);
-			result.Owner = (string)GameUtils.RemoveWhiteSpaces((object)data[index++]);
+			result.Name = (string)GameUtils.RemoveWhiteSpaces(data[index++]);
+			result.Owner = (string)GameUtils.RemoveWhiteSpaces(data[index++]);
 			result.Level = (int)(uint)data[index++];
 			result.ShieldShape = (int)(uint)data[index++];
-			result.Color1 = SolriMex.HexToColor((string)GameUtils.RemoveWhiteSpaces((object)data[index++]));
-			result.Color2 = SolriMex.HexToColor((string)GameUtils.RemoveWhiteSpaces((object)data[index++]));
-			result.Color3 = SolriMex.HexToColor((string)GameUtils.RemoveWhiteSpaces((object)data[index++]));
+			result.Color1 = SolriMex.HexToColor((string)GameUtils.RemoveWhiteSpaces(data[index++]));
+			result.Color2 = SolriMex.HexToColor((string)GameUtils.RemoveWhiteSpaces(data[index++]));
+			result.Color3 = SolriMex.HexToColor((string)GameUtils.RemoveWhiteSpaces(data[index++]));
 			result.ColorPattern = (int)(uint)data[index++];
 			result.InvertColors = (uint)data[index++] == 1;
-			result.Description = (string)GameUtils.RemoveWhiteSpaces((object)data[index++]);
+			result.Description = (string)GameUtils.RemoveWhiteSpaces(data[index++]);
 			result.MinimumLevel = (int)(uint)data[index++];
 			result.Victories = (int)(uint)data[index++];
 			result.Goals = (int)(uint)data[index++];
@@ -493,16 +493,16 @@ namespace GameData
 			GuildInfo result = new GuildInfo();
 			
 			uint index = 0;
-			result.Name = (string)GameUtils.RemoveWhiteSpaces((object)data[index++]);
-			result.Owner = (string)GameUtils.RemoveWhiteSpaces((object)data[index++]);
+			result.Name = (string)GameUtils.RemoveWhiteSpaces(data[index++]);
+			result.Owner = (string)GameUtils.RemoveWhiteSpaces(data[index++]);
 			result.Level = (int)(uint)data[index++];
 			result.ShieldShape = (int)(uint)data[index++];
-			result.Color1 = SolriMex.HexToColor((string)GameUtils.RemoveWhiteSpaces((object)data[index++]));
-			result.Color2 = SolriMex.HexToColor((string)GameUtils.RemoveWhiteSpaces((object)data[index++]));
-			result.Color3 = SolriMex.HexToColor((string)GameUtils.RemoveWhiteSpaces((object)data[index++]));
+			result.Color1 = SolriMex.HexToColor((string)GameUtils.RemoveWhiteSpaces(data[index++]));
+			result.Color2 = SolriMex.HexToColor((string)GameUtils.RemoveWhiteSpaces(data[index++]));
+			result.Color3 = SolriMex.HexToColor((string)GameUtils.RemoveWhiteSpaces(data[index++]));
 			result.ColorPattern = (int)(uint)data[index++];
 			result.InvertColors = (uint)data[index++] == 1;
-			result.Description = (string)GameUtils.RemoveWhiteSpaces((object)data[index++]);
+			result.Description = (string)GameUtils.RemoveWhiteSpaces(data[index++]);
 			result.MinimumLevel = (int)(uint)data[index++];
 			result.Victories = (int)(uint)data[index++];
 			result.Goals = (int)(uint)data[index++];
@@ -524,7 +524,7 @@ namespace GameData
 			GuildInfo info = new GuildInfo();
 
 			uint index = 0;
-			info.Name = (string)GameUtils.RemoveWhiteSpaces((object)data[index++]);
+			info.Name = (string)GameUtils.RemoveWhiteSpaces(data[index++]);
 			info.TournamentPoints = (int)(uint)data[index++];
 			info.TournamentGoals = (int)(uint)data[index++];
 			info.Matches = (int)(uint)data[index++];
