@@ -43,7 +43,7 @@ public class UITalentPoints : MonoBehaviour
     /// Slider fill is points divided by this value, so 25 points fills a slider; higher values go
     /// past 1.
     /// </summary>
-    private float maxTalentSize = 25.0f;
+    private float maxTalentSize = GameData.TalentPoints.MaxTalentPoints;
 
     public GameData.TalentPoints TalentPoints
     {
