@@ -321,7 +321,7 @@ public class GameNotification : MonoBehaviour
 
 		// Zero or negative seconds just clears the full-energy reminder.
 		if(secondsRemaining > 0)
-		ALNManager.SendNotification("SocceR10", Localization.Localize("LocalNotif_FullEnergy"), (long)(secondsRemaining), 4);
+		ALNManager.SendNotification("SocceR10", Localization.Localize("LocalNotif_FullEnergy"), secondsRemaining, 4);
 	}
 	
 	public void RefreshR10ArrivedLocalNotification(int secondsRemaining)
@@ -331,7 +331,7 @@ public class GameNotification : MonoBehaviour
 		
 		ALNManager.CancelLocalNotification(7);
 		// Sent whatever secondsRemaining is, with no check for zero or negative values.
-		ALNManager.SendNotification("SocceR10", Localization.Localize("LocalNotif_R10Arrived"), (long)(secondsRemaining), 7);
+		ALNManager.SendNotification("SocceR10", Localization.Localize("LocalNotif_R10Arrived"), secondsRemaining, 7);
 
 	}
 
@@ -361,7 +361,7 @@ public class GameNotification : MonoBehaviour
 		if(soonest >= 0)
 		{
 			ALNManager.CancelLocalNotification(8);
-			ALNManager.SendNotification("SocceR10", Localization.Localize("notification_TournamentStarted"), (long)soonest, 8);
+			ALNManager.SendNotification("SocceR10", Localization.Localize("notification_TournamentStarted"), soonest, 8);
 		}
 	}
 	#endregion

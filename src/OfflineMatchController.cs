@@ -48,7 +48,7 @@ public class OfflineMatchController : MatchController
         int minEventRange = ParametersData.MatchTime.Keys.Min();
         int maxEventRange = ParametersData.MatchTime.Keys.Max() + 1;
 
-        TotalEvents = (int)Random.Range(minEventRange, maxEventRange);
+        TotalEvents = Random.Range(minEventRange, maxEventRange);
 
         MatchData.StartMatchSuccess();
         NewEvent(GameData.MatchEventArea.Neutral);

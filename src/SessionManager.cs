@@ -325,12 +325,12 @@ public class SessionManager : MonoBehaviour {
 
                 uint i = 0;
                 SessionID = (string) data[i++];
-                PlayerID = (string) GameUtils.RemoveWhiteSpaces((string) data[i++]);
-                PlayerName = (string) GameUtils.RemoveWhiteSpaces((string) data[i++]);
-                FacebookID = (string) GameUtils.RemoveWhiteSpaces((string) data[i++]);
-                GameCenterID = (string) GameUtils.RemoveWhiteSpaces((string) data[i++]);
-                GooglePlayID = (string) GameUtils.RemoveWhiteSpaces((string) data[i++]);
-                AmazonID = (string) GameUtils.RemoveWhiteSpaces((string) data[i++]);
+                PlayerID = (string) GameUtils.RemoveWhiteSpaces(data[i++]);
+                PlayerName = (string) GameUtils.RemoveWhiteSpaces(data[i++]);
+                FacebookID = (string) GameUtils.RemoveWhiteSpaces(data[i++]);
+                GameCenterID = (string) GameUtils.RemoveWhiteSpaces(data[i++]);
+                GooglePlayID = (string) GameUtils.RemoveWhiteSpaces(data[i++]);
+                AmazonID = (string) GameUtils.RemoveWhiteSpaces(data[i++]);
 
                 if(FacebookController.Instance.MyFBPictures.Count > 0) {
                     Debug.Log("Atualizando dados do jogador no vetor de fotos do FB");
@@ -379,7 +379,7 @@ public class SessionManager : MonoBehaviour {
 
                     object[] matchStateData = CustomPacker.Unpack("<64s 7I 6s6s6s6s6s6s 8I A I", response.bytes, ref dataIndex);
 
-                    loginData.matchState.rivalName = (string) GameUtils.RemoveWhiteSpaces((string) matchStateData[i++]);
+                    loginData.matchState.rivalName = (string) GameUtils.RemoveWhiteSpaces(matchStateData[i++]);
                     loginData.matchState.rivalTalentPoints = new TalentPoints((int) (uint) matchStateData[i++], (int) (uint) matchStateData[i++], (int) (uint) matchStateData[i++], (int) (uint) matchStateData[i++]);
 
                     loginData.matchState.rivalAvatar = new PlayerData.AvatarData();

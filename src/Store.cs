@@ -105,7 +105,7 @@ public class Store : MonoBehaviour
     {
         Debug.Log("On purchase completed begin");
 
-        var item = (Item)inAppItem.Parent;
+        var item = inAppItem.Parent;
         if (item == null)
         {  
             return;
@@ -127,7 +127,7 @@ public class Store : MonoBehaviour
     {
         Debug.Log("On purchase completed begin");
 
-        var item = (Item)inAppItem.Parent;
+        var item = inAppItem.Parent;
         if (item == null)
         {
             return;
@@ -145,7 +145,7 @@ public class Store : MonoBehaviour
     {
         Debug.Log("On purchase completed begin");
 
-        var item = (Item)inAppItem.Parent;
+        var item = inAppItem.Parent;
         if (item == null)
         {
             return;
@@ -163,7 +163,7 @@ public class Store : MonoBehaviour
     {
         Debug.Log("On purchase completed begin");
 
-        var item = (Item)inAppItem.Parent;
+        var item = inAppItem.Parent;
         if (item == null)
         {
             return;

@@ -128,17 +128,17 @@ public class StorySequence : MonoBehaviour
             if (storyText.text != string.Empty)
             {
                 tutorialTalk.SetActive(true);
-                if (currentSpeaker == -1 || currentSpeaker != (int) storyText.speaker)
+                if (currentSpeaker == -1 || currentSpeaker != storyText.speaker)
                 {
                     tutorialTalk.animation.Rewind();
                     tutorialTalk.animation.Play();
 
-                    currentSpeaker = (int) storyText.speaker;
+                    currentSpeaker = storyText.speaker;
                 }
 
                 tutorialTalkText.text = Localization.Localize(storyText.text);
-                tutorialSpeakerText.text = Localization.Localize(speakerNames[(int)storyText.speaker]);
-                tutorialTalkSprite.spriteName = avatarSprites[(int)storyText.speaker];
+                tutorialSpeakerText.text = Localization.Localize(speakerNames[storyText.speaker]);
+                tutorialTalkSprite.spriteName = avatarSprites[storyText.speaker];
             }
             return;
         }
@@ -177,17 +177,17 @@ public class StorySequence : MonoBehaviour
         if (storyText2.text != string.Empty && currentAnimation != 10)
         {
             tutorialTalk.SetActive(true);
-            if (currentSpeaker == -1 || currentSpeaker != (int)storyText2.speaker)
+            if (currentSpeaker == -1 || currentSpeaker != storyText2.speaker)
             {
                 tutorialTalk.animation.Rewind();
                 tutorialTalk.animation.Play();
 
-                currentSpeaker = (int)storyText2.speaker;
+                currentSpeaker = storyText2.speaker;
             }
 
             tutorialTalkText.text = Localization.Localize(storyText2.text);
-            tutorialSpeakerText.text = Localization.Localize(speakerNames[(int)storyText2.speaker]);
-            tutorialTalkSprite.spriteName = avatarSprites[(int)storyText2.speaker];
+            tutorialSpeakerText.text = Localization.Localize(speakerNames[storyText2.speaker]);
+            tutorialTalkSprite.spriteName = avatarSprites[storyText2.speaker];
         }
         else
         {
