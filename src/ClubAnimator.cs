@@ -116,9 +116,7 @@ public class ClubAnimator : MonoBehaviour
             return null;
         }
 
-        AirNode n = this.airNodes[Random.Range(0, this.airNodes.Count)];
-
-        return n;
+        return this.airNodes[Random.Range(0, this.airNodes.Count)];
     }
 
     DefaultGroundNode GetRandomDefaultGroundNode(List<DefaultGroundNode> groundNodes, bool isCoach = false) 
@@ -148,11 +146,8 @@ public class ClubAnimator : MonoBehaviour
 
     RunnersGroundNode GetRandomRunnersGroundNode(List<RunnersGroundNode> runnersGroundNodes) 
     {
-        List<RunnersGroundNode> list = null;
-        list = runnersGroundNodes;
-
         // The caller limits the count to the number of nodes, so the list here is never empty.
-        RunnersGroundNode node = list[Random.Range(0, list.Count)];
+        RunnersGroundNode node = runnersGroundNodes[Random.Range(0, runnersGroundNodes.Count)];
         runnersGroundNodes.Remove(node);
 
         return node;

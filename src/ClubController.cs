@@ -444,8 +444,7 @@ public class ClubController : MonoBehaviour
             this.clubIntroAnimation.SetActive(true);
             ClubLevelUpObject.Instance.PlayIntroAnimation();
             this.clubIntroUI.SetActive(true);
-            CharacterBuilder componentInChildren = this.clubIntroAnimation.GetComponentInChildren<CharacterBuilder>();
-            componentInChildren.StartConfig(PlayerData.Avatar, false);
+            this.clubIntroAnimation.GetComponentInChildren<CharacterBuilder>().StartConfig(PlayerData.Avatar, false);
             // Interaction stays locked until ClubUpgradeDone.
             this.CanInteract = false;
             this.playingIntro = true;
@@ -1058,8 +1057,7 @@ public class ClubController : MonoBehaviour
     /// </summary>
     private void BuySlotSucess(Server.RequestResponse response)
     {
-        RequestResponseType type = response.type;
-        if (type != RequestResponseType.OK)
+        if (response.type != RequestResponseType.OK)
         {
             Debug.LogError("UNABLE TO BUY SLOT!");
         }

@@ -35,13 +35,11 @@ public class DragFilter : MonoBehaviour
 	
 	private void addSample(float interval_sec, Vector3 accSample)
 	{
-		float cutoff = interval_sec;
-		
 		//low pass
 		float filterConstant = 1 / lowPassCutoffFrequency;
 		// E.g. dt 0.02 s with a 5 Hz cutoff gives alpha 0.02/(0.02+0.2), about 0.09 of the new
 		// sample each frame.
-		float alpha = cutoff/(cutoff + filterConstant);
+		float alpha = interval_sec/(interval_sec + filterConstant);
 	
 		if(adaptative)
 		{
@@ -64,7 +62,7 @@ public class DragFilter : MonoBehaviour
 
 		//high pass
 		filterConstant = 1 / highPassCutoffFrequency;
-		alpha = filterConstant/(cutoff + filterConstant);	
+		alpha = filterConstant/(interval_sec + filterConstant);	
 	
 		if(adaptative)
 		{

@@ -37,11 +37,7 @@ namespace GameData {
         /// </summary>
         public string CurrentID {
             get {
-				string id = string.Empty;
-
-				id = GooglePlayID;
-
-				return id;
+				return GooglePlayID;
             }
         }
 
@@ -246,12 +242,10 @@ namespace GameData {
         /// reported to the platform.
         /// </summary>
         private void SetProgress(float progress, bool firstTime) {
-            float clampedProg = progress;
-
             if(IsCompleted) return;
-            if(clampedProg <= this.progress) return;
+            if(progress <= this.progress) return;
 
-            this.progress = clampedProg;
+            this.progress = progress;
 
             if(this.progress >= 1 && !IsCompleted) {
                 AchievementsData.NewFinished(this);
