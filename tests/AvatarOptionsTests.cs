@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Jobs 11, 22 and 24: avatar, crest and name; options, notifications and support; the scenery.</summary>
+	/// <summary>Avatar, crest and name; options, notifications and support; the scenery.</summary>
 	public class AvatarOptionsTests
 	{
 		static void Tap(Transform parent, string path)

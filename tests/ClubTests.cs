@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Jobs 4-10: the club's structures, slots, marketing center, level-ups, talent points and contracts.</summary>
+	/// <summary>The club's structures, slots, marketing center, level-ups, talent points and contracts.</summary>
 	public class ClubTests
 	{
 		static void Tap(Component c) { Tap(c.gameObject); }

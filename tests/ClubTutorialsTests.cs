@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Job 15 in the Club: the harvest, marketing and dream-team tutorials, each followed by the taps its arrows point at.</summary>
+	/// <summary>The harvest, marketing and dream-team tutorials in the Club, each followed by the taps its arrows point at.</summary>
 	public class ClubTutorialsTests
 	{
 		/// <summary>

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Jobs 19-21: guild membership, tournaments and team matches, social training.</summary>
+	/// <summary>Guild membership, tournaments and team matches, social training.</summary>
 	public class GuildTests : IDisposable
 	{
 		/// <summary>The last account's session ends, so no guild state is left to the next test.</summary>
@@ -47,7 +47,7 @@ namespace Tests
 			return "Guild " + Guid.NewGuid().ToString("N").Substring(0, 8);
 		}
 
-		/// <summary>A new player in Club who creates a public guild (the create page's own path is job 19's test).</summary>
+		/// <summary>A new player in Club who creates a public guild (the create page's own path is tested by GuildIsCreatedFromTheClubJoinedFromTheSearchAndLeft).</summary>
 		static string Founder(string name, bool approval)
 		{
 			string dir = NewPlayer();

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Jobs 12-15 and the match scenery of 24: online, friend, offline cup and tutorial matches.</summary>
+	/// <summary>Online, friend, offline cup and tutorial matches, and the match scenery.</summary>
 	public class MatchTests
 	{
 		/// <summary>A touch on an NGUI button: pressed, released, clicked.</summary>

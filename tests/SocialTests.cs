@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Jobs 17 and 18: friends, Facebook and posting; leaderboards, achievements, Google Play games.</summary>
+	/// <summary>Friends, Facebook and posting; leaderboards, achievements, Google Play games.</summary>
 	public class SocialTests
 	{
 		static void Tap(GameObject g)

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Jobs 1-3 and 23: the start, the login or a new account, the data, the Club.</summary>
+	/// <summary>The start, the login or a new account, the data, the Club.</summary>
 	public class StartTests
 	{
 		[Fact]

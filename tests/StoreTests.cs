@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Job 16: the store's game-money and in-app purchases, the receipt cache, restore, video, special offers.</summary>
+	/// <summary>The store's game-money and in-app purchases, the receipt cache, restore, video, special offers.</summary>
 	public class StoreTests
 	{
 		/// <summary>The store opened by the HUD's store button, on the tab its button opens.</summary>
