@@ -8,8 +8,7 @@ public class GameMoneyItem : ItemPurchase
 	{
 		get
 		{
-			string date = price.ToString();
-			return date;
+			return price.ToString();
 		}
 		set
 		{

@@ -172,8 +172,7 @@ public class HarvestTutorialStep : MonoBehaviour {
 			Vector3 screenPos = harvestTutorial.clubCamera.WorldToScreenPoint (source.transform.position);
 			// Depth becomes a fraction of the clip range; for example z 25 with near 0 and far 100
 			// gives 0.25.
-			float distance = screenPos.z / (harvestTutorial.clubCamera.farClipPlane - harvestTutorial.clubCamera.nearClipPlane);
-			screenPos.z = distance;
+			screenPos.z /= (harvestTutorial.clubCamera.farClipPlane - harvestTutorial.clubCamera.nearClipPlane);
 			
 			Vector3 worldPos = harvestTutorial.tutorialGUICamera.ScreenToWorldPoint (screenPos);
 			target.transform.position = worldPos;
@@ -182,8 +181,7 @@ public class HarvestTutorialStep : MonoBehaviour {
 			Camera UICamera = GameObject.FindWithTag("UICamera").GetComponent<Camera>();
 		
 			Vector3 screenPos = UICamera.WorldToScreenPoint (source.transform.position);
-			float distance = screenPos.z / (UICamera.farClipPlane - UICamera.nearClipPlane);
-			screenPos.z = distance;
+			screenPos.z /= (UICamera.farClipPlane - UICamera.nearClipPlane);
 			
 			Vector3 worldPos = harvestTutorial.tutorialGUICamera.ScreenToWorldPoint (screenPos);
 			target.transform.position = worldPos;

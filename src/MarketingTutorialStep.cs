@@ -82,8 +82,7 @@ public class MarketingTutorialStep : MonoBehaviour
 
             // Depth is scaled by the clip range so the arrow lands at a matching relative depth;
             // for example z 50 with planes 0.3 and 1000 becomes about 0.05.
-            float screenZ2 = pos2D.z / (marketingTutorial.clubCamera.farClipPlane - marketingTutorial.clubCamera.nearClipPlane);
-            pos2D.z = screenZ2;
+            pos2D.z /= (marketingTutorial.clubCamera.farClipPlane - marketingTutorial.clubCamera.nearClipPlane);
 
             Vector3 pos3D = marketingTutorial.tutorialGUICamera.ScreenToWorldPoint(pos2D);
             target.transform.position = pos3D;
@@ -95,8 +94,7 @@ public class MarketingTutorialStep : MonoBehaviour
             Camera uiCamera = GameObject.FindWithTag("UICamera").GetComponent<Camera>();
             Vector3 pos2D = uiCamera.WorldToScreenPoint(source.transform.position);
 
-            float screenZ2 = pos2D.z / (uiCamera.farClipPlane - uiCamera.nearClipPlane);
-            pos2D.z = screenZ2;
+            pos2D.z /= (uiCamera.farClipPlane - uiCamera.nearClipPlane);
  
             Vector3 pos3D = marketingTutorial.tutorialGUICamera.ScreenToWorldPoint(pos2D);
             target.transform.position = pos3D;

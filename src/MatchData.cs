@@ -509,8 +509,7 @@ public class MatchData:MonoBehaviour
 		
 		public static Data Load()
 		{
-			Data data = (Data)new Data().ReadXML();
-			return data;
+			return (Data)new Data().ReadXML();
 		}
 	}
 

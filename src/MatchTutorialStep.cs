@@ -161,8 +161,7 @@ public class MatchTutorialStep : MonoBehaviour
 	{
 		Vector3 pos2D = matchTutorial.matchCamera.WorldToScreenPoint(source.transform.position);
 
-		float screenZ2 = pos2D.z / (matchTutorial.matchCamera.farClipPlane - matchTutorial.matchCamera.nearClipPlane);
-		pos2D.z = screenZ2;
+		pos2D.z /= (matchTutorial.matchCamera.farClipPlane - matchTutorial.matchCamera.nearClipPlane);
 
 		Vector3 pos3D = matchTutorial.tutorialGUICamera.ScreenToWorldPoint(pos2D);
 		target.transform.position = pos3D;
@@ -200,8 +199,7 @@ public class MatchTutorialStep : MonoBehaviour
 		matchTutorial.hand.SetActive(true);
         Vector3 pos2D = uiCamera.WorldToScreenPoint(handTarget.transform.position);
 
-        float screenZ2 = pos2D.z / (uiCamera.farClipPlane - uiCamera.nearClipPlane);
-		pos2D.z = screenZ2;
+        pos2D.z /= (uiCamera.farClipPlane - uiCamera.nearClipPlane);
 
 		Vector3 pos3D = matchTutorial.tutorialGUICamera.ScreenToWorldPoint(pos2D);
 		

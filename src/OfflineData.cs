@@ -37,9 +37,7 @@ public class OfflineData : MonoBehaviour
 
 		public static OfflineData.Data Load()
 		{
-			OfflineData.Data result = (OfflineData.Data)((new OfflineData.Data()).ReadXML());
-
-			return result;
+			return (OfflineData.Data)((new OfflineData.Data()).ReadXML());
 		}
 		#endregion
 	}

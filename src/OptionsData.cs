@@ -25,8 +25,7 @@ public class OptionsData : MonoBehaviour
 		/// </summary>
 		public static Data Load()
 		{
-			Data optionsData = (Data) new Data().ReadXML();
-			return optionsData;
+			return (Data) new Data().ReadXML();
 		}
 	}
 

@@ -49,8 +49,7 @@ public class ParametersData : MonoBehaviour
         public static Data Load()
         {
             // The cast assumes ReadXML returns a Data or null for this file name.
-            Data data = (Data)new Data().ReadXML();
-            return data;
+            return (Data)new Data().ReadXML();
         }
     }
 

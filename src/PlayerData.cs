@@ -152,8 +152,7 @@ public class PlayerData : MonoBehaviour
 
         static public Data Load()
         {
-            Data data = (Data)new Data().ReadXML();
-            return data;
+            return (Data)new Data().ReadXML();
         }
     }
 
@@ -776,8 +775,7 @@ public class PlayerData : MonoBehaviour
 
         // Energy accrues in fractions every frame; with SecondsToNewEnergy = 300 and a 0.02 s
         // frame, 0.02 / 300 units are added.
-        float fillRate = ParametersData.SecondsToNewEnergy;
-        IncreaseEnergy(GameTime.DeltaTime / fillRate);
+        IncreaseEnergy(GameTime.DeltaTime / ParametersData.SecondsToNewEnergy);
 
         // The fractional part (0 to just under 1) drives the refill timer display toward the next
         // whole unit.

@@ -229,7 +229,7 @@ public class SessionManager : MonoBehaviour {
                 loginData.tutorialStep = -1;
 
                 uint index = 1;
-                DateTime serverTime = new DateTime(
+                loginData.serverTime = new DateTime(
                     (int) (uint) response.data[index++], 
                     (int) (uint) response.data[index++], 
                     (int) (uint) response.data[index++], 
@@ -237,8 +237,6 @@ public class SessionManager : MonoBehaviour {
                     (int) (uint) response.data[index++], 
                     (int) (uint) response.data[index++]
                 );
-
-                loginData.serverTime = serverTime;
 
                 // OnLogged listeners run before loginData is stored and before the starting
                 // currency is set.

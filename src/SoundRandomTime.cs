@@ -27,8 +27,7 @@ public class SoundRandomTime : MonoBehaviour
         audio.clip = Resources.Load(soundName) as AudioClip;
         audio.Play();
         // The seek comes after Play so the loop begins at a random point.
-        float time = Random.Range(0,audio.clip.length);
-        audio.time = time;
+        audio.time = Random.Range(0,audio.clip.length);
     }
     
     void OnMute(bool mute)

@@ -61,8 +61,7 @@ public class SpecialOfferData : MonoBehaviour
 
         public static Data Load()
         {
-            Data data = ( Data ) new Data().ReadXML();
-            return data;
+            return ( Data ) new Data().ReadXML();
         }
     }
 
