@@ -194,7 +194,7 @@ public class AchievementsData : MonoBehaviour {
     }
 
     private void OnRewardClaimed(Server.RequestResponse response) {
-        if (response.type == 0) {
+        if (response.type == RequestResponseType.OK) {
             Debug.Log ("OnRewardClaimed " + response.type + ": " + response.error);
         } else {
             Debug.Log ("OnRewardClaimed " + response.type);

@@ -215,11 +215,11 @@ public class ClubController : MonoBehaviour
         this.builtStructuresObjs = new List<GameObject>();
         // Tutorial indices 0 to 3 belong to the harvest tutorial, 4 to marketing and 5 to the
         // guild. The later two start only once fame reaches the level that opens the building.
-        if (UIGameData.CurrentTutorial < 4 && UIGameData.CurrentTutorial >= 0)
+        if (UIGameData.CurrentTutorial < UIGameData.MarketingTutorialStart && UIGameData.CurrentTutorial >= UIGameData.HarvestTutorialStart)
         {
             TutorialManager.Instance.StartHarvestTutorial();
         }
-        else if (UIGameData.CurrentTutorial == 4 && PlayerData.Fame >= ParametersData.LevelToMarketingCenter)
+        else if (UIGameData.CurrentTutorial == UIGameData.MarketingTutorialStart && PlayerData.Fame >= ParametersData.LevelToMarketingCenter)
         {
             // A level-up earned in a match defers the marketing tutorial; ClubUpgradeDone or
             // PlayerPointsUpgraded starts it after the level-up flow.
@@ -228,7 +228,7 @@ public class ClubController : MonoBehaviour
                 TutorialManager.Instance.StartMarketingTutorial();
             }
         }
-        else if (UIGameData.CurrentTutorial == 5 && PlayerData.Fame >= ParametersData.LevelToGuildCenter && !UIGameData.LevelUpOnMatch)
+        else if (UIGameData.CurrentTutorial == UIGameData.GuildTutorialStart && PlayerData.Fame >= ParametersData.LevelToGuildCenter && !UIGameData.LevelUpOnMatch)
         {
             TutorialManager.Instance.StartGuildTutorial();
         }
@@ -405,11 +405,11 @@ public class ClubController : MonoBehaviour
         {
             ClubController.OnClubUpgradeDone();
         }
-        if (UIGameData.CurrentTutorial == 4 && PlayerData.Fame >= ParametersData.LevelToMarketingCenter)
+        if (UIGameData.CurrentTutorial == UIGameData.MarketingTutorialStart && PlayerData.Fame >= ParametersData.LevelToMarketingCenter)
         {
             TutorialManager.Instance.StartMarketingTutorial();
         }
-        else if (UIGameData.CurrentTutorial == 5 && PlayerData.Fame >= ParametersData.LevelToGuildCenter)
+        else if (UIGameData.CurrentTutorial == UIGameData.GuildTutorialStart && PlayerData.Fame >= ParametersData.LevelToGuildCenter)
         {
             TutorialManager.Instance.StartGuildTutorial();
         }
@@ -449,11 +449,11 @@ public class ClubController : MonoBehaviour
             this.CanInteract = false;
             this.playingIntro = true;
         }
-        else if (UIGameData.CurrentTutorial == 4 && PlayerData.Fame >= ParametersData.LevelToMarketingCenter)
+        else if (UIGameData.CurrentTutorial == UIGameData.MarketingTutorialStart && PlayerData.Fame >= ParametersData.LevelToMarketingCenter)
         {
             TutorialManager.Instance.StartMarketingTutorial();
         }
-        else if (UIGameData.CurrentTutorial == 5 && PlayerData.Fame >= ParametersData.LevelToGuildCenter)
+        else if (UIGameData.CurrentTutorial == UIGameData.GuildTutorialStart && PlayerData.Fame >= ParametersData.LevelToGuildCenter)
         {
             TutorialManager.Instance.StartGuildTutorial();
         }
