@@ -1067,7 +1067,7 @@ public class UIGuildMatchTab : UITab {
 		int sc = guildMatches[currentMatch].Tournament.ScoutSCPrice;
 		int hc = guildMatches[currentMatch].Tournament.ScoutHCPrice;
 		// Both currencies must cover their price. A shortfall opens the upsell popup with the
-		// missing amount, hard currency first and then soft.
+		// missing amount, soft currency first and then hard.
 		if (PlayerData.SoftCurrency < sc) {
 			UIUpSellPopUp.Instance.SetAndOpen(0, (sc - PlayerData.SoftCurrency));
 			return;

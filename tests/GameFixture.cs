@@ -24,7 +24,7 @@ namespace Tests
 			Url = "http://127.0.0.1:" + srv.Start(0) + "/";
 		}
 
-		/// <summary>Requests the server has answered since the last call whose line contains the text.</summary>
+		/// <summary>How many server log lines so far contain the text (each answered request logs one): a running total, never reset, so callers compare a reading taken before a request with a later one.</summary>
 		public static int ServerSaw(string text)
 		{
 			lock (serverLog) return serverLog.FindAll(delegate(string l) { return l.Contains(text); }).Count;
