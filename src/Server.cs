@@ -39,7 +39,7 @@ public class Server : MonoBehaviour {
 
             if (type == RequestResponseType.OK) {
                 error = string.Empty;
-                responseHeader = CustomPacker.Unpack(format[0] + "II", bytes);   
+                responseHeader = CustomPacker.Unpack(format[0] + Server.HeaderFormat, bytes);   
                 version = (uint)responseHeader[1];
                 if (!string.IsNullOrEmpty(format)) {
                     responseHeader = CustomPacker.Unpack(format.Insert(1, Server.HeaderFormat), bytes);

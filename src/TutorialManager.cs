@@ -123,22 +123,22 @@ public class TutorialManager : MonoBehaviour
 
 	public void EndMatchTutorial()
 	{
-		Finish(0);
+		Finish(UIGameData.HarvestTutorialStart);
 	}
 
 	public void EndHarvestTutorial()
 	{
-		Finish(4);
+		Finish(UIGameData.MarketingTutorialStart);
 	}
 
 	public void EndMarketingTutorial()
 	{
-		Finish(5);
+		Finish(UIGameData.GuildTutorialStart);
 	}
 
 	public void EndGuildTutorial()
 	{
-		Finish(6);
+		Finish(UIGameData.TutorialsDone);
 	}
 
 	void Begin(GameObject tutorial)
