@@ -30,7 +30,7 @@ public class BigFlagAnimationController : MonoBehaviour
 
     #region Event Methods
     /// <summary>
-    /// Raises the time scale updated event.
+    /// Handles the time scale updated event.
     /// </summary>
     /// <param name="timeScale">Time scale.</param>
     void OnTimeScaleUpdated (float timeScale)

@@ -31,7 +31,7 @@ public class ClubSoundEvents : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Raises the destroy event.
+	/// Handles the destroy event.
 	/// </summary>
 	void OnDestroy()
 	{
@@ -57,7 +57,7 @@ public class ClubSoundEvents : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Raises the achievement popup show event.
+	/// Handles the achievement popup show event.
 	/// </summary>
 	void OnAchievementPopupShow()
 	{
@@ -65,7 +65,7 @@ public class ClubSoundEvents : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Raises the structure selected event.
+	/// Handles the structure selected event.
 	/// </summary>
 	void OnStructureSelected()
 	{
@@ -73,7 +73,7 @@ public class ClubSoundEvents : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Raises the slot selected event.
+	/// Handles the slot selected event.
 	/// </summary>
 	void OnSlotSelected()
 	{
@@ -81,7 +81,7 @@ public class ClubSoundEvents : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Raises the level up event.
+	/// Handles the level up event.
 	/// </summary>
 	void OnLevelUp()
 	{
@@ -89,7 +89,7 @@ public class ClubSoundEvents : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Raises the slot bought event.
+	/// Handles the slot bought event.
 	/// </summary>
 	void OnSlotBought()
 	{
@@ -97,7 +97,7 @@ public class ClubSoundEvents : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Raises the validate item event.
+	/// Handles the validate item event.
 	/// </summary>
 	void OnItemValidated(bool validated)
 	{
@@ -109,7 +109,7 @@ public class ClubSoundEvents : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Raises the R10 selected event.
+	/// Handles the R10 selected event.
 	/// </summary>
 	void OnR10Selected(bool selected)
 	{
@@ -121,7 +121,7 @@ public class ClubSoundEvents : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Raises the built structure process finished event.
+	/// Handles the built structure process finished event.
 	/// </summary>
 	void OnBuiltStructureProcessFinished(BuiltStructureBehaviour builtStructure)
 	{
@@ -129,7 +129,7 @@ public class ClubSoundEvents : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Raises the marketing center process finished event.
+	/// Handles the marketing center process finished event.
 	/// </summary>
 	void OnMarketingCenterProcessFinished()
 	{
@@ -137,7 +137,7 @@ public class ClubSoundEvents : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Raises the booster collected event.
+	/// Handles the booster collected event.
 	/// </summary>
 	/// <param name="builtStructure">Built structure.</param>
 	void OnBoosterCollected(BuiltStructureBehaviour builtStructure)
@@ -146,7 +146,7 @@ public class ClubSoundEvents : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Raises the star collected event.
+	/// Handles the star collected event.
 	/// </summary>
 	/// <param name="builtStructure">Built structure.</param>
 	void OnStarCollected(BuiltStructureBehaviour builtStructure)
@@ -155,7 +155,7 @@ public class ClubSoundEvents : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Raises the marketing center reward collected event.
+	/// Handles the marketing center reward collected event.
 	/// </summary>
 	void OnMarketingCenterRewardCollected()
 	{

@@ -964,7 +964,7 @@ public class DataManager : MonoBehaviour
         for (int k = 0; k < levelsCount; ++k)
         {
             object[] level = (object[])unpackedResponse[i++];
-            // The name is at position 2 even though it is passed last to the constructor.
+            // The upgrade id is at position 2 even though it is passed last to the constructor.
             string upgradeId = (string)GameUtils.RemoveWhiteSpaces(level[2]);
             clubLevelStructs.Add(new ClubData.ClubLevelStruct((int)(uint)level[0], (int)(uint)level[1], upgradeId));
 

@@ -728,7 +728,7 @@ public class FieldViewer3DInGame : FieldViewer3D
     }
 
     /// <summary>
-    /// Not used in the code shown.
+    /// Not used.
     /// </summary>
     public enum ComparisonResult
     {

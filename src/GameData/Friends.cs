@@ -6,7 +6,7 @@ namespace GameData
     {
         public class FriendInfo
         {
-            #region private fields
+            #region constructors
 
             /// <summary>
             /// Fields are ID, name, Facebook, victories and fame, in that order; numbers are boxed
@@ -82,13 +82,13 @@ namespace GameData
         #endregion
 
         #region public methods
-        /// NEW: will add a friend to our friend list
+        /// will add a friend to our friend list
         public void AddFriend(string newFriend)
         {
             FriendPlayersInfo.Add(new FriendInfo(newFriend));
         }
 
-        /// NEW: will try to find a friend and remove it
+        /// will try to find a friend and remove it
         public bool RemoveFriend(string friend2Remove)
         {
             // Matches by name, not ID, and removes only the first match.

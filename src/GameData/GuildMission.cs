@@ -30,7 +30,7 @@ namespace GameData
 					Value = (int)value;
 
 					// The booster talent is the slot after the last counter. It is peeked here
-					// without advancing i, and line 35 then steps past it.
+					// without advancing i, and the i++ after the loop then steps past it.
 					if (Type == MissionType.CreateXBoosters)
 						BoosterTalent = (Talent)(int)(uint)data[i];
 				}
@@ -45,7 +45,7 @@ namespace GameData
 			Data = data;
 		}
 
-		// Privates
+		// Properties
 		public object[] Data { get; private set; }
 
 		public int 		ID 			{ get; private set; }

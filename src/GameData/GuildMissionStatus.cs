@@ -27,7 +27,7 @@ namespace GameData
 			Data = data;
 		}
 
-		// Privates
+		// Properties
 		public object[]			Data 		{ get; private set; }
 
 		public int				MissionID 	{ get; private set; }	 

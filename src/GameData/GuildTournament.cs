@@ -39,7 +39,7 @@ namespace GameData
 			LastMatchDate = new System.DateTime((int)(uint)data[i++], (int)(uint)data[i++], (int)(uint)data[i++], (int)(uint)data[i++], (int)(uint)data[i++], (int)(uint)data[i++]);
 		}
 
-		// Privates
+		// Properties
 		public object[]		Data 					{ get; private set; }
 
 		public int 			ID						{ get; private set; }

@@ -334,7 +334,7 @@ namespace GameData {
             public MarketingCycle(ref object[] data) {
 				uint index = 0;
                 ID = (int)(uint)data[index++];
-				// The ref parameter lets the whitespace cleanup show up in the caller's array.
+				// The cleaned description is written back into data, so the caller's array holds it too.
 				data[index] = GameUtils.RemoveWhiteSpaces(data[index]);
                 Description = (string)data[index++];
                 CenterLevelRequired = (int)(uint)data[index++];

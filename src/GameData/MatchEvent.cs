@@ -161,7 +161,7 @@ namespace GameData
         public bool PlayerGoalTalentA { get; private set; }
         public bool PlayerGoalTalentB { get; private set; }
         /// <summary>
-        /// Never assigned in the shown code, so it keeps its default of 0.
+        /// Never assigned, so it keeps its default of 0.
         /// </summary>
         public int GoalEvent { get; private set; }
         public string AnimationName { get; private set; }
