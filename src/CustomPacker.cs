@@ -102,11 +102,11 @@ public class CustomPacker {
 			else if (format[i] == 's') {
 				string str = data[dataPos++].ToString();
 
-				int bytelen = System.Text.Encoding.UTF8.GetBytes(str).Length;
+				byte[] utf8 = System.Text.Encoding.UTF8.GetBytes(str);
 				// The UTF-8 bytes are copied into a zero-filled field of exactly numChars bytes, so
 				// "é" with 4s gives 4 bytes.
 				byte[] arr = new byte[numChars];
-				Array.Copy(System.Text.Encoding.UTF8.GetBytes(str), arr, Math.Min(bytelen, numChars));
+				Array.Copy(utf8, arr, Math.Min(utf8.Length, numChars));
 				bytes.AddRange(arr);
 
                 i++;
