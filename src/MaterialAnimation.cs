@@ -13,9 +13,6 @@ public class MaterialAnimation : MonoBehaviour
 
 	private float animationSpeed;
 
-	private int rows = 4;
-	private int columns = 2;
-
 	private float runTime;
 	private float nextStepTime;
 
