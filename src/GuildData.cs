@@ -189,6 +189,9 @@ public class GuildData : MonoBehaviour
             // Only applied tournaments whose ID is found in Tournaments are considered. Entries
             // with a null Tournament are skipped.
             List<GameData.GuildTournament> enteredTournaments = new List<GameData.GuildTournament> ();
+            // Outside a guild no tournaments are applied to, so there is none.
+            if (AppliedTournaments == null)
+                return null;
             foreach (GameData.GuildAppliedTournament applied in AppliedTournaments)
             {
                 if (Tournaments == null)

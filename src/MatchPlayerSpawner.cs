@@ -61,7 +61,8 @@ public class MatchPlayerSpawner : MonoBehaviour {
 			avatarId = "keeper";
 		}
 
-		UpdateMeshes();
+		// The marker went with the old children, so Start builds it again with the meshes.
+		Start();
 	}
 
 	void Start() {

@@ -50,6 +50,11 @@ public class OfflineData : MonoBehaviour
 
 	private static int currentCupIndex;
 
+	// The download handlers Awake adds, kept so OnDestroy can remove them.
+	private Action<List<string>> onTeamNamesDownloaded;
+	private Action<List<GameData.OfflineTeam>> onOfflineTeamsDownloaded;
+	private Action<List<GameData.OfflineCup>> onOfflineCupsDownloaded;
+
 	#endregion
 
 	#region internal events
@@ -117,18 +122,18 @@ public class OfflineData : MonoBehaviour
 		//Be sure that we get teams multi-language name ALWAYS translated to local device language.
 		List<GameData.OfflineTeam> serverTeams = null;
 		List<string> serverTeamNames = null;
-		DataManager.OnTeamNamesDownloaded += delegate(List<string> list) {
+		DataManager.OnTeamNamesDownloaded += onTeamNamesDownloaded = delegate(List<string> list) {
 			serverTeamNames = list;
 			if (serverTeams != null)
 				SortTeamNames(serverTeams, serverTeamNames);
 		};
-		DataManager.OnOfflineTeamsDownloaded += delegate(List<GameData.OfflineTeam> list) {
+		DataManager.OnOfflineTeamsDownloaded += onOfflineTeamsDownloaded = delegate(List<GameData.OfflineTeam> list) {
 			serverTeams = list;
 			if (serverTeamNames != null)
 				SortTeamNames(serverTeams, serverTeamNames);
 		};
 		// Be sure that we always have the latest tournaments version from server (update our cache quietly) 
-		DataManager.OnOfflineCupsDownloaded += delegate(List<GameData.OfflineCup> list) {
+		DataManager.OnOfflineCupsDownloaded += onOfflineCupsDownloaded = delegate(List<GameData.OfflineCup> list) {
 			Cups = list;
 		};
 		LoadFromCache();
@@ -137,7 +142,11 @@ public class OfflineData : MonoBehaviour
 	void OnDestroy()
 	{
 		instance = null;
+		DataManager.OnSaveData -= SaveInCache;
 		MatchData.OnMatchFinished -= OnMatchFinished;
+		DataManager.OnTeamNamesDownloaded -= onTeamNamesDownloaded;
+		DataManager.OnOfflineTeamsDownloaded -= onOfflineTeamsDownloaded;
+		DataManager.OnOfflineCupsDownloaded -= onOfflineCupsDownloaded;
 	}
 	#endregion
 

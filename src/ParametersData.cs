@@ -119,9 +119,9 @@ public class ParametersData : MonoBehaviour
 
 
     /// <summary>
-    /// Boosters, speed-ups, guild data, social trainings and the guild, ad and friend-match values
-    /// are not written here, so after a restart they come only from a new download or the defaults
-    /// in LoadFromCache.
+    /// Speed-ups, guild data, social trainings and the guild, ad and friend-match values are not
+    /// written here, so after a restart they come only from a new download or the defaults in
+    /// LoadFromCache.
     /// </summary>
     void SaveInCache()
     {
@@ -133,6 +133,7 @@ public class ParametersData : MonoBehaviour
             data.structures.Add(structure.Data);
         }
 
+        Boosters.ForEach(b => data.boosters.Add(b.Data));
         data.boosterGradeValues = BoosterGradeValues;
 
         SignatureMoves.ForEach(s => data.signatureMoves.Add(s.Data));

@@ -74,6 +74,12 @@ public class UIEnterGuildJoinSearchContent : UIPopUpContent
 			// meanwhile.
 			if(!showing) return;
 
+			// Each answer replaces the rows, so answers to searches sent in a row do not add up.
+			foreach(UIGuild uiGuild in uiGuilds)
+			{
+				Destroy(uiGuild.gameObject);
+			}
+			uiGuilds.Clear();
 			guilds = result;
 			UpdateUIGuilds();
 		});

@@ -184,8 +184,8 @@ public class UIGuildMatchTab : UITab {
 			myGuildInfo = TutorialManager.Instance.r10Guild;
 			UpdateMatch();
 		} else {
-			HandleOnMatchesUpdated(GuildData.Matches);
 			myGuildInfo = GuildData.PlayerGuildInfo;
+			HandleOnMatchesUpdated(GuildData.Matches);
 		}
 	}
 	

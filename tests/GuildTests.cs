@@ -99,8 +99,11 @@ namespace Tests
 			Assert.True(Game.RunUntil(delegate { return !search.loadingParent.activeSelf; }), "no guild list");
 			search.guildName.text = name;
 			searched = Game.ServerSaw("/searchGuildByName [");
+			// Tapped twice before an answer: only the last search's rows are shown.
+			UICamera.Notify(Button(search, "SearchButton"), "OnClick", null);
 			Tap(Button(search, "SearchButton"));
 			Game.AwaitServer("/searchGuildByName [", searched);
+			Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(UIGuild)));
 			UIGuild row = search.uiGuildsParent.GetComponentsInChildren<UIGuild>().Single(g => g.guildInfo.Name == name);
 			Tap(row.gameObject);
 			var details = (UIEnterGuildJoinDetailsContent)enter.contents[2];
@@ -113,6 +116,8 @@ namespace Tests
 			int left = Game.ServerSaw("/leaveGuild [" + joinerId);
 			Tap(UIGuildOverviewTab.Instance.leaveButton);
 			Game.Answer("YesButton");
+			// Once out of the guild, no tournament was played.
+			Assert.Null(GuildData.LastClosedTournamentPlayed);
 			Game.AwaitServer("/leaveGuild [" + joinerId, left);
 			Assert.False(GuildData.BelongsToAGuild);
 			Assert.False(UIGuildPopUp2.Instance.IsOpen);
@@ -305,6 +310,9 @@ namespace Tests
 			Game.AwaitServer("/collectSocialTrainingResult [", collected);
 			Assert.Equal(boosters + sprint.BoosterRewardAmount, reward.Amount);
 			Assert.True(Game.RunUntil(delegate { return ground.CurrentState == GuildTrainingStructure.TrainingState.IDLE; }));
+			// The save on pause keeps the boosters owned in the cache.
+			Host.SendApplicationPause(true);
+			Assert.Contains(new object[] { (int)reward.Talent, (int)reward.Type, reward.Amount }, ParametersData.Data.Load().boosters);
 
 			Login(dir);
 			Assert.Equal(boosters + sprint.BoosterRewardAmount, sprint.BoosterReward.Amount);
