@@ -63,11 +63,9 @@ namespace Tests
 			Follow(() => dreamTeam.tutorialSteps[Math.Min(dreamTeam.GetStepNumber(), 14)].arrowTarget, dreamTeam.GetStepNumber, 6);
 
 			// Then a guild of the player's own in a cup: its match tab shows that guild, not the tutorial's.
-			string name = "Guild " + Guid.NewGuid().ToString("N").Substring(0, 8);
-			int sent = Game.ServerSaw("/createGuild [");
-			GuildData.Create(name, 0, 0, false, Color.red, Color.white, Color.black, "", false, 0);
-			Game.AwaitServer("/createGuild [", sent);
-			sent = Game.ServerSaw("/payToEnterTournament [");
+			string name = GuildTests.NewName();
+			GuildTests.Create(name, false);
+			int sent = Game.ServerSaw("/payToEnterTournament [");
 			GuildData.ApplyToTournament(GuildData.Tournaments.Find(t => t.Description == "Champions Trophy" && t.StartDate > GameTime.Date), delegate { });
 			Game.AwaitServer("/payToEnterTournament [", sent);
 			sent = Game.ServerSaw("/listGuildMatches [");

@@ -42,18 +42,24 @@ namespace Tests
 			Game.Reach("Club");
 		}
 
-		static string NewName()
+		internal static string NewName()
 		{
 			return "Guild " + Guid.NewGuid().ToString("N").Substring(0, 8);
 		}
 
-		/// <summary>A new player in Club who creates a public guild (the create page's own path is tested by GuildIsCreatedFromTheClubJoinedFromTheSearchAndLeft).</summary>
-		static string Founder(string name, bool approval)
+		/// <summary>The player creates a public guild (the create page's own path is tested by GuildIsCreatedFromTheClubJoinedFromTheSearchAndLeft).</summary>
+		internal static void Create(string name, bool approval)
 		{
-			string dir = NewPlayer();
 			int sent = Game.ServerSaw("/createGuild [");
 			GuildData.Create(name, 0, 0, false, Color.red, Color.white, Color.black, "", approval, 0);
 			Game.AwaitServer("/createGuild [", sent);
+		}
+
+		/// <summary>A new player in Club who creates a public guild.</summary>
+		static string Founder(string name, bool approval)
+		{
+			string dir = NewPlayer();
+			Create(name, approval);
 			return dir;
 		}
 
